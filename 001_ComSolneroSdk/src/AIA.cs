@@ -1,0 +1,8 @@
+using Android.Runtime;
+
+namespace Com.Solnero.Sdk
+{
+    public partial class AIA
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Android.Runtime;
+
+namespace Com.Solnero.Sdk
+{
+    public partial class GALVONIX
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using Bill.UI.Divers.Flyer;
+
+namespace Bill.Controls.Form
+{
+    public interface IFormFocusable
+    {
+        /// <summary>
+        /// Gives focus in place of the default Focus call.
+        /// </summary>
+        void FocusOverride();
+    }
+}

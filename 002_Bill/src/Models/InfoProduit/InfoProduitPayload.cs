@@ -1,0 +1,16 @@
+using Bill.Services.Http;
+using Newtonsoft.Json;
+
+namespace Bill.Models.InfoProduit
+{
+	/// <summary>
+	/// Request body for product details, with the screen the product was opened from.
+	/// </summary>
+	public class InfoProduitPayload : GenericPayload
+	{
+		[JsonProperty(PropertyName = "ID_PRODUIT")]
+		public long ProductId { get; set; }
+		[JsonProperty(PropertyName = "ORIGINE_CONSULTATION")]
+		public InfoProduitTagOrigin Origin { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Bill.Models.Prospectus.Catalogue
+{
+	public interface IPageListener
+	{
+		/// <summary>
+		/// Called for each downloaded page with its number and whether it is the HD version.
+		/// </summary>
+		void PageDownloaded(int numero, string image, bool hd);
+	}
+}

@@ -1,0 +1,10 @@
+namespace Bill.Services.Abstract
+{
+    public interface IAndroidBackGestion
+    {
+        /// <summary>
+        /// Handles the Android back button.
+        /// </summary>
+        void BackGestionAndroid();
+    }
+}

@@ -1,0 +1,22 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Bill.UI.Jeux.Weko.Styles
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	[XamlFilePath("UI/Jeux/Weko/Styles/WekoStyles.xaml")]
+	public partial class WekoStyles : ResourceDictionary
+	{
+		/// <summary>
+		/// Set by the constructor, so the last instance built wins; item views read colours through
+		/// it and need the dictionary created first.
+		/// </summary>
+		internal static WekoStyles Current { get; private set; }
+
+		public WekoStyles()
+		{
+			InitializeComponent();
+			Current = this;
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using Bill.Controls.Buttons;
+using Bill.Groups;
+using Bill.Models.Marche;
+using Bill.UI.Applications.Bons;
+using Bill.UI.Marche.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Bill.UI.Marche
+{
+	public partial class MarcheDetailView
+	{
+		void LoadDataTemplate()
+		{
+			// The factory runs once per item view, so each image gets its own tap recognizer.
+			marketDetailCarousel.ItemTemplate = new DataTemplate(() =>
+            {
+                var img = new Controls.Images.WebImage
+                {
+                    WidthRequest = 55,
+                    HeightRequest = 55
+                };
+                img.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, new Binding("ImgURL"));
+                img.SetValue(FFImageLoading.Forms.CachedImage.AspectProperty, Aspect.AspectFit);
+                var tapGestureRecognizer = new TapGestureRecognizer();
+                // The command lives on the page's view model, not the item, so the binding goes
+                // through the carousel's BindingContext; the item's own context is the label.
+                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty,
+                    new Binding("BindingContext.ShowLabelDetailCommand",
+                    source: marketDetailCarousel));
+                // "." passes the whole bound label item as the command parameter.
+                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty,
+                   new Binding("."));
+                img.GestureRecognizers.Add(tapGestureRecognizer);
+                return img;
+            });
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using Bill.Data;
+using Bill.Interfaces;
+using Bill.Localization;
+using Bill.Navigation;
+using Bill.Services;
+using Bill.Services.Data;
+using Bill.Services.DataBase;
+using Bill.Services.Network;
+using Bill.Session;
+using Bill.Session.Cart.PaiementMobile;
+using Bill.ViewModels;
+using ZXing.Mobile;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Bill.UI.PaiementMobile.History
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HistoryPaiementListView : Controls.Navigation.PageModal
+    {
+        /// <summary>
+        /// This constructor sets no BindingContext; the XAML binds NoPaiement, GroupedPaiements,
+        /// RefreshCommand and IsRefreshing, which stay unresolved until one is assigned.
+        /// </summary>
+        public HistoryPaiementListView() : base(false, false)
+        {
+            InitializeComponent();
+        }
+    }
+}

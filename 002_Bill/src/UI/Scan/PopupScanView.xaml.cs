@@ -1,0 +1,32 @@
+using Bill.Data;
+using Microcharts;
+using Plugin.Media;
+using SkiaSharp;
+using ZXing.Mobile;
+using Xamarin.Forms;
+using Bill.Controls.Navigation;
+using ZXing.Net.Mobile.Forms;
+using Bill.Protocol;
+using ZXing;
+using Bill.Helpers;
+using Bill.Tools;
+using Bill.Controls;
+using Bill.Controls.Dialog;
+
+namespace Bill.UI.Scan
+{
+    public partial class PopupScanView : PageModal
+    {
+        public PopupScanView() : base(haveToolbar: false, haveTabbar: false)
+        {
+            InitializeComponent();
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // The scanner view is disposed each time the page disappears, so the camera is
+            // released when the modal closes or another page covers it.
+            scanView.Dispose();
+        }
+    }
+}
