@@ -1,16 +1,10 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Bill.Helper;
-using Bill.Interface;
-using Bill.Model;
 using Bill.ViewModels;
 using Bill.Controls.Navigation;
 using Newtonsoft.Json;
-using Resources = Bill.Helper.Helper.Resources.Resource;
 using Bill.Services;
-using EdelBase.Helper;
-using Bill.Constants;
 using Xamarin;
 
 using Xamarin.Forms.Xaml;

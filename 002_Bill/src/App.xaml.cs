@@ -1,33 +1,14 @@
-using Bill.Controls.Hero;
 using Bill.Controls.Images;
-using Bill.Controls.Pages;
 using Bill.Core;
-using Bill.Models.Config;
 using Bill.Models.Magasin;
 using Bill.Models.Services;
-using Bill.Models.Token;
 using Bill.Services;
 using Bill.Services.DeviceInfo;
-using Bill.Services.Logins;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.UI.BonsAchats;
-using Bill.UI.Liste.CreationListe;
-using Bill.UI.Menu;
-using Bill.UI.ModeCourse.Presentation;
-using Bill.UI.ModeCourse.TopCourses;
 using Bill.UI.ModeNormal;
-using Bill.UI.Nutritionnel.MonProfile;
-using Bill.UI.Nutritionnel.Scan;
-using Bill.UI.Nutritionnel.Settings;
 using Bill.UI.OnBoarding;
-using Bill.UI.OnBoarding.Login;
-using Bill.UI.Promotions;
-using Bill.UI.Tips;
-using Bill.View;
 using Bill.ViewModels;
-using Bill.Views;
-using Bill.Views.Controls;
 using FFImageLoading;
 using FFImageLoading.Config;
 using GalaSoft.MvvmLight.Messaging;
@@ -36,8 +17,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using CrashesMonitorService = Bill.Services.CrashesMonitorService;
-using LoginService = Bill.Services.Logins.LoginService;
-using ProfileSettingsViewModel = Bill.UI.Nutritionnel.Settings.ProfileSettingsViewModel;
 
 namespace Bill
 {

@@ -5,7 +5,7 @@ using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Http;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Newtonsoft.Json;
 using System;

@@ -1,9 +1,9 @@
 using Bill.AttachedProperties;
 using Bill.Services;
 using Bill.Services.Statistics;
-using Bill.Services.ViewFactory;
+using static Bill.Services.ViewFactory;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using System;

@@ -1,4 +1,3 @@
-using Bill.UI.Cookies;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Xamarin.Forms;
 

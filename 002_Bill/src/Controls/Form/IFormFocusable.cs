@@ -1,4 +1,3 @@
-using Bill.UI.Divers.Flyer;
 
 namespace Bill.Controls.Form
 {

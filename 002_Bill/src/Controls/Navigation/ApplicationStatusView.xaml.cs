@@ -1,5 +1,5 @@
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Tools.UI;
 using GalaSoft.MvvmLight.Messaging;
 using System;

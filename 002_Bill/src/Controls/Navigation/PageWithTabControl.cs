@@ -1,5 +1,5 @@
 using Bill.Services;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI;
 using Bill.UI.Home;
 using GalaSoft.MvvmLight.Messaging;

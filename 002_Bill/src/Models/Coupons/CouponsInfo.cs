@@ -1,4 +1,4 @@
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

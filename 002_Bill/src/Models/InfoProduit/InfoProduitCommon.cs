@@ -1,4 +1,3 @@
-using Bill.Models.DetailProduct;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace Bill.Models.InfoProduit
 {
-    public class InfoProduitVideoContent
+    public partial class InfoProduitVideoContent
     {
         [JsonProperty("RESUME")]
         public string Resume { get; set; }

@@ -5,7 +5,7 @@ namespace Bill.Models.InfoProduit
 	/// <summary>
 	/// Video trailer section of a product, with film details.
 	/// </summary>
-	public class InfoProduitVideoContent
+	public partial class InfoProduitVideoContent
 	{
 		[JsonProperty("AVEC_BANDE_ANNONCE")]
 		public bool IsWatchabale { get; set; }

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bill.Services;
-using Bill.Models.Shared;
 using Bill.Models.Services;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -12,9 +11,8 @@ using Bill.Extensions;
 using Newtonsoft.Json;
 using Bill.Helpers;
 using Bill.Tools.Framework;
-using Bill.Models.Referentiel;
 using GalaSoft.MvvmLight.Messaging;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Core;
 using Bill.Data;
 

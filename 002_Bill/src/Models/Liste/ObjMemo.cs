@@ -2,7 +2,6 @@ namespace Bill.Models.Liste
 {
     using System.Collections.Concurrent;
     using System.Collections.Generic;
-    using App.Utils.Services;
     using Newtonsoft.Json;
 
     /// <summary>

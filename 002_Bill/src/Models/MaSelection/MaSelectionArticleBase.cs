@@ -1,5 +1,4 @@
 using Bill.Models.Marche;
-using Bill.Services.Data;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ namespace Bill.Models.Magasin
 {
     using System.Collections.Generic;
     using System.Linq;
-    using App;
     using Bill.Models.Partenaire;
     using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 namespace Bill.Models.Magasin
 {
-    using App.Utils.Services;
     using Bill.Models.Referentials;
     using Bill.Services.Http;
     using Newtonsoft.Json;

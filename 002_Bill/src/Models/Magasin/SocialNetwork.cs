@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 
 
-using App;
+using static Bill.App;
 
 namespace Bill.Models.Magasin
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Bill.Services.Auth;
 using Newtonsoft.Json;
 
 namespace Bill.Models.Marche

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bill.Tools.Base;
 
 namespace Bill.Services.Statistics
 {

@@ -1,4 +1,4 @@
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;

@@ -4,15 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bill.Extensions;
 using Bill.Helpers;
-using Bill.Models.Common;
 using Bill.Models.Compte;
-using Bill.Models.Notifications;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools.Messages;
+using Bill.ViewModels;
 using Xamarin.Forms;
 
 namespace Bill.UI.Compte

@@ -1,7 +1,7 @@
 using Bill.Core;
 using Bill.Data;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Messages;
 using GalaSoft.MvvmLight.Messaging;

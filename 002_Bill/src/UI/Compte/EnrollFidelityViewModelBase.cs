@@ -10,7 +10,7 @@ using Bill.Helpers;
 using Bill.Data;
 using Bill.Services;
 using Bill.Services.Statistics;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.UI.PCE;
 using Xamarin.Forms;
 

@@ -5,7 +5,7 @@ using Bill.Controls;
 using Bill.Core;
 using Bill.Data;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.Scan;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;

@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Bill.UI.Compte
 {
-    [XamlFilePath("UI/Compte/MonCompteView.xaml")]
     public partial class MonCompteView : TabContentView
     {
         /// <summary>

@@ -2,12 +2,10 @@ namespace Bill.UI.Compte {
 
     using System.Diagnostics.CodeAnalysis;
 
-    using Bill.ViewModel.Compte;
 
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath ( "UI/Compte/MonCompteView.xaml" ) ]
     public partial class MonCompteView : Bill.Controls.Navigation.TabContentView {
 
         internal object LoadVoirPlusTemplate ( ) {

@@ -2,14 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Bill.Effects;
 using Xamarin.Essentials;
-using Bill.Controls.Generic;
-using Bill.Json;
-using Edel.Sdk.Lib.Entities;
-using Bill.Lib.Api;
-using Bill.UI.Comptes;
 using System.ComponentModel;
 using Bill.Controls.Navigation;
-using Bill.UI.Factures;
 
 namespace Bill.UI.Compte
 {

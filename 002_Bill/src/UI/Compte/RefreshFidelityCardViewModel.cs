@@ -5,7 +5,7 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using GalaSoft.MvvmLight.Messaging;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 
 namespace Bill.UI.Compte
 {

@@ -1,9 +1,9 @@
 using System.Threading.Tasks;
 using Bill.Core;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.CreationFid;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using Bill.Models.Coupons;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Http;
-using Bill.UI.Common;
 using Bill.UI.Home;
 using Bill.UI.Scan;
 using GalaSoft.MvvmLight.Helpers;

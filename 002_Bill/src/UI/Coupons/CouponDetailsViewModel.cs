@@ -6,10 +6,10 @@ namespace Bill.UI.Coupons
     using Bill.Models.Coupons;
     using Bill.Models.Services;
     using Bill.Services;
-    using Bill.Services.NorlavexService;
+    using static Bill.Services.NorlavexService;
     using Bill.Services.Statistics;
     using Bill.Tools.Framework;
-    using Bill.Tools.Messages.Msg;
+    using static Bill.Tools.Messages.Msg;
     using Bill.UI.Scan;
     using Bill.UI.TabControl;
     using GalaSoft.MvvmLight.Messaging;

@@ -1,11 +1,10 @@
 using System;
 using Bill.Controls.Navigation;
-using Bill.UI.Coupons.Tabs;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 
 namespace Bill.UI.Coupons
 {

@@ -1,7 +1,5 @@
-using Bill.Controls.ScanControls;
 using Bill.Extensions;
 using Bill.Helpers;
-using Bill.Core.MVVM;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,7 +8,7 @@ using System.Threading.Tasks;
 using Bill.Models.Coupons;
 using Bill.Services;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Tools.UI;
 using Xamarin.Forms;
 using Bill.Controls.Containers;
@@ -19,7 +17,7 @@ using Bill.Controls;
 using Bill.Data;
 using Bill.UI.Compte;
 using Bill.UI.Scan;
-using Bill.UI.StartPages;
+using Bill.ViewModels;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace Bill.UI.Coupons

@@ -5,10 +5,9 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Bill.Models.CreationFid;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Framework.Navigation;
 using Xamarin.Forms;
 
 namespace Bill.UI.CreationFid

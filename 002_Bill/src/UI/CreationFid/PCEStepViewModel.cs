@@ -4,11 +4,9 @@ using Bill.Core;
 using Bill.Data;
 using Bill.Models.Compte;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using Bill.Tools.Extensions;
-using Bill.Tools.Messages.Msg;
-using Bill.Tools.Translations;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace Bill.UI.CreationFid

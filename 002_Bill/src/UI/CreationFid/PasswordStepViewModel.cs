@@ -7,12 +7,10 @@ using Bill.Helpers;
 using Bill.Models.Compte;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.UI.Pages.CreationCompte;
-using UiFramework.Interfaces;
 using Xamarin.Forms;
 using Module = Bill.Services.Statistics.StatisticsInfo.Modules;
 

@@ -8,9 +8,9 @@ using Bill.Helpers;
 using Bill.Models.Compte;
 using Bill.Models.CreationFid;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 

@@ -1,9 +1,8 @@
 using System;
 using Bill.Controls;
-using Bill.MethodExtensions;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Essentials;
 using Xamarin.Forms;

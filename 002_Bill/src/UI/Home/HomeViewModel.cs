@@ -12,8 +12,7 @@ using Bill.Services;
 using Bill.Services.DeviceInfo;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
-using Bill.UI.BonAchat;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.CGU;
 using Bill.UI.Compte;
 using Bill.UI.Compte.PassJeunes;
@@ -21,13 +20,11 @@ using Bill.UI.FastPass;
 using Bill.UI.Home.HomeNews;
 using Bill.UI.Jeux;
 using Bill.UI.ListeAttente;
-using Bill.UI.Login;
 using Bill.UI.Marche;
 using Bill.UI.PCE;
 using Bill.UI.Prospectus.Catalogue;
 using Bill.UI.Prospectus.Rayons;
 using Bill.UI.ScanAchat;
-using Bill.UI.Tutorial;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
@@ -35,6 +32,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bill.UI.MaSelection;
+using Bill.ViewModels;
 
 namespace Bill.UI.Home
 {

@@ -3,7 +3,6 @@ using CarouselView.FormsPlugin.Abstractions;
 using Bill.Controls.Images;
 using Bill.Controls.Containers;
 using Bill.Helpers;
-using Bill.Controls.Action;
 using Bill.AttachedProperties;
 
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using CarouselView.FormsPlugin.Abstractions;
 
 using Bill.Controls.Images;
 using Bill.Helpers;
-using Bill.Controls.Action;
 using Bill.Controls.Containers;
 using Bill.AttachedProperties;
 

@@ -1,13 +1,10 @@
 using Bill.Models.InfoProduit;
 using Xamarin.Forms.Xaml;
-using Bill.Providers;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using ZXing;
 using ZXing.Mobile;
 using Bill.Controls.Images;
-using Bill.Providers.Helpers;
-using Bill.Controls.Footers.Bars;
 
 namespace Bill.UI.InfoProduit
 {

@@ -3,7 +3,6 @@ using Bill.AttachedProperties;
 using Bill.Controls;
 using Bill.Controls.Navigation;
 using Bill.Data;
-using Bill.Managers;
 using Bill.ViewModels;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

@@ -13,7 +13,7 @@ using Microsoft.AppCenter.Analytics;
 using Bill.UI.Divers;
 using Bill.Services.Statistics;
 using Bill.UI.TabControl;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Models.Settings;
 
 namespace Bill.UI.Jeux

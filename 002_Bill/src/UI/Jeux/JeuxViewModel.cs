@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Bill.Services.Statistics;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 
 namespace Bill.UI.Jeux
 {

@@ -5,7 +5,6 @@ using Bill.Extensions;
 using Bill.Models.FileAttente;
 using Bill.Services;
 using Bill.Tools.Framework;
-using Bill.Tools.MVVMHelpers;
 using Bill.UI.ListeAttente;
 using Xamarin.Forms;
 

@@ -10,8 +10,8 @@ using Bill.Models.FileAttente;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.MVVMHelpers;
 using Bill.UI.ListeAttente.Items;
+using Bill.ViewModels;
 using Xamarin.Forms;
 
 namespace Bill.UI.ListeAttente

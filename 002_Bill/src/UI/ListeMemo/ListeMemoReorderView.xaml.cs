@@ -7,11 +7,8 @@ using Bill.Core;
 using Bill.Core.Collections;
 using Bill.Data;
 using Bill.Models.Liste;
-using Bill.Models.Session;
 using Bill.Tools;
-using Bill.Tools.BarcodeScanViewFactoring;
 using Bill.Tools.Framework;
-using Bill.Tools.ValriVel;
 using Bill.UI.Coupons;
 
 namespace Bill.UI.ListeMemo

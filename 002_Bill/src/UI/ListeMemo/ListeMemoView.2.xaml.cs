@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Bill.Controls.LinkItem.Buttons;
 
 using Xamarin.Forms;
 

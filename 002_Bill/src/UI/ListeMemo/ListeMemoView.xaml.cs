@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Bill.Controls.Containers;
 using Bill.Controls.Navigation;
 using Bill.Data;
-using Bill.Services.Navigation;
-using Bill.UI.Panneaux;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -9,10 +9,11 @@ using Bill.Models.Liste;
 using Bill.Models.MaSelection;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
 using Bill.UI.InfoProduit;
+using Bill.ViewModels;
 using Xamarin.Forms;
 
 namespace Bill.UI.MaSelection

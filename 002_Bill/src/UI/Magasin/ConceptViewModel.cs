@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Bill.Models.Magasin;
-using Bill.Resources;
 using System.Threading.Tasks;
 using Bill.Data;
 using Newtonsoft.Json;
 using Bill.Core;
 using Bill.ViewModels;
-using Bill.Views;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms.GoogleMaps;
 using Bill.Helpers;
@@ -18,9 +16,8 @@ using System.Collections.ObjectModel;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.Tools;
-using Bill.Tools.Controls.TopTabsMenu;
 using Bill.Tools.Messages;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 
 namespace Bill.UI.Magasin
 {

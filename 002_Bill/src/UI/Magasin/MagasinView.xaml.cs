@@ -1,19 +1,11 @@
-using Bill.Constantes;
 using Bill.Models.Magasin;
-using Bill.Services.Navigation;
 using Bill.UI.Magasin;
-using LanreviaMobileApp.Ressources.Tools;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Bill.Controls.Navigation;
-using Bill.Services.Popup;
-using Bill.Controls.Popup;
-using Bill.Settings;
 using Bill.Models.Partenaire;
 using Xamarin.Essentials;
 using FFImageLoading;
-using Bill.Services.Loading;
-using Bill.Services.Network;
 using Bill.Controls.Map;
 
 

@@ -3,17 +3,11 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 
 using Bill.Controls.Images;
-using Bill.Models.Advertising;
-using Bill.Models.Education;
 using Bill.Models.Marche;
 using Bill.Models.Services;
-using Bill.Models.TMS;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.UI.Services;
-using Bill.UI.Services.Charts;
-using Bill.UI.SupermarketServices;
 
 using FFImageLoading;
 using FFImageLoading.Cache;

@@ -1,22 +1,11 @@
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using Bill.Services.Navigation;
-using Bill.Services.Device;
-using Bill.UI.NavigationPopIn;
 using Bill.Models;
-using Bill.Client;
-using Bill.Client.Cdm;
-using Bill.Client.Cdm.Services;
-using Bill.Common;
 using Bill.ViewModels;
-using Bill.UI.Common;
-using Bill.Services.Localization;
-using Bill.Services.In;
 using Bill.Services.Statistics;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Models.Marche;
-using Bill.Services.Cart;
 using Bill.Extensions;
 
 namespace Bill.UI.Marche

@@ -1,8 +1,5 @@
 using Bill.Controls.Buttons;
-using Bill.Groups;
 using Bill.Models.Marche;
-using Bill.UI.Applications.Bons;
-using Bill.UI.Marche.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

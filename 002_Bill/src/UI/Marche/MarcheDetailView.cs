@@ -3,9 +3,6 @@ using Xamarin.Forms.Xaml;
 
 using FFImageLoading.Forms;
 
-using Bill.ViewModels.General;
-using Bill.ViewModels.Marche;
-using Bill.ViewModels.Marche.Base;
 using Bill.Controls;
 using Bill.Controls.Buttons;
 using Bill.Controls.Images;

@@ -10,7 +10,7 @@ using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.TabControl;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;

@@ -8,6 +8,7 @@ using Bill.Tools.Framework;
 using Xamarin.Forms;
 using static Bill.Services.NorlavexService.TrackView;
 using Bill.Services.Statistics;
+using Bill.ViewModels;
 
 namespace Bill.UI.Marche
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Bill.Controls;
 using Bill.Core;
 using Bill.Models.Services;
-using Bill.Resx;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.UI.Compte;

@@ -1,11 +1,11 @@
 using Bill.Core;
 using Bill.Data;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.DeviceInfo;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.AppCenter.Analytics;
 using System.Collections.Generic;

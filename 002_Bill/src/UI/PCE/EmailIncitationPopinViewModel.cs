@@ -1,11 +1,11 @@
 using System.Threading.Tasks;
 using Bill.Core;
 using Bill.Models.Compte;
-using Bill.Models.Home.PCEStatusInformations;
+using static Bill.Models.Home.PCEStatusInformations;
 using Bill.Models.Referentials;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
 using Xamarin.Forms;

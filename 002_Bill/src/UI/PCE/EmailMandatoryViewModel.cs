@@ -2,19 +2,16 @@ using System.Threading.Tasks;
 using Bill.Core;
 using Bill.Data;
 using Bill.Helpers;
-using Bill.Models.AccountCustomer;
 using Bill.Models.Compte;
-using Bill.Models.Home.PCEStatusInformations;
+using static Bill.Models.Home.PCEStatusInformations;
 using Bill.Models.PCE;
 using Bill.Models.Referentials;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
-using Bill.Tools.Messages.Utils;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
-using ViewModelBase = Bill.ViewModels.Base.ViewModelBase;
 
 namespace Bill.UI.PCE
 {

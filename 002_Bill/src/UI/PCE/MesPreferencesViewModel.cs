@@ -6,21 +6,19 @@ using Bill.Models;
 using Bill.Models.Compte;
 using Bill.Models.PCE;
 using Bill.Models.Services;
-using Bill.Models.Tab;
 using Bill.Models.Tickets;
 using Bill.Services;
 using Bill.Services.Http;
 using Bill.Tools.Framework;
-using Bill.Tools.Helpers;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ModuleName = Bill.Services.Statistics.StatisticsInfo.Modules;
 using Bill.UI.PCE.TrustBadge;
-using Bill.Tools.Core;
+using Bill.ViewModels;
 
 namespace Bill.UI.PCE
 {

@@ -2,7 +2,6 @@ using System;
 using Bill.Data;
 using Bill.Models.PCE;
 using Bill.Services;
-using Bill.Ui.Tabs.Account;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,13 +1,10 @@
 using Bill.Controls;
 using Bill.Controls.Form;
-using Bill.Controls.Style;
 using Bill.Core;
 using Bill.Services;
-using Bill.Services.ValidatorEngine;
 using Bill.Tools;
 using Bill.UI.Compte;
 using Bill.UI.Divers;
-using Bill.UI.Optin;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;

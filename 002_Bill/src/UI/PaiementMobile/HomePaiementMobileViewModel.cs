@@ -1,12 +1,10 @@
 using Bill.Core;
 using Bill.Data;
 using Bill.Helpers;
-using Bill.Services.Navigation;
 using Bill.Services.PaiementMobile;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
-using Bill.UI.MenuCompte;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.PaiementMobile.History;
 using Bill.UI.PaiementMobile.MethodesPaiement;
 using Bill.UI.PaiementMobile.PendingPayment;

@@ -1,10 +1,10 @@
 using Bill.Core;
 using Bill.Extensions;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.PaiementMobile;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 

@@ -1,7 +1,7 @@
 using Bill.Extensions;
 using Bill.Helpers;
 using Bill.Services.PaiementMobile;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using VelraDor.Model;
 using GalaSoft.MvvmLight.Messaging;
 using System;

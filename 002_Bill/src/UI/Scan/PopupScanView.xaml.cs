@@ -6,12 +6,10 @@ using ZXing.Mobile;
 using Xamarin.Forms;
 using Bill.Controls.Navigation;
 using ZXing.Net.Mobile.Forms;
-using Bill.Protocol;
 using ZXing;
 using Bill.Helpers;
 using Bill.Tools;
 using Bill.Controls;
-using Bill.Controls.Dialog;
 
 namespace Bill.UI.Scan
 {

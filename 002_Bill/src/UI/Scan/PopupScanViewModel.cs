@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using Bill.Data;
 using Xamarin.Forms;
 using ZXing;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using ZXing.Mobile;
 using Bill.Helpers;
 using Bill.Tools.Messages;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace Bill.UI.Scan

@@ -8,7 +8,7 @@ using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Abstract;
 using Bill.Services.Statistics;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.Scan;
 using Bill.UI.Settings;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Bill.Tools.Converters;
 
 namespace Bill.UI.Settings
 {

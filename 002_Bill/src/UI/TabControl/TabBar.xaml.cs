@@ -1,6 +1,6 @@
 using Bill.Data;
 using Bill.Services;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Bill.UI.ModeNormal.TabControl;
 using System;

@@ -3,10 +3,9 @@ using System.ComponentModel;
 using Bill.Data;
 using Bill.Helpers;
 using Bill.Models.Tickets;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Messages;
-using Bill.Tools.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 

@@ -7,7 +7,7 @@ using Bill.Services.Statistics;
 using Xamarin.Forms;
 using Bill.Extensions;
 using Bill.Data;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 
 namespace Bill.UI.Tickets
 {

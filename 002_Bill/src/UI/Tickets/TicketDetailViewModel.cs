@@ -1,7 +1,7 @@
 using Bill.Models.Services;
 using Bill.Models.Tickets;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using System;
@@ -12,7 +12,7 @@ using System.Windows.Input;
 using Bill.Extensions;
 using Bill.Helpers;
 using Bill.Data;
-using Bill.UI.Tickets.ViewModelItem;
+using Bill.ViewModels;
 using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
 

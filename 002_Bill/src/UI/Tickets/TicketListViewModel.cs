@@ -9,17 +9,17 @@ using Bill.Models.Tickets;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Helpers;
-using Bill.Tools.Extensions;
 using Bill.Tools.Framework;
 using PCLStorage;
 using System.Threading;
 using Bill.Services.Statistics;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Data;
 using Bill.UI.Compte;
 using Bill.UI.PCE;
 using Bill.Extensions;
 using Bill.Models.Compte;
+using Bill.ViewModels;
 
 namespace Bill.UI.Tickets
 {

@@ -7,7 +7,6 @@ using Bill.Models.BonAchat;
 using Bill.Models;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Bill.Localization;
 
 namespace Bill.UI.Compte.BonAchat
 {

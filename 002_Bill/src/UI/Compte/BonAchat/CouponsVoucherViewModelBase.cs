@@ -4,13 +4,13 @@ using Bill.Models.BonAchat;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Statistics;
-using Bill.Services.Log;
+using Bill.ViewModels;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 
 namespace Bill.UI.Compte.BonAchat
 {

@@ -13,7 +13,7 @@ using Bill.Models.Compte.BudgetDashboard;
 using Bill.Services;
 using Bill.UI.Divers;
 using Bill.Services.Statistics;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.UI.CGU;
 using Bill.Extensions;
 

@@ -1,6 +1,6 @@
 using Bill.Core;
 using Bill.Models.Compte.PassJeunes;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using System.Linq;
 using System.Threading.Tasks;

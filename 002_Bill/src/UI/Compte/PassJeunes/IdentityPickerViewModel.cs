@@ -11,7 +11,7 @@ using Bill.Models.Compte;
 using Bill.Models.Compte.PassJeunes;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;

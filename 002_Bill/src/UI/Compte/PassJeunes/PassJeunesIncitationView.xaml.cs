@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using Bill.Controls.Navigation;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

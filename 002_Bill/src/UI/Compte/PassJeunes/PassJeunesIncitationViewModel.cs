@@ -3,7 +3,7 @@ using Bill.Core;
 using Bill.Data;
 using Bill.Models.Compte.PassJeunes;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
-using Bill.ApiRequester.Utils;
 using Bill.Data;
 using Bill.Helpers;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Services.Client_DataContract;
 using Xamarin.Forms;

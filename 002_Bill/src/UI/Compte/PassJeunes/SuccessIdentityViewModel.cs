@@ -1,11 +1,9 @@
 using Bill.Controls.Navigation;
 using Bill.Data;
-using Bill.Localization;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Client_DataContract;
 using Bill.Services.Genie_Api_DataContract;
 using Bill.Services.Genie_Api_Rest_Service_CS;
-using Bill.Services.Model;
 using Bill.Services.Statistics;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;

@@ -1,14 +1,12 @@
 using System;
-using Bill.Controls.Base;
 using Bill.Controls.Navigation;
 using Bill.Data;
 using Bill.Helpers;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
-using Bill.Services.NavigationService;
+using static Bill.Services.NavigationService;
 using Bill.Services.Statistics;
-using Bill.UI.Compte.FoyerFlow;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,13 +6,13 @@ using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 
 namespace Bill.UI.Compte.PassJeunes
 {

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Bill.Models.Coupons;
-using Bill.Common.Extensions;
 
 namespace Bill.UI.Coupons.Cells
 {

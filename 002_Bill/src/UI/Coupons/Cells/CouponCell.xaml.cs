@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Bill.Coupons;
 using Bill.Controls.Containers;
 using Bill.Tools.Framework;
 using Xamarin.Forms;

@@ -13,7 +13,7 @@ using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Tools.UI;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Essentials;
@@ -23,6 +23,7 @@ using Bill.UI.Divers;
 using Bill.UI.Jeux.Tombola.Game;
 using Bill.UI.Jeux.Tombola.Result;
 using Bill.UI.Jeux.Tombola.TombolaList;
+using Bill.ViewModels;
 
 namespace Bill.UI.Jeux.Tombola
 {

@@ -7,7 +7,7 @@ using Bill.Models.Settings;
 using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Tools.UI;
 using Bill.UI.Compte;
 using GalaSoft.MvvmLight.Messaging;

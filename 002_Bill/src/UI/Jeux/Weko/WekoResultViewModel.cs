@@ -5,8 +5,9 @@ using Bill.Extensions;
 using Bill.Models.Jeux;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
+using Bill.ViewModels;
 using Xamarin.Forms;
 
 namespace Bill.UI.Jeux.Weko

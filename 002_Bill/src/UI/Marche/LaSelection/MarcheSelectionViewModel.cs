@@ -6,7 +6,7 @@ using Bill.Data;
 using Bill.Models.Marche;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
 using Bill.UI.Marche.LaSelection;

@@ -1,13 +1,5 @@
-using Bill.Services.NorlavexService;
-using Bill.Services.Framework.Loyalty;
-using Bill.Services.Initialization;
-using Bill.Services.IPSMCs;
-using Bill.Services.IPSMCs.Model;
-using Bill.Services.MyContracts.Model;
-using Bill.Services.Session;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using Bill.UI.Common.HomeMenu.Global;
-using Bill.UI.Loyalties;
 using Bill.Tools;
 using Bill.Tools.Framework;
 using GalaSoft.MvvmLight;
@@ -15,8 +7,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Bill.Services.Brametro;
-using Bill.Services.Brametro.Interfaces;
 
 namespace Bill.UI.PCE.TrustBadge
 {

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Bill.UI.PaiementMobile.CreateWallet
 {
-    [XamlFilePath("UI/PaiementMobile/CreateWallet/CGUView.xaml")]
     public partial class CGUView : StackLayout
     {
         /// <summary>

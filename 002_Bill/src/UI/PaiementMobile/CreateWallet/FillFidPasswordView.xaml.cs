@@ -2,7 +2,7 @@ using Bill.Controls.Navigation;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 
 namespace Bill.UI.PaiementMobile.CreateWallet
 {

@@ -7,7 +7,7 @@ using Bill.Models.Compte.FidelityCardRegistration;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Http;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 

@@ -5,7 +5,7 @@ using Bill.Controls.Navigation;
 using Bill.Data;
 using Bill.Tools;
 using Bill.Tools.Messages;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,5 @@
-using Bill.ViewModels.BasePages;
-using Bill.ViewModels.PaiementMobile.CreateWallet;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Bill.ViewModels.Profil;
 using Bill.Data;
 using Bill.Controls.Navigation;
 using Bill.Controls;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Bill.UI.PaiementMobile.CreateWallet
 {
-    [XamlFilePath("UI/PaiementMobile/CreateWallet/UserInfosStepView.xaml")]
     public partial class WalletUserInfosView : PageModal
     {
         private WalletUserInfosViewModel _viewModel;

@@ -6,7 +6,7 @@ using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.PaiementMobile;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,13 +1,5 @@
 using Bill.Data;
-using Bill.Interfaces;
-using Bill.Localization;
-using Bill.Navigation;
 using Bill.Services;
-using Bill.Services.Data;
-using Bill.Services.DataBase;
-using Bill.Services.Network;
-using Bill.Session;
-using Bill.Session.Cart.PaiementMobile;
 using Bill.ViewModels;
 using ZXing.Mobile;
 using Xamarin.Forms;

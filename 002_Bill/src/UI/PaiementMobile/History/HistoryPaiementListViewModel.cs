@@ -2,7 +2,7 @@ using Bill.Core;
 using Bill.Models;
 using Bill.Models.PaiementMobile;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using VelraDor.EntryPoint;
 using VelraDor.Interfaces;
 using VelraDor.Model;

@@ -2,8 +2,7 @@ using System;
 using Bill.Services;
 using Bill.Services.PaiementMobile;
 using Bill.Tools.Framework;
-using Bill.Tools.Helpers;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 

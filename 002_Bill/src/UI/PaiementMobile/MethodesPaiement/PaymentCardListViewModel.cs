@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bill.Core;
 using Bill.Core.Collections;
-using Bill.Core.Sessions;
 using Bill.Data;
 using Bill.Extensions;
 using Bill.Models.PaiementMobile;

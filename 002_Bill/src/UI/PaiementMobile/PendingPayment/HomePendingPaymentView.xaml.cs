@@ -1,6 +1,6 @@
 using Bill.Controls;
 using Bill.Controls.Navigation;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Threading.Tasks;

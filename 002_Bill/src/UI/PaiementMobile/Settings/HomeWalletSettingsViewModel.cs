@@ -4,7 +4,7 @@ using Bill.Core;
 using Bill.Data;
 using Bill.Services;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.UI.PaiementMobile.CreateWallet;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using Bill.Extensions;
 using Bill.Models.Prospectus.Catalogue;
-using Bill.Models.Prospectus.Chargement;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Statistics;

@@ -9,7 +9,6 @@ using Bill.Core;
 using Bill.Models.InfoProduit;
 using Bill.Models.Prospectus.Catalogue;
 using Bill.Services;
-using Bill.Services.Location;
 using Bill.Tools.Framework;
 using Bill.UI.InfoProduit;
 using FFImageLoading.Cache;

@@ -9,6 +9,7 @@ using Bill.Services;
 using Bill.Services.Http;
 using Bill.Extensions;
 using Bill.Tools.Framework;
+using Bill.ViewModels;
 
 namespace Bill.UI.Prospectus.Catalogue
 {

@@ -1,13 +1,11 @@
 using Bill.Core.Collections;
-using Bill.Exceptions;
 using Bill.Extensions;
 using Bill.Models.InfoProduit;
-using Bill.Models.ViewModels;
-using Bill.Resources;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
 using Bill.UI.InfoProduit;
+using Bill.ViewModels;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Linq;

@@ -6,6 +6,7 @@ using GalaSoft.MvvmLight;
 using Bill.Core.Collections;
 using Bill.Extensions;
 using Bill.Services;
+using Bill.ViewModels;
 
 namespace Bill.UI.Prospectus.Rayons
 {

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Bill.Models.Prospectus.Rayons;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Extensions;
+using Bill.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using ViewModelExtended = Bill.Misc.ViewModelExtended;
 
 namespace Bill.UI.Prospectus.Rayons
 {

@@ -1,5 +1,5 @@
 using Bill.Models.Jeux;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 
 namespace Bill.UI.Jeux.Tombola.Game

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Bill.Controls.Lists;
 using Bill.Core;
 using Bill.Data;
 using Bill.Helpers;
@@ -12,12 +11,11 @@ using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools;
-using Bill.Tools.Extensions;
 using Bill.Tools.Framework;
 using Bill.UI.Jeux.Tombola.Result;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 
 namespace Bill.UI.Jeux.Tombola.Game
 {

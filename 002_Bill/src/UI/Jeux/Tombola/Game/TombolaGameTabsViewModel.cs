@@ -3,14 +3,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bill.Controls.Navigation;
 using Bill.Data;
-using Bill.Models.Client;
 using Bill.Models.Jeux;
-using Bill.Models.Maisons;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Statistics;
 using Bill.Tools;
-using Bill.Tools.Extensions;
 using Bill.Tools.Framework;
 using Xamarin.Forms;
 

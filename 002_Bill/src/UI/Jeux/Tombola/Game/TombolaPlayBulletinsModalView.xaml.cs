@@ -9,7 +9,7 @@ using Bill.Data;
 using Bill.Models.Jeux;
 using Bill.Services;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using Bill.Tools.UI;
 using GalaSoft.MvvmLight.Messaging;
 using Lottie.Forms;

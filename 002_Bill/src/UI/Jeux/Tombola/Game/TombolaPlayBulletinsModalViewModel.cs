@@ -1,24 +1,17 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Bill.Data.Cache;
-using Bill.Models.Cache;
 using Bill.Models.Jeux;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.Cache;
-using Bill.Services.CRC.Cache;
-using Bill.Services.Data;
 using Bill.Services.Http;
-using Bill.Services.Http.Crc;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.Tools.Messages.Msg;
+using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;
 using Bill.Data;
-using Bill.UI.Jeux.Tombola.List;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using System.Collections.Generic;
 
 namespace Bill.UI.Jeux.Tombola.Game

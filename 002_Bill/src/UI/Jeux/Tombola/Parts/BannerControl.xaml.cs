@@ -1,6 +1,4 @@
-using Bill.Models.Api.Banner;
 using Bill.Services.Http;
-using Bill.Services.LogService;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,26 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Bill.Cache;
 using Bill.Data;
-using Bill.Data.TableauDeBord;
-using Bill.Exceptions;
-using Bill.Interfaces;
 using Bill.Models;
-using Bill.Models.Api.Account;
-using Bill.Models.Api.Banner;
-using Bill.Models.Api.Tco;
 using Bill.Models.Jeux;
-using Bill.Models.Totp;
-using Bill.Models.Tuto;
 using Bill.Services;
-using Bill.Services.NorlavexService;
-using Bill.Services.Account;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
 using Bill.Tools.UI;
 using Bill.UI.Divers;
-using Bill.UI.Jeux.Saisie;
-using Bill.UI.Main;
 using Xamarin.Forms;
 
 namespace Bill.UI.Jeux.Tombola.TombolaList

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace Bill.UI.Jeux.Weko.Parts
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("UI/Jeux/Weko/Parts/WekoGridItem.xaml")]
 	public partial class WekoGridItem : Grid
 	{
 		#region Public Variables

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace Bill.UI.Jeux.Weko.Styles
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("UI/Jeux/Weko/Styles/WekoStyles.xaml")]
 	public partial class WekoStyles : ResourceDictionary
 	{
 		/// <summary>

@@ -1,13 +1,10 @@
 using Bill.Core;
 using Bill.Models.Magasin.Plan;
 using Bill.Models.Services;
-using Bill.Resources;
-using Bill.Resources.Strings;
 using Bill.Services;
-using Bill.Services.NorlavexService;
+using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
 using Bill.Tools.Framework;
-using Bill.UI.Connect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
