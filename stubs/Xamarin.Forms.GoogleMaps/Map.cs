@@ -1,0 +1,80 @@
+// Stand-in for Xamarin.Forms.GoogleMaps' Map: a Forms view holding its pins and camera; the map tiles are the phone's part.
+using System;
+using System.Collections.ObjectModel;
+
+namespace Xamarin.Forms.GoogleMaps
+{
+    public enum MapType
+    {
+        Street,
+        Satellite,
+        Hybrid,
+        None
+    }
+
+    public class Map : View
+    {
+        public static readonly BindableProperty MapTypeProperty = BindableProperty.Create(nameof(MapType), typeof(MapType), typeof(Map), MapType.Street);
+        public static readonly BindableProperty MyLocationEnabledProperty = BindableProperty.Create(nameof(MyLocationEnabled), typeof(bool), typeof(Map), false);
+
+        public MapType MapType { get => (MapType)GetValue(MapTypeProperty); set => SetValue(MapTypeProperty, value); }
+        public bool MyLocationEnabled { get => (bool)GetValue(MyLocationEnabledProperty); set => SetValue(MyLocationEnabledProperty, value); }
+
+        public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
+
+        /// <summary>Where the camera was last moved (target and zoom); null until then.</summary>
+        public CameraUpdate Camera { get; private set; }
+
+        public event EventHandler<PinClickedEventArgs> PinClicked;
+
+        public void MoveCamera(CameraUpdate cameraUpdate)
+        {
+            Camera = cameraUpdate;
+            OnPropertyChanged(nameof(Camera));
+        }
+
+        /// <summary>A tap on a pin (the host's part); true when a handler marked it handled.</summary>
+        public bool SendPinClicked(Pin pin)
+        {
+            var args = new PinClickedEventArgs(pin);
+            PinClicked?.Invoke(this, args);
+            return args.Handled;
+        }
+    }
+
+    public class PinClickedEventArgs : EventArgs
+    {
+        public PinClickedEventArgs(Pin pin) => Pin = pin;
+
+        public Pin Pin { get; }
+        public bool Handled { get; set; }
+    }
+
+    public enum PinType
+    {
+        Generic,
+        Place
+    }
+
+    public class Pin
+    {
+        public string Label { get; set; }
+        public string Address { get; set; }
+        public Position Position { get; set; }
+        public PinType Type { get; set; }
+        public BitmapDescriptor Icon { get; set; }
+        public object Tag { get; set; }
+    }
+
+    public class BitmapDescriptor
+    {
+        internal BitmapDescriptor(string bundleName) => BundleName = bundleName;
+
+        public string BundleName { get; }
+    }
+
+    public static class BitmapDescriptorFactory
+    {
+        public static BitmapDescriptor FromBundle(string bundleName) => new BitmapDescriptor(bundleName);
+    }
+}
