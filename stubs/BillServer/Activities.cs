@@ -179,8 +179,8 @@ namespace BillServer
                 d["TicketCanBeBilled"] = d["UnbilledItems"].Any();
                 d["BillType"] = d["BilledItems"].Any() ? 3 : items.Count == 1 ? 1 : 2;
                 d["TicketView"] = $"<html><body><h3>{WebUtility.HtmlEncode((string)c.Store.Magasins[(string)d["TicketStoreId"]]?["MON_MAGASIN"]?["NOM_MAGASIN"])}</h3><p>{d["TicketDate"]:dd/MM/yyyy HH:mm}</p><table>"
-                    + string.Concat(items.Select(i => $"<tr><td>{i["ItemQuantity"]} x {WebUtility.HtmlEncode((string)i["ItemText"])}</td><td>{(decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]:0.00} €</td></tr>"))
-                    + $"</table><p>Total : {items.Sum(i => (decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]):0.00} €</p></body></html>";
+                    + string.Concat(items.Select(i => $"<tr><td>{i["ItemQuantity"]} x {WebUtility.HtmlEncode((string)i["ItemText"])}</td><td>{Pages.Euros((decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"])}</td></tr>"))
+                    + $"</table><p>Total : {Pages.Euros(items.Sum(i => (decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]))}</p></body></html>";
             }
             return details;
         }
@@ -208,8 +208,8 @@ namespace BillServer
             var bill = c.CarteRequise["FACTURES"]?[c.S("BillId") ?? ""] ?? throw new Refus(30, "Cette facture est introuvable.");
             var to = bill["Coordonnees"];
             var lines = new[] { $"Facture {bill["BillNumber"]} du {bill["Date"]:dd/MM/yyyy}", $"{to?["BillName"]}", $"{to?["BillAddress"]} {to?["BillCP"]} {to?["BillCity"]}", "" }
-                .Concat(bill["Items"].Select(i => $"{i["ItemQuantity"]} x {i["ItemText"]} : {(decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]:0.00} EUR"))
-                .Append($"Total : {bill["Items"].Sum(i => (decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]):0.00} EUR");
+                .Concat(bill["Items"].Select(i => $"{i["ItemQuantity"]} x {i["ItemText"]} : {Pages.Euros((decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"], "EUR")}"))
+                .Append($"Total : {Pages.Euros(bill["Items"].Sum(i => (decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]), "EUR")}");
             return new JObject { ["CopyPDF"] = Convert.ToBase64String(Pages.Pdf(lines)) };
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the pages the app's web views open, the files it downloads and the address lookup.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -39,6 +40,9 @@ namespace BillServer
 
         static string E(object text) => WebUtility.HtmlEncode(text?.ToString());
 
+        /// <summary>An amount as the French write it: 2,15 €.</summary>
+        public static string Euros(decimal amount, string unit = "€") => amount.ToString("0.00", CultureInfo.GetCultureInfo("fr-FR")) + " " + unit;
+
         /// <summary>A page of data/ (PAGES.name: TITRE, LIGNES), with its query's store and card shown when it names them.</summary>
         static string Page(Store store, string name, IQueryCollection query)
         {
@@ -55,8 +59,8 @@ namespace BillServer
             var session = store.Session(token);
             if (session == null) return null;
             var panier = session["PANIER"] as JArray ?? new JArray();
-            return "<h1>Scan'achat</h1><table>" + string.Concat(panier.Select(p => $"<tr><td>{p["QUANTITE"]} x {E(p["DESIGNATION"])}</td><td>{(decimal)p["PRIX"] * (int)p["QUANTITE"]:0.00} €</td></tr>"))
-                + $"</table><p>Total : {panier.Sum(p => (decimal)p["PRIX"] * (int)p["QUANTITE"]):0.00} €</p>"
+            return "<h1>Scan'achat</h1><table>" + string.Concat(panier.Select(p => $"<tr><td>{p["QUANTITE"]} x {E(p["DESIGNATION"])}</td><td>{Euros((decimal)p["PRIX"] * (int)p["QUANTITE"])}</td></tr>"))
+                + $"</table><p>Total : {Euros(panier.Sum(p => (decimal)p["PRIX"] * (int)p["QUANTITE"]))}</p>"
                 + $"<script>function NotifierScan(code){{fetch('/Pages/ScanAchat/NotifierScan?jeton={token}&code='+encodeURIComponent(code),{{method:'POST'}}).then(function(){{location.reload();}});}}</script>";
         }
 

@@ -80,8 +80,12 @@ namespace BillServer
             _app.MapPost("/Mobile/api/Authentification/RecupererMagasinsPublic",
                 ctx => Reply(ctx, c => Store.Answer("MAGASINS", Store.Global["LISTE_MAGASINS"], (long?)c.Req["CRC"] ?? 0, (long?)c.Req["TIMESTAMP_DONNEE"])));
             _app.MapMethods("/Mobile/api/Services/{code}", new[] { "GET", "POST" }, ctx => Reply(ctx, c => Services.Call((string)ctx.Request.RouteValues["code"], c)));
-            _app.MapPost("/Memo/api/Memo/Synchroniser", ctx => Reply(ctx, Memo.Synchronize, envelope: false));
-            _app.MapPost("/Memo/api/Suggestion/Recuperer", ctx => Reply(ctx, Memo.Suggest, envelope: false));
+            // The memo API sits under the URL_SITE_MEMO that LISTE_MEMO hands out; terminal mode uses the host's root.
+            foreach (var memoBase in new[] { "/Memo/api", "" })
+            {
+                _app.MapPost(memoBase + "/Memo/Synchroniser", ctx => Reply(ctx, Memo.Synchronize, envelope: false));
+                _app.MapPost(memoBase + "/Suggestion/Recuperer", ctx => Reply(ctx, Memo.Suggest, envelope: false));
+            }
             _app.MapGet("/search/", ctx => Reply(ctx, c => Pages.Addresses(c, ctx.Request.Query["q"]), envelope: false));
             Pages.Map(_app, this);
         }
