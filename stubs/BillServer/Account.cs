@@ -97,7 +97,7 @@ namespace BillServer
         {
             var compte = (JObject)c.CarteRequise["MON_COMPTE_INFORMATIONS"];
             if (!string.IsNullOrEmpty(c.S("EMAIL")) && c.S("EMAIL") != (string)compte["EMAIL"]) CheckEmail(c.S("EMAIL"));
-            foreach (var field in AccountFields.Where(f => f != "NOM" && f != "PRENOM" && f != "DATE_NAISSANCE" && c.Req[f] != null))
+            foreach (var field in AccountFields.Where(f => c.Req[f] != null))
                 compte[field] = c.Req[field];
             return null;
         }

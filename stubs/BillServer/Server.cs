@@ -121,6 +121,11 @@ namespace BillServer
                 {
                     answer = new JObject { ["CR"] = r.Code, ["MSGERR"] = r.Message, ["DONNEES"] = r.Data };
                 }
+                catch (Exception e) when (envelope && e is InvalidCastException or NullReferenceException or FormatException or ArgumentException)
+                {
+                    // A request the server cannot read: the app's technical error code.
+                    answer = new JObject { ["CR"] = 90, ["MSGERR"] = "Une erreur technique est survenue.", ["DONNEES"] = null };
+                }
             }
             if (answer is JValue { Value: byte[] bytes })
             {

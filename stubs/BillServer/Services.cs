@@ -117,7 +117,7 @@ namespace BillServer
         /// <summary>The store's coupons, marked as loaded with the card's end dates, plus the card's personal coupons.</summary>
         static JToken Bons(Ctx c)
         {
-            var info = (JObject)c.Store.Find(c.Session, "LISTE_BONS").DeepClone();
+            if (c.Store.Find(c.Session, "LISTE_BONS")?.DeepClone() is not JObject info) return null;
             var surCarte = c.Carte?["BONS_SUR_CARTE"] as JObject ?? new JObject();
             foreach (var bon in info["LST_BONS"].Children<JObject>())
                 if (surCarte[(string)bon["NUMERO_BON"]] is JToken fin)
