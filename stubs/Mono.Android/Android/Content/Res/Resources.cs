@@ -1,0 +1,16 @@
+// Stand-in for Mono.Android's Android.Content.Res.Resources and Configuration: the device's locale.
+using System.Globalization;
+using Java.Util;
+
+namespace Android.Content.Res
+{
+    public partial class Resources
+    {
+        public Configuration Configuration { get; } = new Configuration();
+    }
+
+    public partial class Configuration
+    {
+        public Locale Locale => new Locale(CultureInfo.CurrentCulture);
+    }
+}
