@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Security;
 using Android.Security.Keystore;
 using VelraDor.Utils;
@@ -30,11 +29,11 @@ namespace VelraDor.Droid
         private readonly KeyStore _androidKeyStore;
         public static int ServerKeySize { get; set; } = 4096;
         public int FingerPinKeySize { get; set; } = 2048;
-        private string transformation;
-        private readonly Context _context;
+        private string transformation = "RSA/ECB/PKCS1Padding";
+        private readonly Context _context = Android.App.Application.Context;
 
-        private readonly string _FingerPinKeyName;
-        private readonly string _ServerKeyName;
+        private readonly string _FingerPinKeyName = "VelraDorFingerPinKey";
+        private readonly string _ServerKeyName = "VelraDorServerKey";
 
         internal static void Initialize()
         {
