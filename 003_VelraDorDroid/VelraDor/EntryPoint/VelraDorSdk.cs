@@ -198,15 +198,16 @@ namespace VelraDor.EntryPoint
         /// <summary>
         /// Asks the platform, until cancelled, for the basket a till has attached to the current
         /// barcode. True once one is there (GetBasketInformation gives it); false when cancelled
-        /// or when the platform refuses the barcode.
+        /// or when the platform refuses the barcode (a newer one replaced it).
         /// </summary>
         public async Task<bool> PullBasketInformation(CancellationToken cancellationToken)
         {
+            var barcode = _barcode;
             try
             {
-                while (_barcode != null && !cancellationToken.IsCancellationRequested)
+                while (barcode != null && !cancellationToken.IsCancellationRequested)
                 {
-                    var response = await _platform.Send(HttpMethod.Get, "basket?barcode=" + Uri.EscapeDataString(_barcode), null, cancellationToken);
+                    var response = await _platform.Send(HttpMethod.Get, "basket?barcode=" + Uri.EscapeDataString(barcode), null, cancellationToken);
                     if (response.IsSuccess() && (_basket = response.Get<BasketInformation>()) != null)
                         return true;
                     if (!response.IsSuccess() && Apply(response).GetFailure() != Failure.NetworkError)
