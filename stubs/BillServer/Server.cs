@@ -114,7 +114,7 @@ namespace BillServer
                 try
                 {
                     answer = handler(c);
-                    if (envelope && !(answer is JObject o && o["CR"] != null))
+                    if (envelope && answer is not JValue { Value: byte[] } && !(answer is JObject o && o["CR"] != null))
                         answer = new JObject { ["CR"] = 0, ["MSGERR"] = null, ["DONNEES"] = answer };
                 }
                 catch (Refus r)
