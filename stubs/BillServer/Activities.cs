@@ -72,13 +72,22 @@ namespace BillServer
             return "OK";
         }
 
-        /// <summary>
-        /// Whether the draw has taken place (its date is past); the first time, the played tickets
-        /// are checked against each prize's winning numbers.
-        /// </summary>
-        static JToken TombolaDrawn(Ctx c)
+        /// <summary>Whether the draw has taken place (its date is past); if so, the game's result is drawn.</summary>
+        static JToken TombolaDrawn(Ctx c) => new JObject { ["EST_TIRE"] = Draw(Tombola(c, c.S("ID_JEU"))) };
+
+        /// <summary>The card's raffles, each drawn once its date is past.</summary>
+        static JToken Tombolas(Ctx c)
         {
-            var jeu = Tombola(c, c.S("ID_JEU"));
+            foreach (var jeu in c.Carte?["GET_TOMBOLAHOME"]?["JEUX"] ?? new JArray()) Draw(jeu);
+            return c.Carte?["GET_TOMBOLAHOME"];
+        }
+
+        /// <summary>
+        /// Draws a game whose date is past, once: its played tickets are checked against each prize's
+        /// winning numbers, and the result awaits its reveal (or the game ends unplayed).
+        /// </summary>
+        static bool Draw(JToken jeu)
+        {
             var drawn = (DateTime)jeu["DATE_TIRAGE"] <= DateTime.Now;
             if (drawn && ((int)jeu["STATUT"] == 1 || (int)jeu["STATUT"] == 4))
             {
@@ -88,7 +97,7 @@ namespace BillServer
                 jeu["EST_GAGNANT"] = jeu["LOTS"].Any(l => (bool)l["EST_GAGNE"]);
                 jeu["STATUT"] = played.Count > 0 ? 2 : 6;
             }
-            return new JObject { ["EST_TIRE"] = drawn };
+            return drawn;
         }
 
         static JToken RevealTombola(Ctx c)

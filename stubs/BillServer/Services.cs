@@ -22,6 +22,7 @@ namespace BillServer
             ["GET_SETTINGS"] = c => c.Session?["PARAMETRES"], ["GET_FILES_AND_TICKET_ATTENTE"] = FilesAttente,
             ["GET_ADDRESS_BILLING"] = c => c.CarteRequise["COORDONNEES"] ?? Coordonnees(c.CarteRequise),
             ["REQUEST_BILL"] = RequestBill, ["REQUEST_BILL_COPY"] = BillCopy, ["GET_TICKET_DETAILS"] = TicketDetails,
+            ["GET_TOMBOLAHOME"] = Tombolas,
         };
 
         /// <summary>Services that write (or answer without CRC).</summary>
