@@ -1,0 +1,441 @@
+// Stand-in for the phone: runs the main looper on a thread of its own, launches the app's activity, plays a user's actions and reads the screen once the app has settled.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using FormsScreen = Xamarin.Forms.Platform.Android.Screen;
+
+namespace AndroidHost
+{
+    public sealed class Phone : IDisposable
+    {
+        readonly Type _activityType;
+        readonly List<Activity> _activities = new List<Activity>();
+        readonly List<string> _records = new List<string>();
+        readonly List<Exception> _crashes = new List<Exception>();
+        readonly Thread _mainThread;
+        Looper _looper;
+        int _shownRecords;
+        bool _sleeping;
+
+        /// <param name="activityType">The activity to launch; by default the one marked [Activity(MainLauncher = true)] in the loaded assemblies.</param>
+        public Phone(Type activityType = null)
+        {
+            _activityType = activityType ?? FindLauncher() ?? throw new InvalidOperationException("No activity has [Activity(MainLauncher = true)]; name one.");
+            HttpWatch.Start();
+            DeviceRecorder.Recorded += OnRecorded;
+            using (var ready = new ManualResetEventSlim())
+            {
+                _mainThread = new Thread(() =>
+                {
+                    Looper.PrepareMainLooper();
+                    _looper = Looper.MyLooper();
+                    _looper.UncaughtException = OnCrash;
+                    ready.Set();
+                    Looper.Loop();
+                }) { IsBackground = true, Name = "main" };
+                _mainThread.Start();
+                ready.Wait();
+            }
+        }
+
+        /// <summary>How long the main thread must stay quiet (no work, no animation frame, no HTTP request) before the screen is read.</summary>
+        public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(400);
+
+        /// <summary>The longest wait for the app to settle.</summary>
+        public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(20);
+
+        /// <summary>Whether the phone has a network (the offline and online actions set it).</summary>
+        public bool IsOnline { get; private set; } = true;
+
+        /// <summary>What the Android stand-in recorded so far (intents started, brightness, status bar colour, crashes).</summary>
+        public IReadOnlyList<string> Records
+        {
+            get
+            {
+                lock (_records)
+                    return _records.ToList();
+            }
+        }
+
+        /// <summary>Exceptions the app threw on the main thread (a crash on a phone).</summary>
+        public IReadOnlyList<Exception> Crashes
+        {
+            get
+            {
+                lock (_crashes)
+                    return _crashes.ToList();
+            }
+        }
+
+        public Activity Activity => _activities.LastOrDefault();
+
+        public bool IsAppRunning => Activity != null;
+
+        /// <summary>Starts the app as the launcher does (or with <paramref name="intent"/>, e.g. carrying extras), then waits until it settles.</summary>
+        public void Launch(Intent intent = null)
+        {
+            Run(() => Create(intent ?? new Intent(Intent.ActionMain)));
+            Settle();
+        }
+
+        /// <summary>The screen as text, once the app has settled.</summary>
+        public string Screen
+        {
+            get
+            {
+                Settle();
+                return IsAppRunning ? Run(() => FormsScreen.Text) : "(the app is closed)";
+            }
+        }
+
+        public string Tap(string text) => OnScreen(() => FormsScreen.Tap(text));
+
+        public string Type(string field, string text) => OnScreen(() => FormsScreen.Type(field, text));
+
+        public string Pick(string picker, string item) => OnScreen(() => FormsScreen.Pick(picker, item));
+
+        public string Toggle(string name) => OnScreen(() => FormsScreen.Toggle(name));
+
+        public string Select(string item) => OnScreen(() => FormsScreen.Select(item));
+
+        public string Swipe(string direction) => OnScreen(() => FormsScreen.Swipe(direction));
+
+        /// <summary>The back button: the app takes it, or its activity finishes and the one under it comes back.</summary>
+        public void Back()
+        {
+            if (!IsAppRunning)
+                return;
+            Run(() =>
+            {
+                Activity top = Activity;
+                top.OnBackPressed();
+                if (top.IsFinishing)
+                    Destroy(top);
+            });
+            Settle();
+        }
+
+        /// <summary>Home button / screen off: the activity pauses and stops.</summary>
+        public void Sleep()
+        {
+            if (!IsAppRunning || _sleeping)
+                return;
+            Run(() =>
+            {
+                Activity.PerformPause();
+                Activity.PerformStop();
+            });
+            _sleeping = true;
+            Settle();
+        }
+
+        /// <summary>Back to the app (from the recent apps); launches it if it was closed.</summary>
+        public void Resume()
+        {
+            if (!IsAppRunning)
+            {
+                Launch();
+                return;
+            }
+            if (!_sleeping)
+                return;
+            Run(() =>
+            {
+                Activity.PerformRestart();
+                Activity.PerformStart();
+                Activity.PerformResume();
+            });
+            _sleeping = false;
+            Settle();
+        }
+
+        /// <summary>Opens a link (an app link or any URL) as another app would, with an ACTION_VIEW intent.</summary>
+        public void Open(string link) => Deliver(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)));
+
+        /// <summary>Hands the app an intent (e.g. with extras): to the running activity if its launch mode keeps one instance, else to a new one.</summary>
+        public void Deliver(Intent intent)
+        {
+            if (intent.Data != null && !Handles(intent.Data))
+            {
+                OnRecorded("intent started: " + intent + " (no activity of the app takes it)");
+                return;
+            }
+            if (!IsAppRunning)
+            {
+                Launch(intent);
+                return;
+            }
+            LaunchMode mode = _activityType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
+            Run(() =>
+            {
+                Activity top = Activity;
+                if (!_sleeping)
+                    top.PerformPause();
+                if (mode == LaunchMode.Multiple)
+                {
+                    top.PerformStop();
+                    Create(intent);
+                    return;
+                }
+                top.Intent = intent;
+                top.PerformNewIntent(intent);
+                if (_sleeping)
+                {
+                    top.PerformRestart();
+                    top.PerformStart();
+                }
+                top.PerformResume();
+            });
+            _sleeping = false;
+            Settle();
+        }
+
+        /// <summary>Cuts or gives back the network.</summary>
+        public void SetOnline(bool online)
+        {
+            IsOnline = online;
+            // TODO(core): hand this to the Xamarin.Essentials stand-in's Connectivity knob (NetworkAccess and ConnectivityChanged) once it lands.
+            Settle();
+        }
+
+        /// <summary>Runs one action line (see Program's usage) and returns what the phone shows afterwards.</summary>
+        public string Do(string line)
+        {
+            string[] words = (line ?? "").Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            string verb = words.Length > 0 ? words[0].ToLowerInvariant() : "screen";
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            string error = null;
+            switch (verb)
+            {
+                case "screen": break;
+                case "tap": error = Tap(rest); break;
+                case "type": error = TwoParts(rest, Type); break;
+                case "pick": error = TwoParts(rest, Pick); break;
+                case "toggle": error = Toggle(rest); break;
+                case "select": error = Select(rest); break;
+                case "swipe": error = Swipe(rest); break;
+                case "back": Back(); break;
+                case "open": Open(rest); break;
+                case "intent": Deliver(ParseIntent(rest)); break;
+                case "sleep": Sleep(); break;
+                case "resume": Resume(); break;
+                case "offline": SetOnline(false); break;
+                case "online": SetOnline(true); break;
+                default: error = "unknown action '" + verb + "'"; break;
+            }
+            return Report(error);
+        }
+
+        /// <summary>The screen, then what was recorded since the last report, then the action's error if any.</summary>
+        public string Report(string error = null)
+        {
+            var text = new StringBuilder(Screen).AppendLine();
+            IReadOnlyList<string> records = Records;
+            foreach (string record in records.Skip(_shownRecords))
+                text.Append("* ").AppendLine(record);
+            _shownRecords = records.Count;
+            if (error != null)
+                text.Append("!! ").AppendLine(error);
+            return text.ToString();
+        }
+
+        /// <summary>Builds an intent from "[LINK] [key=value ...]" (string extras).</summary>
+        public static Intent ParseIntent(string text)
+        {
+            var intent = new Intent(Intent.ActionView);
+            foreach (string part in text.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = part.IndexOf('=');
+                if (equals > 0 && !part.Contains("://"))
+                    intent.PutExtra(part.Substring(0, equals), part.Substring(equals + 1));
+                else
+                    intent.SetData(Android.Net.Uri.Parse(part));
+            }
+            if (intent.Data == null)
+                intent.Action = Intent.ActionMain;
+            return intent;
+        }
+
+        public void Dispose()
+        {
+            if (_looper == null)
+                return;
+            try
+            {
+                Run(() =>
+                {
+                    for (int i = _activities.Count - 1; i >= 0; i--)
+                    {
+                        if (!_sleeping || i < _activities.Count - 1)
+                            _activities[i].PerformPause();
+                        _activities[i].PerformStop();
+                        _activities[i].PerformDestroy();
+                    }
+                    _activities.Clear();
+                });
+            }
+            finally
+            {
+                DeviceRecorder.Recorded -= OnRecorded;
+                _looper.Quit();
+                _mainThread.Join(TimeSpan.FromSeconds(5));
+                _looper = null;
+            }
+        }
+
+        /// <summary>Waits until the main thread has no work due and stayed quiet for <see cref="QuietPeriod"/>, with no HTTP request in flight; then lays the screen out and lets what that starts run.</summary>
+        public void Settle()
+        {
+            DateTime end = DateTime.UtcNow + SettleTimeout;
+            WaitIdle(QuietPeriod, end);
+            if (IsAppRunning)
+            {
+                Run(FormsScreen.Layout);
+                WaitIdle(TimeSpan.FromMilliseconds(50), end);
+            }
+        }
+
+        void WaitIdle(TimeSpan quiet, DateTime end)
+        {
+            while (DateTime.UtcNow < end && !(_looper.IsIdle(quiet) && HttpWatch.InFlight == 0))
+                Thread.Sleep(10);
+        }
+
+        string OnScreen(Func<string> action)
+        {
+            if (!IsAppRunning)
+                return "the app is closed";
+            string error = Run(action);
+            Settle();
+            return error;
+        }
+
+        void Create(Intent intent)
+        {
+            var activity = (Activity)Activator.CreateInstance(_activityType);
+            activity.Intent = intent;
+            _activities.Add(activity);
+            activity.PerformCreate(null);
+            activity.PerformStart();
+            activity.PerformResume();
+            _sleeping = false;
+        }
+
+        void Destroy(Activity activity)
+        {
+            activity.PerformPause();
+            activity.PerformStop();
+            activity.PerformDestroy();
+            _activities.Remove(activity);
+            if (Activity is Activity under)
+            {
+                under.PerformRestart();
+                under.PerformStart();
+                under.PerformResume();
+            }
+        }
+
+        // Runs on the main thread and waits for it; an exception there is the app's crash and is rethrown here.
+        T Run<T>(Func<T> action)
+        {
+            if (_looper.IsCurrentThread)
+                return action();
+            T result = default;
+            Exception failure = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                new Handler(_looper).Post(() =>
+                {
+                    try { result = action(); }
+                    catch (Exception e) { failure = e; }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            if (failure != null)
+            {
+                OnCrash(failure);
+                throw new InvalidOperationException("The app crashed on the main thread: " + failure.Message, failure);
+            }
+            return result;
+        }
+
+        void Run(Action action) => Run<object>(() => { action(); return null; });
+
+        void OnCrash(Exception e)
+        {
+            lock (_crashes)
+                _crashes.Add(e);
+            OnRecorded("crash: " + e);
+        }
+
+        void OnRecorded(string what)
+        {
+            lock (_records)
+                _records.Add(what);
+        }
+
+        bool Handles(Android.Net.Uri data)
+        {
+            List<IntentFilterAttribute> filters = _activityType.GetCustomAttributes<IntentFilterAttribute>().Where(f => f.DataScheme != null || f.DataSchemes != null).ToList();
+            return filters.Count == 0 || filters.Any(f => (f.DataSchemes ?? new[] { f.DataScheme }).Contains(data.Scheme) && (f.DataHost == null || f.DataHost == data.Host));
+        }
+
+        // "\"NAME WITH SPACES\" REST", or unquoted words of which the longest lead that names something is the NAME.
+        static string TwoParts(string text, Func<string, string, string> action)
+        {
+            if (text.StartsWith("\""))
+            {
+                int close = text.IndexOf('"', 1);
+                return close < 0 ? "unclosed quote" : action(text.Substring(1, close - 1), text.Substring(close + 1).Trim());
+            }
+            string[] words = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2)
+                return "say which one and what: NAME TEXT";
+            string error = null;
+            for (int lead = words.Length - 1; lead >= 1; lead--)
+            {
+                error = action(string.Join(" ", words.Take(lead)), string.Join(" ", words.Skip(lead)));
+                if (error == null || !error.StartsWith("no field") && !error.StartsWith("no picker"))
+                    return error;
+            }
+            return error;
+        }
+
+        static Type FindLauncher()
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Concat(NearbyAssemblies()).Distinct())
+            {
+                if (assembly.GetReferencedAssemblies().All(a => a.Name != "Mono.Android"))
+                    continue;
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                Type launcher = types.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                if (launcher != null)
+                    return launcher;
+            }
+            return null;
+        }
+
+        static IEnumerable<Assembly> NearbyAssemblies()
+        {
+            foreach (string file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                Assembly assembly = null;
+                try { assembly = Assembly.LoadFrom(file); }
+                catch (BadImageFormatException) { }
+                if (assembly != null)
+                    yield return assembly;
+            }
+        }
+    }
+}

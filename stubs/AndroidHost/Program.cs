@@ -1,0 +1,75 @@
+// Stand-in for the phone, as a console program: launches the app and plays the actions a user types on stdin, printing the screen after each.
+using System;
+using System.Reflection;
+using Android.Content;
+
+namespace AndroidHost
+{
+    public static class Program
+    {
+        const string Usage = @"AndroidHost [--activity TYPE[, ASSEMBLY]] [--assembly PATH] [--intent ""[LINK] [key=value ...]""]
+Actions (one a line on stdin):
+  screen                 show the screen again
+  tap TEXT               tap what shows TEXT (button, link, list row, image name, tab...)
+  type FIELD TEXT        type into the field named by its placeholder or label (quote a FIELD with spaces)
+  pick PICKER ITEM       choose ITEM in a picker
+  toggle SWITCH          flip a switch or check box (named by its label)
+  select ITEM            select a list item
+  swipe left|right       swipe a carousel
+  back                   the back button
+  open LINK              open a link (app link) from outside
+  intent [LINK] k=v ...  hand the app an intent with extras
+  sleep | resume         leave the app / come back
+  offline | online       cut / give back the network
+  quit";
+
+        public static int Main(string[] args)
+        {
+            Type activity = null;
+            Intent intent = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--assembly":
+                        Assembly.LoadFrom(args[++i]);
+                        break;
+                    case "--activity":
+                        string name = args[++i];
+                        activity = Type.GetType(name) ?? FindType(name) ?? throw new ArgumentException("No activity type " + name);
+                        break;
+                    case "--intent":
+                        intent = Phone.ParseIntent(args[++i]);
+                        break;
+                    default:
+                        Console.Error.WriteLine(Usage);
+                        return 2;
+                }
+            }
+            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            using (var phone = new Phone(activity))
+            {
+                phone.Launch(intent);
+                Console.Write(phone.Report());
+                Console.WriteLine("----");
+                string line;
+                while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+                {
+                    if (line.Trim().Length == 0)
+                        continue;
+                    Console.Write(phone.Do(line));
+                    Console.WriteLine("----");
+                }
+            }
+            return 0;
+        }
+
+        static Type FindType(string fullName)
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                if (assembly.GetType(fullName) is Type type)
+                    return type;
+            return null;
+        }
+    }
+}

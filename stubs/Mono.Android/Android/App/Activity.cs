@@ -1,0 +1,99 @@
+// Stand-in for Android.App.Activity: one screen of the app; the host (the phone) drives its lifecycle through the Perform* calls.
+using System;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    public partial class Activity : ContextWrapper
+    {
+        Intent _intent;
+
+        public Intent Intent
+        {
+            get => _intent;
+            set => _intent = value;
+        }
+
+        public Window Window { get; } = new Window();
+
+        public bool IsFinishing { get; private set; }
+
+        public bool IsDestroyed { get; private set; }
+
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnStart()
+        {
+        }
+
+        protected virtual void OnRestart()
+        {
+        }
+
+        protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnPause()
+        {
+        }
+
+        protected virtual void OnStop()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        protected virtual void OnNewIntent(Intent intent)
+        {
+        }
+
+        public virtual void OnBackPressed() => Finish();
+
+        public virtual void Finish()
+        {
+            if (IsFinishing)
+                return;
+            IsFinishing = true;
+            DeviceRecorder.Record("activity finished: " + GetType().FullName);
+        }
+
+        public virtual void StartActivity(Intent intent) => DeviceRecorder.Record("intent started: " + intent);
+
+        public void RunOnUiThread(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                new Handler(Looper.MainLooper).Post(action);
+        }
+
+        // The system's side of the lifecycle (ActivityThread's perform* calls), used by the host.
+        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        public void PerformStart() => OnStart();
+
+        public void PerformRestart() => OnRestart();
+
+        public void PerformResume() => OnResume();
+
+        public void PerformPause() => OnPause();
+
+        public void PerformStop() => OnStop();
+
+        public void PerformDestroy()
+        {
+            IsDestroyed = true;
+            OnDestroy();
+        }
+
+        public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+    }
+}

@@ -1,0 +1,339 @@
+// Stand-in for the user's touches on the Android views: what the host reads from the screen and the actions it takes there (run them on the main thread).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public static class Screen
+    {
+        const string NotTappable = "not tappable";
+        static VisualElement _focused;
+
+        /// <summary>The shown page, its modals' top and open dialogs, as text lines.</summary>
+        public static string Text => string.Join("\n", Render().Lines);
+
+        /// <summary>Gives new elements their native side and lays the shown page out, as a frame does (layout can start work of its own).</summary>
+        public static void Layout() => Render();
+
+        /// <summary>Taps what shows <paramref name="text"/> (a text, an image name, a field's placeholder): the nearest button, gesture, list row or control under it. Null when done, else why not.</summary>
+        public static string Tap(string text)
+        {
+            TextRenderer screen = Render();
+            if (screen.Dialogs.Count > 0)
+            {
+                Dialog dialog = screen.Dialogs.Last();
+                string button = Best(dialog.Buttons, text, b => b);
+                if (button == null)
+                    return "no button '" + text + "' in the dialog";
+                dialog.Press(button);
+                return null;
+            }
+            List<Atom> found = Best(screen.Atoms, text);
+            foreach (Atom atom in found)
+            {
+                string result = Fire(screen, atom.Element, atom.Element);
+                if (result != NotTappable)
+                    return result;
+            }
+            return found.Count == 0 ? "no '" + text + "' on screen" : "'" + text + "' is not tappable";
+        }
+
+        /// <summary>Types <paramref name="text"/> into the field named by its placeholder, automation id, label or content, then presses the keyboard's done key.</summary>
+        public static string Type(string field, string text)
+        {
+            TextRenderer screen = Render();
+            Dialog prompt = screen.Dialogs.LastOrDefault();
+            if (prompt != null)
+            {
+                if (!prompt.HasInput)
+                    return "the dialog has no field";
+                prompt.Input = text;
+                return null;
+            }
+            var input = FindControl(screen, field, c => c is InputView) as InputView;
+            if (input == null)
+                return "no field '" + field + "' on screen";
+            if (!input.IsEnabled || input.IsReadOnly)
+                return "field '" + field + "' is disabled";
+            SetFocus(input, true);
+            input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text.Substring(0, input.MaxLength) : text;
+            if (input is Entry entry)
+                entry.SendCompleted();
+            else if (input is SearchBar search)
+                search.OnSearchButtonPressed();
+            SetFocus(input, false);
+            if (input is Editor editor)
+                editor.SendCompleted();
+            return null;
+        }
+
+        /// <summary>Chooses <paramref name="item"/> in the picker named by its title, automation id, label or current choice.</summary>
+        public static string Pick(string picker, string item)
+        {
+            TextRenderer screen = Render();
+            VisualElement control = FindControl(screen, picker, c => c is Picker || c is DatePicker);
+            if (control == null)
+                return "no picker '" + picker + "' on screen";
+            if (!control.IsEnabled)
+                return "picker '" + picker + "' is disabled";
+            if (control is DatePicker datePicker)
+            {
+                if (!DateTime.TryParse(item, CultureInfo.GetCultureInfo("fr-FR"), DateTimeStyles.None, out DateTime date))
+                    return "'" + item + "' is not a date";
+                datePicker.Date = date;
+                return null;
+            }
+            var choice = (Picker)control;
+            string chosen = Best(choice.Items, item, i => i);
+            if (chosen == null)
+                return "no item '" + item + "' in picker '" + picker + "'";
+            choice.SelectedIndex = choice.Items.IndexOf(chosen);
+            return null;
+        }
+
+        /// <summary>Flips the switch or check box named by its automation id or its label.</summary>
+        public static string Toggle(string name)
+        {
+            TextRenderer screen = Render();
+            VisualElement control = FindControl(screen, name, c => c is Switch || c is CheckBox);
+            if (control == null)
+                return "no switch '" + name + "' on screen";
+            if (!control.IsEnabled)
+                return "switch '" + name + "' is disabled";
+            return Fire(screen, control, control);
+        }
+
+        /// <summary>Selects the list item that shows <paramref name="item"/> (a list row's tap, a collection's selection, a carousel's position).</summary>
+        public static string Select(string item)
+        {
+            TextRenderer screen = Render();
+            foreach (Atom atom in Best(screen.Atoms, item))
+            {
+                for (Element current = atom.Element; current != null; current = current.Parent)
+                {
+                    if (current is Cell cell && screen.TryGetRow(cell, out ListView list, out int group, out int index))
+                        return TapRow(list, cell, group, index);
+                    if (screen.TryGetItem(current, out ItemsView items, out object value))
+                        return SelectItem(items, value) ?? null;
+                }
+            }
+            return "no list item '" + item + "' on screen";
+        }
+
+        /// <summary>Swipes the first carousel (or view with a swipe gesture) left (next) or right (previous).</summary>
+        public static string Swipe(string direction)
+        {
+            bool left = string.Equals(direction?.Trim(), "left", StringComparison.OrdinalIgnoreCase);
+            if (!left && !string.Equals(direction?.Trim(), "right", StringComparison.OrdinalIgnoreCase))
+                return "swipe left or right";
+            TextRenderer screen = Render();
+            foreach (View view in screen.Swipeables)
+            {
+                foreach (SwipeGestureRecognizer swipe in view.GestureRecognizers.OfType<SwipeGestureRecognizer>())
+                {
+                    if (swipe.Direction.HasFlag(left ? SwipeDirection.Left : SwipeDirection.Right))
+                    {
+                        swipe.SendSwiped(view, left ? SwipeDirection.Left : SwipeDirection.Right);
+                        return null;
+                    }
+                }
+                BindableProperty position = TextRenderer.Property(view, "Position");
+                BindableProperty itemsSource = TextRenderer.Property(view, "ItemsSource");
+                if (position == null || itemsSource == null)
+                    continue;
+                int count = (view.GetValue(itemsSource) as IEnumerable)?.Cast<object>().Count() ?? 0;
+                int next = (int)view.GetValue(position) + (left ? 1 : -1);
+                if (view is CarouselView carousel && carousel.Loop && count > 0)
+                    next = (next + count) % count;
+                if (next < 0 || next >= count || view is CarouselView swipeable && !swipeable.IsSwipeEnabled)
+                    return "the carousel does not move " + direction;
+                view.SetValue(position, next);
+                return null;
+            }
+            return "nothing to swipe on screen";
+        }
+
+        internal static void SetFocus(VisualElement visual, bool focus)
+        {
+            if (focus && _focused != null && _focused != visual)
+                SetFocus(_focused, false);
+            if (visual.IsFocused != focus)
+                visual.SetValue(VisualElement.IsFocusedPropertyKey, focus);
+            _focused = focus ? visual : _focused == visual ? null : _focused;
+        }
+
+        static TextRenderer Render()
+        {
+            if (Device.IsInvokeRequired)
+                throw new InvalidOperationException("The screen is read and touched on the main thread.");
+            return TextRenderer.Render(Platform.Current);
+        }
+
+        // What a touch on element does: the nearest handler from the element up to its page.
+        static string Fire(TextRenderer screen, Element element, Element touched)
+        {
+            for (Element current = element; current != null && !(current is Page && current != touched); current = current.Parent)
+            {
+                if (current is VisualElement visual && visual.InputTransparent)
+                    continue;
+                switch (current)
+                {
+                    case Button button:
+                        if (!button.IsEnabled)
+                            return "'" + button.Text + "' is disabled";
+                        button.SendPressed();
+                        button.SendReleased();
+                        button.SendClicked();
+                        return null;
+                    case ImageButton imageButton:
+                        if (!imageButton.IsEnabled)
+                            return "the image button is disabled";
+                        imageButton.SendPressed();
+                        imageButton.SendReleased();
+                        imageButton.SendClicked();
+                        return null;
+                    case Cell cell when screen.TryGetRow(cell, out ListView list, out int group, out int index):
+                        return TapRow(list, cell, group, index);
+                    case MenuItem menuItem:
+                        ((IMenuItemController)menuItem).Activate();
+                        return null;
+                    case Page tab when tab.Parent is TabbedPage tabbed:
+                        tabbed.CurrentPage = tab;
+                        return null;
+                    case InputView input:
+                        SetFocus(input, true);
+                        return null;
+                    case Switch toggle:
+                        toggle.IsToggled = !toggle.IsToggled;
+                        return null;
+                    case CheckBox check:
+                        check.IsChecked = !check.IsChecked;
+                        return null;
+                    case Picker picker:
+                        Platform.Current.ShowDialog(Dialog.Choice(picker.Title, picker.Items.ToList(), chosen => picker.SelectedIndex = picker.Items.IndexOf(chosen)));
+                        return null;
+                }
+                if (current is View view)
+                {
+                    List<TapGestureRecognizer> taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                    List<ClickGestureRecognizer> clicks = view.GestureRecognizers.OfType<ClickGestureRecognizer>().ToList();
+                    if (taps.Count > 0 || clicks.Count > 0)
+                    {
+                        if (!view.IsEnabled)
+                            return "it is disabled";
+                        List<TapGestureRecognizer> single = taps.Where(t => t.NumberOfTapsRequired <= 1).ToList();
+                        foreach (TapGestureRecognizer tap in single.Count > 0 ? single : taps)
+                            tap.SendTapped(view);
+                        foreach (ClickGestureRecognizer click in clicks)
+                            click.SendClicked(view, ButtonsMask.Primary);
+                        return null;
+                    }
+                    if (screen.TryGetItem(view, out ItemsView items, out object item) && items is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+                        return SelectItem(items, item);
+                }
+            }
+            return NotTappable;
+        }
+
+        static string TapRow(ListView list, Cell cell, int group, int index)
+        {
+            if (!list.IsEnabled || !cell.IsEnabled)
+                return "the list row is disabled";
+            if (group >= 0)
+                list.NotifyRowTapped(group, index, cell);
+            else
+                list.NotifyRowTapped(index, cell);
+            return null;
+        }
+
+        static string SelectItem(ItemsView items, object item)
+        {
+            if (items is CarouselView carousel)
+            {
+                carousel.Position = carousel.ItemsSource.Cast<object>().ToList().IndexOf(item);
+                return null;
+            }
+            if (!(items is SelectableItemsView selectable) || selectable.SelectionMode == SelectionMode.None)
+                return "the list does not select items";
+            if (selectable.SelectionMode == SelectionMode.Single)
+            {
+                selectable.SelectedItem = item;
+                return null;
+            }
+            List<object> selected = selectable.SelectedItems.ToList();
+            if (!selected.Remove(item))
+                selected.Add(item);
+            selectable.UpdateSelectedItems(selected);
+            return null;
+        }
+
+        static VisualElement FindControl(TextRenderer screen, string name, Func<VisualElement, bool> kind)
+        {
+            List<VisualElement> controls = screen.Controls.Where(kind).ToList();
+            if (string.IsNullOrWhiteSpace(name))
+                return controls.Count == 1 ? controls[0] : null;
+            return controls.Select(c => (Control: c, Score: Names(c).Select(n => Score(n, name)).DefaultIfEmpty(0).Max()))
+                           .Where(c => c.Score > 0).OrderByDescending(c => c.Score).Select(c => c.Control).FirstOrDefault();
+        }
+
+        // What a user calls a control: its placeholder, title or automation id, the labels beside it, what it shows.
+        static IEnumerable<string> Names(VisualElement control)
+        {
+            yield return control.AutomationId;
+            switch (control)
+            {
+                case Entry entry:
+                    yield return entry.Placeholder;
+                    break;
+                case Editor editor:
+                    yield return editor.Placeholder;
+                    break;
+                case SearchBar search:
+                    yield return search.Placeholder;
+                    break;
+                case Picker picker:
+                    yield return picker.Title;
+                    if (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count)
+                        yield return picker.Items[picker.SelectedIndex];
+                    break;
+            }
+            foreach (string label in NeighbourLabels(control))
+                yield return label;
+            if (control is InputView input)
+                yield return input.Text;
+        }
+
+        static IEnumerable<string> NeighbourLabels(Element control)
+        {
+            Element child = control;
+            for (int level = 0; level < 3 && child.Parent is Layout parent; level++, child = parent)
+            {
+                List<string> labels = ((IElementController)parent).LogicalChildren.Where(c => c != child).OfType<Label>().Where(l => l.IsVisible).Select(TextRenderer.LabelText).Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
+                if (labels.Count > 0)
+                    return labels;
+            }
+            return Enumerable.Empty<string>();
+        }
+
+        static int Score(string candidate, string wanted)
+        {
+            string a = Normalize(candidate), b = Normalize(wanted);
+            if (a.Length == 0 || b.Length == 0)
+                return 0;
+            return a == b ? 2 : a.Contains(b) ? 1 : 0;
+        }
+
+        static string Normalize(string text) => string.Join(" ", (text ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).ToLowerInvariant();
+
+        static List<Atom> Best(IReadOnlyList<Atom> atoms, string text) => atoms.Where(a => Score(a.Text, text) == 2).Concat(atoms.Where(a => Score(a.Text, text) == 1)).ToList();
+
+        static T Best<T>(IEnumerable<T> items, string text, Func<T, string> name) where T : class
+        {
+            List<T> list = items.ToList();
+            return list.FirstOrDefault(i => Score(name(i), text) == 2) ?? list.FirstOrDefault(i => Score(name(i), text) == 1);
+        }
+    }
+}
