@@ -57,7 +57,14 @@ Actions (one a line on stdin):
                 {
                     if (line.Trim().Length == 0)
                         continue;
-                    Console.Write(phone.Do(line));
+                    try
+                    {
+                        Console.Write(phone.Do(line));
+                    }
+                    catch (InvalidOperationException e)
+                    {
+                        Console.WriteLine("!! " + e.Message);
+                    }
                     Console.WriteLine("----");
                 }
             }

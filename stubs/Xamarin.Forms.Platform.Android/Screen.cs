@@ -53,11 +53,10 @@ namespace Xamarin.Forms.Platform.Android
                 prompt.Input = text;
                 return null;
             }
-            var input = FindControl(screen, field, c => c is InputView) as InputView;
-            if (input == null)
-                return "no field '" + field + "' on screen";
-            if (!input.IsEnabled || input.IsReadOnly)
-                return "field '" + field + "' is disabled";
+            string error = FindEnabled(screen, field, "field", c => c is InputView input && !input.IsReadOnly, out VisualElement found);
+            if (error != null)
+                return error;
+            var input = (InputView)found;
             SetFocus(input, true);
             input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text.Substring(0, input.MaxLength) : text;
             if (input is Entry entry)
@@ -74,11 +73,9 @@ namespace Xamarin.Forms.Platform.Android
         public static string Pick(string picker, string item)
         {
             TextRenderer screen = Render();
-            VisualElement control = FindControl(screen, picker, c => c is Picker || c is DatePicker);
-            if (control == null)
-                return "no picker '" + picker + "' on screen";
-            if (!control.IsEnabled)
-                return "picker '" + picker + "' is disabled";
+            string error = FindEnabled(screen, picker, "picker", c => c is Picker || c is DatePicker, out VisualElement control);
+            if (error != null)
+                return error;
             if (control is DatePicker datePicker)
             {
                 if (!DateTime.TryParse(item, CultureInfo.GetCultureInfo("fr-FR"), DateTimeStyles.None, out DateTime date))
@@ -98,12 +95,8 @@ namespace Xamarin.Forms.Platform.Android
         public static string Toggle(string name)
         {
             TextRenderer screen = Render();
-            VisualElement control = FindControl(screen, name, c => c is Switch || c is CheckBox);
-            if (control == null)
-                return "no switch '" + name + "' on screen";
-            if (!control.IsEnabled)
-                return "switch '" + name + "' is disabled";
-            return Fire(screen, control, control);
+            string error = FindEnabled(screen, name, "switch", c => c is Switch || c is CheckBox, out VisualElement control);
+            return error ?? Fire(screen, control, control);
         }
 
         /// <summary>Selects the list item that shows <paramref name="item"/> (a list row's tap, a collection's selection, a carousel's position).</summary>
@@ -268,6 +261,12 @@ namespace Xamarin.Forms.Platform.Android
                 selected.Add(item);
             selectable.UpdateSelectedItems(selected);
             return null;
+        }
+
+        static string FindEnabled(TextRenderer screen, string name, string noun, Func<VisualElement, bool> kind, out VisualElement control)
+        {
+            control = FindControl(screen, name, kind);
+            return control == null ? "no " + noun + " '" + name + "' on screen" : control.IsEnabled ? null : noun + " '" + name + "' is disabled";
         }
 
         static VisualElement FindControl(TextRenderer screen, string name, Func<VisualElement, bool> kind)
