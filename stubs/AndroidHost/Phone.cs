@@ -79,9 +79,14 @@ namespace AndroidHost
 
         public bool IsAppRunning => Activity != null;
 
-        /// <summary>Starts the app as the launcher does (or with <paramref name="intent"/>, e.g. carrying extras), then waits until it settles.</summary>
+        /// <summary>Starts the app as the launcher does (or with <paramref name="intent"/>, e.g. carrying extras), then waits until it settles; a running app just comes back.</summary>
         public void Launch(Intent intent = null)
         {
+            if (IsAppRunning)
+            {
+                Resume();
+                return;
+            }
             Run(() => Create(intent ?? new Intent(Intent.ActionMain)));
             Settle();
         }
@@ -272,13 +277,14 @@ namespace AndroidHost
             {
                 Run(() =>
                 {
-                    for (int i = _activities.Count - 1; i >= 0; i--)
+                    // Only the top activity still runs: those under it were stopped when it came.
+                    if (Activity is Activity top && !_sleeping)
                     {
-                        if (!_sleeping || i < _activities.Count - 1)
-                            _activities[i].PerformPause();
-                        _activities[i].PerformStop();
-                        _activities[i].PerformDestroy();
+                        top.PerformPause();
+                        top.PerformStop();
                     }
+                    for (int i = _activities.Count - 1; i >= 0; i--)
+                        _activities[i].PerformDestroy();
                     _activities.Clear();
                 });
             }
