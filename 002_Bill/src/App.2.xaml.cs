@@ -251,7 +251,7 @@ namespace Bill
 					// Liste d'attente / files d'attente
 					viewFactory.Register<FilesAttenteViewModel, FilesAttenteView> (ViewFactory.CardStatus.All, "filesAttente");
 					viewFactory.Register<TicketFileAttenteDetailsViewModel, TicketFileAttenteDetailsView>(ViewFactory.CardStatus.All, "filesAttente?id={id}");
-					viewFactory.Register<FileServiceNotationViewModel, FileServiceNotationView> (ViewFactory.CardStatus.All, "filesAttente/notation}");
+					viewFactory.Register<FileServiceNotationViewModel, FileServiceNotationView> (ViewFactory.CardStatus.All, "filesAttente/notation");
 
 					//PCE
 					viewFactory.Register<MesPreferencesViewModel, MesPreferencesView>(ViewFactory.CardStatus.All);

@@ -7,6 +7,10 @@ namespace Bill
 {
     public partial class App : Application
     {
+        public static double ScreenWidth;
+        public static double Density;
+        public static AppContext AppContext;
+
         /// <summary>
         /// Serializes authentication requests
         /// </summary>

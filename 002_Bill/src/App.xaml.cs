@@ -22,10 +22,6 @@ namespace Bill
 {
     public partial class App : Application
     {
-        public static double ScreenWidth;
-        public static double Density;
-        public static AppContext AppContext;
-
         public NotificationService NotificationService => DependencyService.Get<NotificationService>();
 
         public static EventHandler StartSplashAnimationOnAndroid;
@@ -148,7 +144,7 @@ namespace Bill
                     // Cached mock data is cleared before returning false, so onboarding starts
                     // from an empty cache.
                     AsyncHelper.RunSync(async () => await CacheService.Current.ClearOldVersionData(true));
-                    AppContext.SetTokenAsync();
+                    AppContext.SetTokenAsync(null);
                     return false;
                 }
             }

@@ -184,6 +184,33 @@ namespace Bill
         }
 
 
+        /// <summary>
+        /// Start of a user already onboarded: the context is read from the cache, then a sign-in
+        /// renews the token (and brings the lists still missing). Returns null when all went well,
+        /// otherwise the text to show; the app then goes on with the cached data.
+        /// </summary>
+        public async Task<string> GetTokenAsync()
+        {
+            try
+            {
+                var message = await InitializeAsync();
+                var response = await AuthenticationService.Authenticate(IdMagasin);
+                if (response == null || !response.IsSuccessfull())
+                    return message ?? response?.ErrorMsg ?? Data.TextResources.Commun_PasDeConnexion_Description;
+
+                await ReloadServiceBaseUrls(false);
+                return message;
+            }
+            catch (NoConnectionException e)
+            {
+                return e.UIMessage;
+            }
+            catch (AuthenticationException)
+            {
+                return Data.TextResources.Commun_ErreurInattendue_Description;
+            }
+        }
+
         public void Load()
         {
             // Opt-ins are only filled by InitializeNorlavex; when IsMc18 is true they are still
@@ -299,7 +326,7 @@ namespace Bill
         public async Task ReloadServiceBaseUrls(bool authIfNoData = true)
         {
             CRCCacheService crcService = DependencyService.Get<CRCCacheService>();
-            CRCInfo crcInfo = await crcService.GetCRCInfoAsync(ServiceDescriptor.LISTE_SERVICES);
+            CRCCacheService.CRCInfo crcInfo = await crcService.GetCRCInfoAsync(ServiceDescriptor.LISTE_SERVICES);
             // A crc of 0 is taken as "no cached service list", so the list comes from the
             // authentication response.
             if (crcInfo.crc != 0)

@@ -136,9 +136,10 @@ namespace Bill
 
             // IsNetworkConnected is computed and has no setter, so this message is what refreshes
             // its bindings.
-            Messenger.Default.Register<string>("ConnectivityChanged", obj =>
+            Messenger.Default.Register<string>(this, obj =>
             {
-                RaisePropertyChanged("IsNetworkConnected");
+                if (obj == ConnectivityChanged)
+                    RaisePropertyChanged("IsNetworkConnected");
             });
         }
 

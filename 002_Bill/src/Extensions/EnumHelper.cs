@@ -7,7 +7,7 @@ namespace Bill.Extensions
 {
     public static class EnumHelper
     {
-        public static String GetDescription(Enum value)
+        public static String GetDescription(this Enum value)
         {
             // Get the Description attribute value for the enum value
             MemberInfo memberInfo = value.GetType().GetMember(value.ToString()).FirstOrDefault();

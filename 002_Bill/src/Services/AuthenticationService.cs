@@ -62,7 +62,7 @@ namespace Bill.Services
             var payloadString = JsonConvert.SerializeObject(payload);
             Logger.WriteLog(payloadString);
 
-            var encryptedPayload = AuthenticationEncryptedPayload.EncryptPayload(payloadString, "<AUTH_KEY>");
+            var encryptedPayload = AuthenticationEncryptedPayload.EncryptPayload(payloadString, "xJ3J5SGRZ7LSWJ2g/hvtOts8axKg8hStxfhmm3lEhIU=");
 
             var response = await DependencyService.Get<HttpService>()
                 .Post<AuthenticationResponse>(ConfigurationSettings.AUTH_URL(), encryptedPayload);

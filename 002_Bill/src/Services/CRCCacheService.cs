@@ -76,7 +76,7 @@ namespace Bill.Services
             {
                 try
                 {
-                    var cacheData = await CacheService.Current.GetDataIfExistAsync<T>(descriptor.DataBlobName, useInMemoryData: true);
+                    var cacheData = await CacheService.Current.GetDataIfExistAsync<T>(descriptor.DataBlobName, throwOnError: true);
                     // A missing data blob is thrown so the catch below refetches it with
                     // forceUpdate set to true.
                     if (cacheData == null)

@@ -773,7 +773,7 @@ namespace Bill.Services
             var viewModelExtended = CreateViewModelFromLink(ixneliaUri, out string newShopId);
             if (viewModelExtended != null)
             {
-                if (newShopId == null && viewModelExtended.LinkCardStatusRequired == ViewFactory.CardStatus.NoRequired)
+                if (newShopId == null && viewModelExtended.LinkCardStatusRequired == ViewFactory.CardStatus.All)
                 {
                     PushViewFromLink(viewModelExtended);
                 }
@@ -847,8 +847,6 @@ namespace Bill.Services
             switch (view)
             {
                 case TabContentView tabContentCiew:
-                    PushViewFromTabControl(viewModelExtended);
-
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         PushViewFromTabControl(tabContentCiew);

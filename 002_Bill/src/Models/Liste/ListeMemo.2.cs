@@ -602,7 +602,7 @@ namespace Bill.Models.Liste
                 {
                     
                     ExpMemo itemToRemove = _list.Memo.Expressions.ToList()[matchingItem];
-                    ( (BlockingCollection<ExpMemo>)_list.Memo.Expressions ).Remove(itemToRemove);
+                    _list.Memo.Expressions = _list.Memo.Expressions.Where( e => e != itemToRemove ).ToList();
                     if ( itemToRemove.ServerId > -1 )
                     {
                         _removed.Add(itemToRemove );

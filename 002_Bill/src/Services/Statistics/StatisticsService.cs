@@ -30,7 +30,7 @@ namespace Bill.Services.Statistics
         /// </summary>
         internal void AddStatistic(StatisticsInfo.Modules module)
         {
-            if (!StatisticsEnabled || module == StatisticsInfo.Modules.NotSet)
+            if (!StatisticsEnabled || module == StatisticsInfo.Modules.None)
             {
                 return;
             }
@@ -157,10 +157,7 @@ namespace Bill.Services.Statistics
             // Sent records from earlier days are dropped so the cache holds only today's sent ones
             // and anything still unsent.
             var outDatedStatisticsToSend = _statisticsStates.Where(statisticStateItem => statisticStateItem.Sent && ((DateTime.Now - statisticStateItem.Statistic.Date).TotalDays >= 1)).ToList();
-            foreach (var outDatedStatisticsToSendItem in outDatedStatisticsToSend)
-            {
-                _statisticsStates.Remove(outDatedStatisticsToSendItem);
-            }
+            _statisticsStates = new BlockingCollection<StatisticStateInfo>(new ConcurrentQueue<StatisticStateInfo>(_statisticsStates.Except(outDatedStatisticsToSend)));
 
             if (statisticSent || outDatedStatisticsToSend.Any())
             {
