@@ -23,7 +23,7 @@ namespace Xamarin.Essentials
             _folder = Path.Combine(hostDataDir, deviceId);
             if (fresh && Directory.Exists(_folder))
                 Directory.Delete(_folder, true);
-            Directory.CreateDirectory(_folder);
+            Directory.CreateDirectory(Path.Combine(_folder, "files"));
             Preferences.Store.Reload();
             SecureStorage.Store.Reload();
             Permissions.Reset();

@@ -8,6 +8,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.CRCCacheService))]
+
 namespace Bill.Services
 {
     public class CRCCacheService

@@ -25,8 +25,8 @@ namespace Bill.Services
     /// timestamp, check number, date) plus its own fields, posted as JSON; the answer is a
     /// GenericResponse (CR 0 = ok, MSGERR, DONNEES). Offline or with the server out of reach, a
     /// call throws NoConnectionException; an HTTP error or an unreadable answer comes back as a
-    /// response with the code -1 and the server-error text. A token the server refuses (HTTP 401)
-    /// leads to a new sign-in and one more try.
+    /// response with the code -1 and the server-error text; a refused sign-in or token (HTTP 401)
+    /// throws AuthenticationException.
     /// </summary>
     public class HttpService
     {
@@ -49,9 +49,9 @@ namespace Bill.Services
         }
 
         /// <summary>
-        /// Posts <paramref name="payload"/> to the service. <paramref name="beforeSend"/> gets the
-        /// payload and the token before each sending (a payload whose hash covers the token is
-        /// hashed again after a new sign-in). <paramref name="throwsOnServerException"/>: an error
+        /// Posts <paramref name="payload"/> to the service; <paramref name="beforeSend"/> gets the
+        /// payload and its token just before (a hash is computed there).
+        /// <paramref name="throwsOnServerException"/>: an error
         /// code throws ServerException. <paramref name="displayNoConnectionMessage"/>: offline, the
         /// no-connection banner is shown too. <paramref name="handleErrorCodes"/>: a technical error
         /// is reported and shown in the server-error banner.
@@ -66,21 +66,20 @@ namespace Bill.Services
 
             return await Send<T>(url, () =>
             {
-                payload.Token = App.AppContext.Token;
                 beforeSend?.Invoke(payload, payload.Token);
                 return Json(payload);
-            }, true, throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
+            }, throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
         }
 
-        /// <summary>Posts to a fixed URL (sign-in, public store list): no second sign-in on a refused token.</summary>
+        /// <summary>Posts to a fixed URL (sign-in, public store list).</summary>
         public Task<T> Post<T>(string url, GenericPayload payload) where T : GenericResponse, new()
         {
-            return Send<T>(url, () => Json(payload), false, false, false, null, true);
+            return Send<T>(url, () => Json(payload), false, false, null, true);
         }
 
         public Task<T> Get<T>(string url, bool throwsOnServerException = false, CancellationToken? cancellationToken = null) where T : GenericResponse, new()
         {
-            return Send<T>(url, null, true, throwsOnServerException, false, cancellationToken, true);
+            return Send<T>(url, null, throwsOnServerException, false, cancellationToken, true);
         }
 
         /// <summary>Posts the payload and returns the raw bytes of the answer (a pass file); null on failure.</summary>
@@ -122,7 +121,7 @@ namespace Bill.Services
                     content.Add(part, file.Name, file.Name.Trim('"'));
                 }
                 return content;
-            }, withAuthentication, false, false, cancellationToken, true);
+            }, false, false, cancellationToken, true);
         }
 
         /// <summary>Posts raw JSON to an outside API (no envelope); the answer is read as <typeparamref name="T"/>, null on failure.</summary>
@@ -138,27 +137,13 @@ namespace Bill.Services
             return Read<T>(url, response);
         }
 
-        async Task<T> Send<T>(string url, Func<HttpContent> content, bool signInAgainOnRefusedToken, bool throwsOnServerException,
+        async Task<T> Send<T>(string url, Func<HttpContent> content, bool throwsOnServerException,
             bool displayNoConnectionMessage, CancellationToken? cancellationToken, bool handleErrorCodes) where T : GenericResponse, new()
         {
             HttpResponse response;
             try
             {
                 response = await SendRaw(content == null ? HttpMethod.Get : HttpMethod.Post, url, content, cancellationToken);
-                if (response.StatusCode == (int)HttpStatusCode.Unauthorized)
-                {
-                    if (!signInAgainOnRefusedToken)
-                        throw new AuthenticationException();
-
-                    Logger.WriteLog($"<!> Token refused by {url}, new sign-in");
-                    await AuthenticationService.Authenticate(App.AppContext.IdMagasin);
-                    if (App.AppContext.IsLastAuthenticationSuccess != true)
-                        throw new AuthenticationException();
-
-                    response = await SendRaw(content == null ? HttpMethod.Get : HttpMethod.Post, url, content, cancellationToken);
-                    if (response.StatusCode == (int)HttpStatusCode.Unauthorized)
-                        throw new AuthenticationException();
-                }
             }
             catch (NoConnectionException)
             {
@@ -166,6 +151,9 @@ namespace Bill.Services
                     Messenger.Default.Send(new DisplayStatusMessage(DisplayStatusMessage.GeneralMessage.NoConnexion));
                 throw;
             }
+
+            if (response.StatusCode == (int)HttpStatusCode.Unauthorized)
+                throw new AuthenticationException();
 
             if (cancellationToken?.IsCancellationRequested == true)
                 return null;

@@ -18,6 +18,8 @@ using Bill.UI.TabControl;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.NavigationService))]
+
 namespace Bill.Services
 {
     public class NavigationService

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.NorlavexService))]
+
 namespace Bill.Services
 {
     /// <summary>

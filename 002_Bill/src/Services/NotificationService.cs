@@ -13,6 +13,8 @@ using Bill.Services.Statistics;
 using Bill.Models.Services;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.NotificationService))]
+
 namespace Bill.Services
 {
     /// <summary>

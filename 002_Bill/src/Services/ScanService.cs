@@ -12,6 +12,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bill.Models.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.ScanService))]
+
 namespace Bill.Services
 {
     /// <summary>

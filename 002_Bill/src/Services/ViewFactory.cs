@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.ViewFactory))]
+
 namespace Bill.Services
 {
     /// <summary>

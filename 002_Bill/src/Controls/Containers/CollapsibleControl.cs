@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using MediaManager.Media;
 using Xamarin.Forms;
 using Bill.Tools.Framework;
 

@@ -2,6 +2,8 @@ using System.ComponentModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using Application = Xamarin.Forms.Application;
+using Bill.Services.Abstract;
 using SkiaSharp.Views.Forms;
 
 namespace Bill.Controls.Navigation
@@ -139,6 +141,16 @@ namespace Bill.Controls.Navigation
             _useAdjustResizeViewInputMode = useAdjustResizeViewInputMode;
         }
 
+        /// <summary>
+        /// The status bar takes the nav bar's colour, or the secondary colour behind a white nav
+        /// bar, as TabContentView.StatusBarColor does.
+        /// </summary>
+        public void UpddateStatusBarColor()
+        {
+            var navBarColor = NavView?.NavBarBackgroundColor ?? Color.White;
+            DependencyService.Get<IStatusBarService>().SetColor(navBarColor == Color.White ? (Color)Application.Current.Resources["TormeliaSecondaryColor"] : navBarColor);
+        }
+
         protected override void SetControlTemplate()
         {
             ControlTemplate = Application.Current.Resources["ModalTemplate"] as ControlTemplate;
@@ -245,7 +257,7 @@ namespace Bill.Controls.Navigation
         /// This is a plain method the caller must invoke. It detaches the paint handler and
         /// disposes the view model.
         /// </summary>
-        public void Dispose()
+        public override void Dispose()
         {
             if (_sKCanvasViewBackground != null)
                 _sKCanvasViewBackground.PaintSurface -= SKCanvasViewBackground_Painting;

@@ -1,6 +1,6 @@
 using Bill.Services;
 using static Bill.Tools.Messages.Msg;
-using Bill.UI;
+using TabControl = Bill.UI.TabControl;
 using Bill.UI.Home;
 using GalaSoft.MvvmLight.Messaging;
 using System.Linq;

@@ -1,19 +1,16 @@
-using Newtonsoft.Json;
-
 namespace Bill.Models.PCE
 {
     /// <summary>
-    /// The customer's consents: SMS, e-mail and commercial offers.
+    /// The customer's consents (SMS, e-mail, commercial offers) and the phone number for the SMS.
     /// </summary>
     public class Optins
     {
-        [JsonProperty(PropertyName = "OPTIN_SMS")]
         public bool OptinSms { get; set; }
 
-        [JsonProperty(PropertyName = "OPTIN_MAIL")]
         public bool OptinMail { get; set; }
 
-        [JsonProperty(PropertyName = "OPTIN_COM")]
         public bool OptinCom { get; set; }
+
+        public string PhoneNumber { get; set; }
     }
 }

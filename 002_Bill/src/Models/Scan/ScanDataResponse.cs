@@ -1,5 +1,3 @@
-using Newtonsoft.Json;
-
 namespace Bill.Models.Scan
 {
     /// <summary>
@@ -8,10 +6,8 @@ namespace Bill.Models.Scan
     /// </summary>
     public class ScanDataResponse
     {
-        [JsonProperty(PropertyName = "TYPE")]
         public string Type { get; set; }
 
-        [JsonProperty(PropertyName = "VALEUR")]
         public object Value { get; set; }
     }
 }

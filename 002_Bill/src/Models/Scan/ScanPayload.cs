@@ -1,6 +1,5 @@
 using Bill.Models.InfoProduit;
 using Bill.Services.Http;
-using Newtonsoft.Json;
 
 namespace Bill.Models.Scan
 {
@@ -9,16 +8,12 @@ namespace Bill.Models.Scan
     /// </summary>
     public class ScanPayload : GenericPayload
     {
-        [JsonProperty(PropertyName = "CODE")]
         public string Code { get; set; }
 
-        [JsonProperty(PropertyName = "TYPE")]
         public string Type { get; set; }
 
-        [JsonProperty(PropertyName = "ADDON")]
         public string Addon { get; set; }
 
-        [JsonProperty(PropertyName = "ORIGINE")]
         public InfoProduitTagOrigin Origin { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Newtonsoft.Json;
 
 namespace Bill.Models.Statistics
 {
@@ -8,10 +7,8 @@ namespace Bill.Models.Statistics
     /// </summary>
     public class Statistic
     {
-        [JsonProperty(PropertyName = "DATE")]
         public DateTime Date { get; set; }
 
-        [JsonProperty(PropertyName = "MODULE")]
         public string ModuleName { get; set; }
     }
 }

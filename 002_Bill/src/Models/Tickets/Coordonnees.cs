@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Newtonsoft.Json;
 
 namespace Bill.Models.Tickets
 {
@@ -13,19 +12,14 @@ namespace Bill.Models.Tickets
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        [JsonProperty(PropertyName = "NOM")]
         public string BillName { get => _billName; set => Set(ref _billName, value); }
 
-        [JsonProperty(PropertyName = "ADRESSE")]
         public string BillAddress { get => _billAddress; set => Set(ref _billAddress, value); }
 
-        [JsonProperty(PropertyName = "CODE_POSTAL")]
         public string BillCP { get => _billCP; set => Set(ref _billCP, value); }
 
-        [JsonProperty(PropertyName = "VILLE")]
         public string BillCity { get => _billCity; set => Set(ref _billCity, value); }
 
-        [JsonProperty(PropertyName = "EMAIL")]
         public string BillEmail { get => _billEmail; set => Set(ref _billEmail, value); }
 
         public Coordonnees ShallowCopy() => (Coordonnees)MemberwiseClone();

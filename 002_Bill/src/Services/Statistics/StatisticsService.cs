@@ -10,6 +10,8 @@ using Bill.Models.Statistics;
 using Bill.Services.Http;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.Statistics.StatisticsService))]
+
 namespace Bill.Services.Statistics
 {
     /// <summary>

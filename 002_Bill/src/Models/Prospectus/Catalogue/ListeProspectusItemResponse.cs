@@ -1,5 +1,3 @@
-using Newtonsoft.Json;
-
 namespace Bill.Models.Prospectus.Catalogue
 {
     /// <summary>
@@ -8,19 +6,14 @@ namespace Bill.Models.Prospectus.Catalogue
     /// </summary>
     public class ListeProspectusItemResponse
     {
-        [JsonProperty(PropertyName = "ID")]
         public long Id { get; set; }
 
-        [JsonProperty(PropertyName = "VITESSE")]
         public int Vitesse { get; set; }
 
-        [JsonProperty(PropertyName = "TITRE")]
         public string Titre { get; set; }
 
-        [JsonProperty(PropertyName = "VALIDITE")]
         public string Validite { get; set; }
 
-        [JsonProperty(PropertyName = "URL_COUVERTURE")]
         public string UrlCouverture { get; set; }
     }
 }
