@@ -50,7 +50,7 @@ namespace Bill.Controls.Navigation
             };
             background.GestureRecognizers.Add(tap);
             Content = new Grid { Children = { background, _frame } };
-            Layout();
+            Arrange();
         }
 
         public void Close()
@@ -71,9 +71,9 @@ namespace Bill.Controls.Navigation
             (BindingContext as ViewModelExtended)?.OnDisappearing();
         }
 
-        static void Changed(BindableObject bindable, object oldValue, object newValue) => ((PopinView)bindable).Layout();
+        static void Changed(BindableObject bindable, object oldValue, object newValue) => ((PopinView)bindable).Arrange();
 
-        new void Layout()
+        void Arrange()
         {
             _frame.Content = ChildContent;
             var fullscreen = IsContentFullscreen;
