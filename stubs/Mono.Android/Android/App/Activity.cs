@@ -11,6 +11,14 @@ namespace Android.App
     {
         Intent _intent;
 
+        public Activity()
+        {
+        }
+
+        protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
         public Intent Intent
         {
             get => _intent;

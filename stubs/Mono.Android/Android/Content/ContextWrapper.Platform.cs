@@ -1,7 +1,17 @@
-// Stand-in for Android.Content.ContextWrapper (part the Forms platform stand-in needs; the rest lives beside it).
+// Stand-in for Android.Content.ContextWrapper (part the Forms platform stand-in and the binding runtime need; the rest lives beside it).
+using System;
+using Android.Runtime;
+
 namespace Android.Content
 {
     public partial class ContextWrapper : Context
     {
+        public ContextWrapper()
+        {
+        }
+
+        protected ContextWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
     }
 }

@@ -4,7 +4,7 @@ using Android.OS;
 
 namespace Android.Content
 {
-    public partial class Intent
+    public partial class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";

@@ -2,10 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Android.Runtime;
 
 namespace Android.Net
 {
-    public partial class Uri
+    public partial class Uri : Java.Lang.Object
     {
         readonly string _text;
         readonly System.Uri _parsed;
@@ -14,6 +15,12 @@ namespace Android.Net
         {
             _text = text;
             System.Uri.TryCreate(text, UriKind.Absolute, out _parsed);
+        }
+
+        /// <summary>A URI made on the Java side (its text is not known here).</summary>
+        protected Uri(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            _text = "";
         }
 
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new ArgumentNullException(nameof(uriString)));

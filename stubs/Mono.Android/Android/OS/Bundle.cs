@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Android.OS
 {
-    public partial class Bundle
+    public partial class Bundle : Java.Lang.Object
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
