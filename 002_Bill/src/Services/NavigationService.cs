@@ -694,7 +694,6 @@ namespace Bill.Services
             // CurrentTabInfo is set only after the view is replaced, so the comparisons above
             // still see the tab being left.
             _currentTabControl.CurrentTabInfo = tabInfo;
-            ((ViewModelExtended)view.BindingContext).OnNavigationCompleted();
         }
 
         public IEnumerable<TabContentView> GetTabControlStack()

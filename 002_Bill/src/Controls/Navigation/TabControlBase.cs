@@ -73,7 +73,7 @@ namespace Bill.Controls.Navigation
                                                   // holds while it is still live.
                                                   foreach (TabContentView currentView in _internalNavigation)
                                                   {
-                                                      currentView.OnDisappearing();
+                                                      currentView?.OnDisappearing();
                                                       currentView?.Dispose();
                                                   }
 
@@ -120,10 +120,9 @@ namespace Bill.Controls.Navigation
             }
 
             // With an empty stack there is nothing to slide away from, so the push is ignored.
-            // _isNavigating has already been set to true here and is not reset on this path, so
-            // every later push also returns early.
             if (previousTabContentView == null)
             {
+                _isNavigating = false;
                 return;
             }
 
@@ -458,9 +457,9 @@ namespace Bill.Controls.Navigation
         {
             if (CurrentModalPage != null)
             {
-                // CurrentModalPage is cast to PageModal. For any other PageExtended the cast gives
-                // null, and reading FrontContent then throws.
-                if ((CurrentModalPage as PageModal).FrontContent is Grid gridContent)
+                // Only a PageModal has a front layer; over any other PageExtended the popup goes to
+                // the tab view's grid below.
+                if ((CurrentModalPage as PageModal)?.FrontContent is Grid gridContent)
                 {
                     return gridContent;
                 }
