@@ -94,14 +94,15 @@ namespace Xamarin.Essentials
 
     public static class FileSystem
     {
-        public static string AppDataDirectory
+        public static string AppDataDirectory => DeviceFolder("files");
+
+        public static string CacheDirectory => DeviceFolder("cache");
+
+        static string DeviceFolder(string name)
         {
-            get
-            {
-                var path = Path.Combine(DeviceHost.Folder, "files");
-                Directory.CreateDirectory(path);
-                return path;
-            }
+            var path = Path.Combine(DeviceHost.Folder, name);
+            Directory.CreateDirectory(path);
+            return path;
         }
     }
 }

@@ -75,6 +75,12 @@ namespace Android.App
 
         public virtual void StartActivity(Intent intent) => DeviceRecorder.Record("intent started: " + intent);
 
+        /// <summary>Finishes this activity and those under it in the task.</summary>
+        public void FinishAffinity() => Finish();
+
+        /// <summary>The audio stream the volume keys control while this activity shows.</summary>
+        public Android.Media.Stream VolumeControlStream { get; set; } = Android.Media.Stream.Ring;
+
         public void RunOnUiThread(Action action)
         {
             if (Looper.MainLooper.IsCurrentThread)

@@ -1,4 +1,4 @@
-// Stand-in for Android.Content.Intent: an action, data URI, target class, flags and extras.
+// Stand-in for Android.Content.Intent: an action, data URI and type, target class, flags and extras.
 using System;
 using Android.OS;
 
@@ -10,6 +10,7 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionSend = "android.intent.action.SEND";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
 
@@ -38,6 +39,7 @@ namespace Android.Content
         {
             Action = o.Action;
             Data = o.Data;
+            Type = o.Type;
             Flags = o.Flags;
             ComponentType = o.ComponentType;
             _extras = o._extras == null ? null : new Bundle(o._extras);
@@ -65,6 +67,16 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data)
         {
             Data = data;
+            return this;
+        }
+
+        /// <summary>The MIME type of <see cref="Data"/>.</summary>
+        public string Type { get; set; }
+
+        public Intent SetDataAndType(Android.Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
             return this;
         }
 
@@ -127,6 +139,7 @@ namespace Android.Content
             string text = "Intent {";
             if (Action != null) text += " act=" + Action;
             if (Data != null) text += " dat=" + Data;
+            if (Type != null) text += " typ=" + Type;
             if (Flags != 0) text += " flg=" + Flags;
             if (ComponentType != null) text += " cmp=" + ComponentType.FullName;
             if (_extras != null && !_extras.IsEmpty) text += " extras=" + _extras;

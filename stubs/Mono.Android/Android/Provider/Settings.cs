@@ -8,6 +8,9 @@ namespace Android.Provider
 {
     public partial class Settings
     {
+        public const string ActionAppNotificationSettings = "android.settings.APP_NOTIFICATION_SETTINGS";
+        public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
+
         public partial class Secure
         {
             public const string AndroidId = "android_id";

@@ -1,4 +1,4 @@
-// Stand-in for Android.Views.Window: the activity's window (brightness and status bar colour are recorded for the host).
+// Stand-in for Android.Views.Window: the activity's window (brightness, status bar colour and keeping the screen on are recorded for the host).
 using Android.Runtime;
 
 namespace Android.Views
@@ -7,16 +7,18 @@ namespace Android.Views
     {
         WindowManagerLayoutParams _attributes = new WindowManagerLayoutParams();
         Android.Graphics.Color _statusBarColor;
+        float _brightness = WindowManagerLayoutParams.BrightnessOverrideNone;
 
         public WindowManagerLayoutParams Attributes
         {
             get => _attributes;
             set
             {
-                float before = _attributes.ScreenBrightness;
                 _attributes = value;
-                if (value.ScreenBrightness != before)
-                    DeviceRecorder.Record("brightness: " + (value.ScreenBrightness < 0 ? "system default" : value.ScreenBrightness.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                if (value.ScreenBrightness == _brightness)
+                    return;
+                _brightness = value.ScreenBrightness;
+                DeviceRecorder.Record("brightness: " + (value.ScreenBrightness < 0 ? "system default" : value.ScreenBrightness.ToString(System.Globalization.CultureInfo.InvariantCulture)));
             }
         }
 
@@ -34,8 +36,15 @@ namespace Android.Views
             DeviceRecorder.Record("status bar colour: " + color);
         }
 
-        public void AddFlags(WindowManagerFlags flags) => _attributes.Flags |= flags;
+        public void AddFlags(WindowManagerFlags flags) => SetFlags(_attributes.Flags | flags);
 
-        public void ClearFlags(WindowManagerFlags flags) => _attributes.Flags &= ~flags;
+        public void ClearFlags(WindowManagerFlags flags) => SetFlags(_attributes.Flags & ~flags);
+
+        void SetFlags(WindowManagerFlags flags)
+        {
+            if ((flags ^ _attributes.Flags).HasFlag(WindowManagerFlags.KeepScreenOn))
+                DeviceRecorder.Record("screen kept on: " + (flags.HasFlag(WindowManagerFlags.KeepScreenOn) ? "yes" : "no"));
+            _attributes.Flags = flags;
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Content.Res.Resources and Configuration: the device's locale.
+// Stand-in for Mono.Android's Android.Content.Res.Resources and Configuration: the device's locale and screen.
 using System.Globalization;
 using Java.Util;
 
@@ -7,6 +7,8 @@ namespace Android.Content.Res
     public partial class Resources
     {
         public Configuration Configuration { get; } = new Configuration();
+
+        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
     }
 
     public partial class Configuration

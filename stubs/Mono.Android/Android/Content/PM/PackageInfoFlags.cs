@@ -1,0 +1,12 @@
+// Stand-in for Android.Content.PM.PackageInfoFlags.
+using System;
+
+namespace Android.Content.PM
+{
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        None = 0,
+        MetaData = 0x80,
+    }
+}

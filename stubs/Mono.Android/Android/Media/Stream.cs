@@ -1,0 +1,13 @@
+// Stand-in for Android.Media.Stream: the audio streams the volume keys can control.
+namespace Android.Media
+{
+    public enum Stream
+    {
+        VoiceCall = 0,
+        System = 1,
+        Ring = 2,
+        Music = 3,
+        Alarm = 4,
+        Notification = 5,
+    }
+}
