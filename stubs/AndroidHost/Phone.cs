@@ -4,12 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
+using Xamarin.Essentials;
 using FormsScreen = Xamarin.Forms.Platform.Android.Screen;
 
 namespace AndroidHost
@@ -26,11 +28,19 @@ namespace AndroidHost
         bool _sleeping;
 
         /// <param name="activityType">The activity to launch; by default the one marked [Activity(MainLauncher = true)] in the loaded assemblies.</param>
-        public Phone(Type activityType = null)
+        /// <param name="device">The device whose data (preferences, secure storage, files) the app finds, kept under <see cref="DataFolder"/>.</param>
+        /// <param name="fresh">Wipes that device's data first, as a phone the app was never installed on.</param>
+        /// <param name="companyDevice">Runs the app as installed on a company device: its debuggable build; else a customer's release build.</param>
+        public Phone(Type activityType = null, string device = "phone", bool fresh = false, bool companyDevice = true)
         {
             _activityType = activityType ?? FindLauncher() ?? throw new InvalidOperationException("No activity has [Activity(MainLauncher = true)]; name one.");
+            DeviceHost.UseDevice(DataFolder, device, fresh);
+            PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
+            Application.Context.ApplicationInfo.Flags = companyDevice ? ApplicationInfoFlags.Debuggable : 0;
             HttpWatch.Start();
             DeviceRecorder.Recorded += OnRecorded;
+            DeviceHost.LaunchRequested += OnRecorded;
+            Android.OS.Process.Killed += OnKilled;
             using (var ready = new ManualResetEventSlim())
             {
                 _mainThread = new Thread(() =>
@@ -44,7 +54,11 @@ namespace AndroidHost
                 _mainThread.Start();
                 ready.Wait();
             }
+            DeviceHost.MainThreadDispatcher = action => new Handler(_looper).Post(action);
         }
+
+        /// <summary>Where the devices' data lives: beside the host.</summary>
+        public static string DataFolder => System.IO.Path.Combine(AppContext.BaseDirectory, "devices");
 
         /// <summary>How long the main thread must stay quiet (no work, no animation frame, no HTTP request) before the screen is read.</summary>
         public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(400);
@@ -53,7 +67,7 @@ namespace AndroidHost
         public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(20);
 
         /// <summary>Whether the phone has a network (the offline and online actions set it).</summary>
-        public bool IsOnline { get; private set; } = true;
+        public bool IsOnline => DeviceHost.Online;
 
         /// <summary>What the Android stand-in recorded so far (intents started, brightness, status bar colour, crashes).</summary>
         public IReadOnlyList<string> Records
@@ -206,10 +220,34 @@ namespace AndroidHost
         /// <summary>Cuts or gives back the network.</summary>
         public void SetOnline(bool online)
         {
-            IsOnline = online;
-            // TODO(core): hand this to the Xamarin.Essentials stand-in's Connectivity knob (NetworkAccess and ConnectivityChanged) once it lands.
+            // The system tells apps of a network change on their main thread.
+            Run(() => DeviceHost.Online = online);
             Settle();
         }
+
+        /// <summary>
+        /// Java answers the last call of <paramref name="method"/> through the callback object it was handed (its onResult),
+        /// e.g. an SDK handing a push token: "callback getPushToken TOKEN".
+        /// </summary>
+        public string Answer(string method, string value)
+        {
+            JavaCall call = JavaSide.Calls.LastOrDefault(c => c.MethodName == method && !c.IsCallback);
+            if (call?.Arguments.OfType<IJavaObject>().FirstOrDefault() is not IJavaObject callback)
+                return "no call of " + method + " waits for an answer";
+            Run(() => JavaSide.CallBack(callback, "onResult", value));
+            Settle();
+            return null;
+        }
+
+        /// <summary>An SMS arrives: Play services' SMS retriever hands it to the app that asked for one.</summary>
+        public void ReceiveSms(string text)
+        {
+            Application.Context.SendBroadcast(new Intent(SmsRetrievedAction).PutExtra(SmsRetrievedExtra, text));
+            Settle();
+        }
+
+        const string SmsRetrievedAction = "com.google.android.gms.auth.api.phone.SMS_RETRIEVED";
+        const string SmsRetrievedExtra = "com.google.android.gms.auth.api.phone.EXTRA_SMS_MESSAGE";
 
         /// <summary>Runs one action line (see Program's usage) and returns what the phone shows afterwards.</summary>
         public string Do(string line)
@@ -234,6 +272,8 @@ namespace AndroidHost
                 case "resume": Resume(); break;
                 case "offline": SetOnline(false); break;
                 case "online": SetOnline(true); break;
+                case "callback": error = rest.Contains(' ') ? Answer(rest.Split(' ', 2)[0], rest.Split(' ', 2)[1]) : "say which call and what: METHOD VALUE"; break;
+                case "sms": ReceiveSms(rest); break;
                 default: error = "unknown action '" + verb + "'"; break;
             }
             return Report(error);
@@ -252,12 +292,13 @@ namespace AndroidHost
             return text.ToString();
         }
 
-        /// <summary>Builds an intent from "[LINK] [key=value ...]" (string extras).</summary>
+        /// <summary>Builds an intent from "[LINK] [key=value ...]" (string extras; key="a value" for one with spaces).</summary>
         public static Intent ParseIntent(string text)
         {
             var intent = new Intent(Intent.ActionView);
-            foreach (string part in text.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            foreach (string word in Regex.Matches(text, @"[^\s""]+(=""[^""]*"")?").Select(m => m.Value))
             {
+                string part = word.Replace("\"", "");
                 int equals = part.IndexOf('=');
                 if (equals > 0 && !part.Contains("://"))
                     intent.PutExtra(part.Substring(0, equals), part.Substring(equals + 1));
@@ -291,9 +332,13 @@ namespace AndroidHost
             finally
             {
                 DeviceRecorder.Recorded -= OnRecorded;
+                DeviceHost.LaunchRequested -= OnRecorded;
+                Android.OS.Process.Killed -= OnKilled;
+                DeviceHost.MainThreadDispatcher = null;
                 _looper.Quit();
                 _mainThread.Join(TimeSpan.FromSeconds(5));
                 _looper = null;
+                EndProcess();
             }
         }
 
@@ -381,6 +426,26 @@ namespace AndroidHost
             lock (_crashes)
                 _crashes.Add(e);
             OnRecorded("crash: " + e);
+        }
+
+        // The app killed its process: its activities are gone at once, with no lifecycle call.
+        void OnKilled()
+        {
+            _activities.Clear();
+            _sleeping = false;
+            EndProcess();
+        }
+
+        // What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew).
+        static void EndProcess()
+        {
+            var implementations = (System.Collections.IDictionary)typeof(Xamarin.Forms.DependencyService)
+                .GetField("DependencyImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            lock (implementations)
+                foreach (object data in implementations.Values.Cast<object>().Where(d => d != null))
+                    data.GetType().GetProperty("GlobalInstance").SetValue(data, null);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         void OnRecorded(string what)

@@ -7,7 +7,10 @@ namespace AndroidHost
 {
     public static class Program
     {
-        const string Usage = @"AndroidHost [--activity TYPE[, ASSEMBLY]] [--assembly PATH] [--intent ""[LINK] [key=value ...]""]
+        const string Usage = @"AndroidHost [--activity TYPE[, ASSEMBLY]] [--assembly PATH] [--intent ""[LINK] [key=value ...]""] [--device NAME] [--fresh] [--customer]
+  --device NAME          the phone whose data the app finds (default: phone), kept beside the host in devices/NAME
+  --fresh                wipe that phone's data first (the app was never installed)
+  --customer             a customer's phone (the release build) instead of a company device
 Actions (one a line on stdin):
   screen                 show the screen again
   tap TEXT               tap what shows TEXT (button, link, list row, image name, tab...)
@@ -18,7 +21,9 @@ Actions (one a line on stdin):
   swipe left|right       swipe a carousel
   back                   the back button
   open LINK              open a link (app link) from outside
-  intent [LINK] k=v ...  hand the app an intent with extras
+  intent [LINK] k=v ...  hand the app an intent with extras (k=""a b"" for spaces), e.g. an opened notification
+  callback METHOD VALUE  the Java side answers its last call METHOD through the callback it was handed
+  sms TEXT               an SMS arrives (for the app waiting for one)
   sleep | resume         leave the app / come back
   offline | online       cut / give back the network
   quit";
@@ -27,6 +32,8 @@ Actions (one a line on stdin):
         {
             Type activity = null;
             Intent intent = null;
+            string device = "phone";
+            bool fresh = false, company = true;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -41,13 +48,22 @@ Actions (one a line on stdin):
                     case "--intent":
                         intent = Phone.ParseIntent(args[++i]);
                         break;
+                    case "--device":
+                        device = args[++i];
+                        break;
+                    case "--fresh":
+                        fresh = true;
+                        break;
+                    case "--customer":
+                        company = false;
+                        break;
                     default:
                         Console.Error.WriteLine(Usage);
                         return 2;
                 }
             }
             Console.OutputEncoding = System.Text.Encoding.UTF8;
-            using (var phone = new Phone(activity))
+            using (var phone = new Phone(activity, device, fresh, company))
             {
                 phone.Launch(intent);
                 Console.Write(phone.Report());
