@@ -296,7 +296,7 @@ namespace AndroidHost
         public static Intent ParseIntent(string text)
         {
             var intent = new Intent(Intent.ActionView);
-            foreach (string word in Regex.Matches(text, @"[^\s""]+(=""[^""]*"")?").Select(m => m.Value))
+            foreach (string word in Regex.Matches(text, @"(?:[^\s""]|""[^""]*"")+").Select(m => m.Value))
             {
                 string part = word.Replace("\"", "");
                 int equals = part.IndexOf('=');

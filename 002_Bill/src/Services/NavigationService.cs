@@ -920,11 +920,11 @@ namespace Bill.Services
                 var magasinMessage = alertContent;
                 if (string.IsNullOrEmpty(newMagasinName))
                 {
-                    magasinMessage = TextResources.Notification_ChangerMagasin_ContenuAutre;
+                    magasinMessage += TextResources.Notification_ChangerMagasin_ContenuAutre;
                 }
                 else
                 {
-                    magasinMessage = string.Format(TextResources.Notification_ChangerMagasin_Contenu, newMagasinName);
+                    magasinMessage += string.Format(TextResources.Notification_ChangerMagasin_Contenu, newMagasinName);
                 }
 
                 magasinMessage = magasinMessage + " " + TextResources.Notification_ChangerMagasin_Question;

@@ -1,0 +1,278 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Android.Content;
+using AndroidHost;
+using Bill.Data;
+using Bill.Droid;
+using Bill.Services;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Bill.Tests
+{
+    /// <summary>The app started as a user starts it (the phone launching MainActivity), against the server stand-in.</summary>
+    [Collection("BillServer")]
+    public sealed class StartJobsTests : IDisposable
+    {
+        const string Card = "2950972719579";
+        const string OtherCard = "2950972000028";
+        const string Grenoble = "Tormelia Grenoble Europole";
+        const string GrenobleAddress = "8 place Robert Schuman";
+        const string SettingsLink = "tormeliaheyo://compte/reglages";
+
+        readonly ServerFixture _server;
+        Phone _phone;
+
+        public StartJobsTests(ServerFixture server)
+        {
+            _server = server.Fresh();
+            _phone = new Phone(typeof(MainActivity), "jobs", fresh: true);
+        }
+
+        public void Dispose() => _phone.Dispose();
+
+        // The one device's session on the server.
+        JObject Session => (JObject)_server.Store.Sessions.Properties().Single().Value;
+
+        bool HasSession(string carte, string magasin)
+            => _server.Store.Sessions.Properties().Any(s => (string)s.Value["NO_CARTE"] == carte && (string)s.Value["NO_MAGASIN"] == magasin);
+
+        static void Done(string error) => Assert.Null(error);
+
+        // A first run on a company device: skip the slides, take the local back end, search the store, choose it.
+        string Onboard(string search = "Grenoble", string magasin = Grenoble)
+        {
+            _phone.Launch();
+            Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
+            Done(_phone.Pick("EnvironmentChoicePicker", "MOCK_LOCAL"));
+            Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
+            Done(_phone.Type("", search));
+            Done(_phone.Select(magasin));
+            return _phone.Screen;
+        }
+
+        // Onboarded, then started again (the home tab without the first display's consent popin).
+        string Restart()
+        {
+            _phone.Dispose();
+            _phone = new Phone(typeof(MainActivity), "jobs");
+            _phone.Launch();
+            return _phone.Screen;
+        }
+
+        static Intent Terminal(string magasin, string carte)
+            => new Intent(Intent.ActionMain).PutExtra(MainActivity.MagasinExtra, magasin).PutExtra(MainActivity.CarteExtra, carte);
+
+        [Fact]
+        public void FirstRunOnACompanyDeviceGoesFromTheSlidesThroughTheStoreChoiceToTheHomeTab()
+        {
+            _phone.Launch();
+            Assert.Contains(TextResources.Tuto_Presentation_DescriptionSolde, _phone.Screen);
+
+            string home = Onboard();
+
+            Assert.Contains(TextResources.TabBar_General_Accueil, home);
+            Assert.Contains(Grenoble, home);
+            Assert.Equal("2040", (string)Session["NO_MAGASIN"]);
+            Assert.Empty(_phone.Crashes);
+        }
+
+        [Theory]
+        [InlineData("Grenoble", Grenoble, "Tormelia Villeurbanne")]
+        [InlineData("69", "Tormelia Villeurbanne", Grenoble)]
+        [InlineData("69100", "Tormelia Villeurbanne", "Tormelia Lyon Part-Dieu")]
+        public void StoreSearchFindsByNameDepartmentAndZipCode(string search, string found, string left)
+        {
+            _phone.Launch();
+            Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
+            Done(_phone.Pick("EnvironmentChoicePicker", "MOCK_LOCAL"));
+            Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
+            Done(_phone.Type("", search));
+
+            Assert.Contains(found, _phone.Screen);
+            Assert.DoesNotContain(left, _phone.Screen);
+        }
+
+        [Fact]
+        public void AnOfflineFirstRunSaysTheStoresCannotLoad()
+        {
+            _phone.Launch();
+            _phone.SetOnline(false);
+            Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
+            Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
+
+            Assert.Contains(TextResources.Tuto_Presentation_PasInternet, _phone.Screen);
+        }
+
+        [Fact]
+        public void ASecondStartGoesStraightToTheHomeTabWithTheSavedToken()
+        {
+            Onboard();
+
+            string home = Restart();
+
+            Assert.DoesNotContain(TextResources.Tuto_Bouton_Passer, home);
+            Assert.Contains(Grenoble, home);
+            Assert.Single(_server.Store.Sessions.Properties());
+        }
+
+        [Theory]
+        [InlineData("Bons", "Mes bons")]
+        [InlineData("Magasin", GrenobleAddress)]
+        [InlineData("Mémo", "Mon mémo")]
+        [InlineData("Plus", null)]
+        public void EachBottomTabShowsItsRootScreen(string tab, string shown)
+        {
+            Onboard();
+            string home = Restart();
+
+            Done(_phone.Tap(tab));
+
+            Assert.NotEqual(home, _phone.Screen);
+            if (shown != null)
+                Assert.Contains(shown, _phone.Screen);
+            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
+            Assert.Equal(home, _phone.Screen);
+        }
+
+        [Fact]
+        public void AnAppLinkOpensItsScreenAndBackPopsItThenReturnsHomeFromTheTabRoot()
+        {
+            Onboard();
+            string home = Restart();
+
+            _phone.Open(SettingsLink);
+            Assert.Contains("Version 1.0 (1)", _phone.Screen);
+
+            _phone.Back();
+            Assert.DoesNotContain("Version 1.0 (1)", _phone.Screen);
+            Assert.NotEqual(home, _phone.Screen);
+
+            _phone.Back();
+            Assert.Equal(home, _phone.Screen);
+        }
+
+        [Fact]
+        public void ACardOnlyLinkWithoutACardOffersCardRegistration()
+        {
+            Onboard();
+            Restart();
+
+            _phone.Open("tormeliaheyo://compte/tickets");
+
+            Assert.Contains("Pour accéder à ce contenu, vous devez ajouter votre carte Tormelia.", _phone.Screen);
+        }
+
+        [Fact]
+        public void ALinkForAnotherStoreAsksToSwitchAndSwitches()
+        {
+            Onboard();
+            Restart();
+
+            _phone.Open("tormeliaheyo://marche?magasinId=1432");
+            Assert.Contains(string.Format(TextResources.Notification_ChangerMagasin_Contenu, "Tormelia Villeurbanne"), _phone.Screen);
+            Done(_phone.Tap(TextResources.Commun_PopUp_Oui));
+
+            Assert.Equal("1432", (string)Session["NO_MAGASIN"]);
+        }
+
+        [Fact]
+        public void TerminalModeStartsOnTheGivenStoreAndCardAndALaterCardReloadsTheAccount()
+        {
+            _phone.Launch(Terminal("1432", Card));
+
+            Assert.Contains("Tormelia Villeurbanne", _phone.Screen);
+            Assert.True(HasSession(Card, "1432"));
+
+            _phone.Deliver(Terminal("1432", OtherCard));
+
+            Assert.True(HasSession(OtherCard, "1432"));
+            Assert.Empty(_phone.Crashes);
+        }
+
+        [Fact]
+        public void SleepRestoresNormalBrightness()
+        {
+            _phone.Launch(Terminal("1432", Card));
+            Done(_phone.Tap("Ma carte"));
+            Assert.Contains("brightness: 1", _phone.Records);
+
+            _phone.Sleep();
+
+            Assert.Equal("brightness: system default", _phone.Records.Last(r => r.StartsWith("brightness")));
+        }
+
+        [Fact]
+        public void AfterResumeAChangedStoreIsReloaded()
+        {
+            Onboard();
+            Restart();
+            _phone.Sleep();
+            _phone.Resume();
+
+            lock (_server.Store.Lock)
+                _server.Store.Magasins["2040"]["MON_MAGASIN"]["NOM_MAGASIN"] = "Tormelia Grenoble Gare";
+            Done(_phone.Tap(TextResources.TabBar_General_Magasin));
+            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
+
+            Assert.Contains("Tormelia Grenoble Gare", _phone.Screen);
+        }
+
+        [Theory]
+        [InlineData("4", "Mes bons")]
+        [InlineData("9", null)]
+        public void AnOpenedNotificationGoesToItsTab(string typeAction, string shown)
+        {
+            Onboard();
+            string home = Restart();
+            Done(_phone.Tap(TextResources.TabBar_General_Magasin));
+
+            _phone.Deliver(Phone.ParseIntent($"{MainActivity.NotificationTypeExtra}={typeAction} {MainActivity.NotificationMagasinExtra}=2040"));
+
+            Assert.DoesNotContain(GrenobleAddress, _phone.Screen);
+            Assert.Contains(shown ?? home, _phone.Screen);
+        }
+
+        [Fact]
+        public void ANotificationForAnotherStoreShowsItsMessageAndAsksToSwitch()
+        {
+            Onboard();
+            Restart();
+
+            _phone.Deliver(Phone.ParseIntent($"{MainActivity.NotificationTypeExtra}=4 {MainActivity.NotificationMagasinExtra}=1432 {MainActivity.NotificationMessageExtra}=\"Vos bons vous attendent\""));
+
+            Assert.Contains("Vos bons vous attendent", _phone.Screen);
+            Assert.Contains(TextResources.Notification_ChangerMagasin_Question, _phone.Screen);
+        }
+
+        [Fact]
+        public void ThePushTokenTheSdkHandsReachesTheServer()
+        {
+            Onboard();
+            Restart();
+
+            Done(_phone.Answer("getPushToken", "jeton-push-1"));
+
+            Assert.Equal(("jeton-push-1", "ANDROID"), ((string)Session["NO_JETON_NOTIF"], (string)Session["CODE_SERVICE_NOTIF"]));
+        }
+
+        [Fact]
+        public void EveryRegisteredLinkOpensItsScreenWithoutACrash()
+        {
+            _phone.Launch(Terminal("1432", Card));
+            var links = (IDictionary)typeof(ViewFactory).GetField("_linkViewModelAssociations", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(DependencyService.Get<ViewFactory>());
+
+            foreach (string link in links.Keys.Cast<string>().ToList())
+            {
+                _phone.Open("tormeliaheyo://" + Regex.Replace(link, "{x}", "1"));
+                Assert.True(_phone.Crashes.Count == 0, link + ": " + _phone.Crashes.FirstOrDefault());
+                _phone.Back();
+            }
+        }
+    }
+}
