@@ -88,6 +88,7 @@ namespace BillServer
             }
             _app.MapGet("/search/", ctx => Reply(ctx, c => Pages.Addresses(c, ctx.Request.Query["q"]), envelope: false));
             Pages.Map(_app, this);
+            Payment.Map(_app, this);
         }
 
         /// <summary>Reads the request, runs the handler under the state's lock and writes its JSON.</summary>

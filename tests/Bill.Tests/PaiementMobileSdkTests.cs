@@ -1,14 +1,13 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using BillServer;
 using VelraDor.Droid;
 using VelraDor.EntryPoint;
 using VelraDor.Model;
 using VelraDor.Utils;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace Bill.Tests
@@ -17,23 +16,8 @@ namespace Bill.Tests
     {
         public PaiementMobileSdkTests()
         {
-            Device.PlatformServices = DispatchProxy.Create<IPlatformServices, FormsOffDevice>();
+            Forms.Init(Android.App.Application.Context, null);
             SDKDroidSpecific.Initialize();
-        }
-
-        // Until the Forms platform stand-in (Forms.Init) is in the build: DependencyService only asks the platform for the assemblies.
-        public class FormsOffDevice : DispatchProxy
-        {
-            protected override object Invoke(MethodInfo method, object[] args) => AppDomain.CurrentDomain.GetAssemblies();
-        }
-
-        /// <summary>Reads a PIN block as the payment platform does: RSA-OAEP(SHA-256), then ISO 9564 format 1.</summary>
-        private static string PlatformReadsPinBlock(RSA platform, string pinBlock)
-        {
-            var block = platform.Decrypt(Convert.FromBase64String(pinBlock), RSAEncryptionPadding.OaepSHA256);
-            var nibbles = block.SelectMany(b => new[] { b >> 4, b & 0xF }).ToArray();
-            Assert.Equal(1, nibbles[0]);
-            return string.Concat(nibbles.Skip(2).Take(nibbles[1]));
         }
 
         [Fact]
@@ -42,11 +26,10 @@ namespace Bill.Tests
             var sdk = new VelraDorSdk(BuildEnvironment.MOCK);
             var mapping = sdk.GetKeyboardMapping();
             var typed = "2580".Select(d => mapping[d - '0']).ToList();
-            using var platform = RSA.Create(2048);
 
-            var block = SecurityUtils.GetEncryptPinBlock(sdk.ReadPin(typed, mapping), Convert.ToBase64String(platform.ExportSubjectPublicKeyInfo()));
+            var block = SecurityUtils.GetEncryptPinBlock(sdk.ReadPin(typed, mapping), Payment.PublicKey);
 
-            Assert.Equal("2580", PlatformReadsPinBlock(platform, block));
+            Assert.Equal("2580", Payment.ReadPinBlock(block));
             sdk.GetKeyboardMapping();
             Assert.Null(sdk.ReadPin(typed, mapping));
         }
@@ -57,15 +40,13 @@ namespace Bill.Tests
             var keys = DependencyService.Get<VelraDor.PlatformSpecific.IPlatformEncryptionKeyHelper>();
             keys.CreatePinKey();
             var devicePin = keys.CreateFingerPin();
-            using var platform = RSA.Create(2048);
-            var platformKey = Convert.ToBase64String(platform.ExportSubjectPublicKeyInfo());
 
-            var first = keys.GetFingerPinBlock(platformKey, devicePin);
-            var second = keys.GetFingerPinBlock(platformKey, devicePin);
+            var first = keys.GetFingerPinBlock(Payment.PublicKey, devicePin);
+            var second = keys.GetFingerPinBlock(Payment.PublicKey, devicePin);
 
             Assert.NotEqual(first, second);
-            Assert.Matches("^[0-9]{4}$", PlatformReadsPinBlock(platform, first));
-            Assert.Equal(PlatformReadsPinBlock(platform, first), PlatformReadsPinBlock(platform, second));
+            Assert.Matches("^[0-9]{4}$", Payment.ReadPinBlock(first));
+            Assert.Equal(Payment.ReadPinBlock(first), Payment.ReadPinBlock(second));
         }
 
         [Fact]

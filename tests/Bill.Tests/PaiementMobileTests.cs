@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+using BillServer;
+using Newtonsoft.Json.Linq;
+using VelraDor.Droid;
+using VelraDor.EntryPoint;
+using VelraDor.Model;
+using VelraDor.Utils;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Bill.Tests
+{
+    /// <summary>The mobile-payment jobs, from the app's payment service to the payment platform stand-in.</summary>
+    [Collection("BillServer")]
+    public class PaiementMobileTests
+    {
+        const string Card = "2950972719579";
+        readonly ServerFixture _server;
+        readonly HttpClient _http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(ServerFixture.BaseUrl) };
+        readonly VelraDorSdk _sdk = new VelraDorSdk(BuildEnvironment.MOCK);
+
+        public PaiementMobileTests(ServerFixture server)
+        {
+            _server = server.Fresh();
+            Forms.Init(Android.App.Application.Context, null);
+            SDKDroidSpecific.Initialize();
+            NetworkUtils.Init();
+        }
+
+        JObject Post(string path, JObject body) =>
+            JObject.Parse(_http.PostAsync(path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+
+        /// <summary>The card's code checked by the app's server (VERIFIER_CARTE): its refresh token lets the platform enrol the user.</summary>
+        string RefreshToken()
+        {
+            var date = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+            var hash = Convert.ToHexString(SHA512.HashData(Encoding.UTF8.GetBytes(Card + "4826" + date)));
+            return (string)Post("Mobile/api/Services/PAIEMENT_MOBILE_VERIFIER_CARTE", new JObject { ["NUMERO_CARTE_FIDELITE"] = Card, ["DATE"] = date, ["HASH"] = hash })["DONNEES"]["REFRESH_TOKEN"];
+        }
+
+        List<byte> Typed(string pin, List<byte> mapping) => pin.Select(d => mapping[d - '0']).ToList();
+
+        /// <summary>The user types a card on the platform's page; the page ends on the URL carrying state and token.</summary>
+        (string State, string Token) TypeCardOnPage(string url)
+        {
+            Assert.Contains("Numéro de carte", _http.GetStringAsync(url).Result);
+            var answer = _http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { ["numero"] = "4970 1012 3456 7890", ["expiration"] = DateTime.Today.AddYears(2).ToString("MMyy") })).Result;
+            var end = HttpUtility.ParseQueryString(answer.Headers.Location.OriginalString.Split('?')[1]);
+            return (end["state"], end["token"]);
+        }
+
+        async Task ReadyWallet(string pin)
+        {
+            _sdk.SetRefreshToken(RefreshToken());
+            Assert.Equal(WalletState.noPwdWalletRequested, (await _sdk.GetWalletState(Card)).IsSuccess() ? _sdk.WalletState : default);
+            Assert.True((await _sdk.SetUserInfo(Card, 3, "Camille", "Moreau", "camille.moreau@courriel.fr", "0612345678", new DateTime(2004, 5, 12))).IsSuccess());
+            var mapping = _sdk.GetKeyboardMapping();
+            Assert.True((await _sdk.CreateWallet(Typed(pin, mapping), mapping)).IsSuccess());
+            Assert.Equal(WalletState.activationWalletTokenRequested, _sdk.WalletState);
+            var (state, token) = TypeCardOnPage((await _sdk.GetPaymentAddingUrl()).GetPaymentAddingUrl());
+            Assert.True((await _sdk.AddPayMethodToken(state, token)).IsSuccess());
+            Assert.Equal(WalletState.Ready, _sdk.WalletState);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task ABasketScannedAtTheTillIsPaidOnlyWhenTheBankAccepts(bool bankAccepts)
+        {
+            await ReadyWallet("1357");
+            Assert.True((await _sdk.GetBarcode()).IsSuccess());
+            var barcode = _server.Store.State["paiement"]["WALLETS"][Card]["BARCODE"].ToString();
+            Post("VelraDor/api/till/scan", new JObject { ["Barcode"] = barcode, ["StoreName"] = "Tormelia Lyon", ["Amount"] = 2150 });
+            Assert.True(await _sdk.PullBasketInformation(new CancellationTokenSource(5000).Token));
+            var basket = _sdk.GetBasketInformation();
+            Assert.Equal(2150, basket.Amount);
+            if (bankAccepts)
+                Payment.SetBankAccepts(_server.Store, true);
+
+            var mapping = _sdk.GetKeyboardMapping();
+            Assert.True((await _sdk.Pay(basket, basket.Amount, 0, basket.DefaultPayMethodRef, Typed("1357", mapping), mapping)).IsSuccess());
+            var validation = await _sdk.GetBankingValidation();
+
+            Assert.Equal(bankAccepts, validation.IsSuccess());
+            if (!bankAccepts)
+                Assert.Equal(Failure.REJECTED_BY_THE_BANK, validation.GetFailure());
+            Assert.Equal(bankAccepts ? 1 : 0, (await _sdk.GetTransactionList()).GetTransactionList().Trs?.Count ?? 0);
+        }
+    }
+}
