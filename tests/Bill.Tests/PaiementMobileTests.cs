@@ -94,5 +94,41 @@ namespace Bill.Tests
                 Assert.Equal(Failure.REJECTED_BY_THE_BANK, validation.GetFailure());
             Assert.Equal(bankAccepts ? 1 : 0, (await _sdk.GetTransactionList()).GetTransactionList().Trs?.Count ?? 0);
         }
+
+        [Fact]
+        public async Task ThreeWrongPinsBlockTheWalletAndARightOneResetsTheCount()
+        {
+            await ReadyWallet("1357");
+            async Task<SdkResponse> Pair(string pin)
+            {
+                var mapping = _sdk.GetKeyboardMapping();
+                return await _sdk.PairWallet(Typed(pin, mapping), mapping);
+            }
+
+            Assert.Equal(Failure.AuthenticationFailureTrial1, (await Pair("0000")).GetFailure());
+            Assert.True((await Pair("1357")).IsSuccess());
+            Assert.Equal(Failure.AuthenticationFailureTrial1, (await Pair("0000")).GetFailure());
+            Assert.Equal(Failure.AuthenticationFailureTrial2, (await Pair("0000")).GetFailure());
+            Assert.Equal(Failure.WalletBlocked, (await Pair("0000")).GetFailure());
+
+            Assert.True(_sdk.WalletBlocked);
+            Assert.Equal(WalletState.isWalletConnected, _sdk.WalletState);
+            Assert.Equal(Failure.WalletBlocked, (await _sdk.GetBarcode()).GetFailure());
+        }
+
+        [Fact]
+        public async Task ThePlatformRefusesARequestNotSignedByThePairedDevice()
+        {
+            await ReadyWallet("1357");
+            var fingerprint = DependencyService.Get<VelraDor.PlatformSpecific.IDeviceFingerprint>().GetDeviceFingerprint();
+            var request = new HttpRequestMessage(HttpMethod.Get, "VelraDor/api/paymethods");
+            request.Headers.Add("X-Device-Fingerprint", fingerprint);
+            request.Headers.Add("X-Signature", DependencyService.Get<VelraDor.PlatformSpecific.IPlatformEncryptionKeyHelper>().SignBase64($"GET transactions\n{fingerprint}\n"));
+
+            var answer = await _http.SendAsync(request);
+
+            Assert.Equal("SystemError", (string)JObject.Parse(await answer.Content.ReadAsStringAsync())["Failure"]);
+            Assert.True((await _sdk.GetPayMethods()).IsSuccess());
+        }
     }
 }
