@@ -8,6 +8,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.CRCCacheService))]
+
 namespace Bill.Services
 {
     public class CRCCacheService
@@ -76,7 +78,7 @@ namespace Bill.Services
             {
                 try
                 {
-                    var cacheData = await CacheService.Current.GetDataIfExistAsync<T>(descriptor.DataBlobName, useInMemoryData: true);
+                    var cacheData = await CacheService.Current.GetDataIfExistAsync<T>(descriptor.DataBlobName, throwOnError: true);
                     // A missing data blob is thrown so the catch below refetches it with
                     // forceUpdate set to true.
                     if (cacheData == null)

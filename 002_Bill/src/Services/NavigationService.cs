@@ -18,6 +18,8 @@ using Bill.UI.TabControl;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Bill.Services.NavigationService))]
+
 namespace Bill.Services
 {
     public class NavigationService
@@ -692,7 +694,6 @@ namespace Bill.Services
             // CurrentTabInfo is set only after the view is replaced, so the comparisons above
             // still see the tab being left.
             _currentTabControl.CurrentTabInfo = tabInfo;
-            ((ViewModelExtended)view.BindingContext).OnNavigationCompleted();
         }
 
         public IEnumerable<TabContentView> GetTabControlStack()
@@ -773,7 +774,7 @@ namespace Bill.Services
             var viewModelExtended = CreateViewModelFromLink(ixneliaUri, out string newShopId);
             if (viewModelExtended != null)
             {
-                if (newShopId == null && viewModelExtended.LinkCardStatusRequired == ViewFactory.CardStatus.NoRequired)
+                if (newShopId == null && viewModelExtended.LinkCardStatusRequired == ViewFactory.CardStatus.All)
                 {
                     PushViewFromLink(viewModelExtended);
                 }
@@ -847,8 +848,6 @@ namespace Bill.Services
             switch (view)
             {
                 case TabContentView tabContentCiew:
-                    PushViewFromTabControl(viewModelExtended);
-
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         PushViewFromTabControl(tabContentCiew);
