@@ -282,7 +282,7 @@ namespace BillServer
                         ["PayMethodRef"] = Guid.NewGuid().ToString("N"), ["Label"] = string.IsNullOrWhiteSpace(form["libelle"]) ? "Carte bancaire" : (string)form["libelle"],
                         ["MaskedAccountNumber"] = "XXXX XXXX XXXX " + numero.Substring(12), ["expirationDate"] = expiration, ["IsDefault"] = false,
                     };
-                    end = $"/VelraDor/Pages/Carte/Fin?state={state}&token={saisie["TOKEN"]}";
+                    end = $"{http.Request.Scheme}://{http.Request.Host}/VelraDor/Pages/Carte/Fin?state={state}&token={saisie["TOKEN"]}";
                 }
             }
             if (end != null) { http.Response.Redirect(end); return; }

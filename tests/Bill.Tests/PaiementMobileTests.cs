@@ -22,9 +22,9 @@ namespace Bill.Tests
     [Collection("BillServer")]
     public class PaiementMobileTests
     {
-        const string Card = "2950972719579";
+        internal const string Card = "2950972719579";
+        static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(ServerFixture.BaseUrl) };
         readonly ServerFixture _server;
-        readonly HttpClient _http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(ServerFixture.BaseUrl) };
         readonly VelraDorSdk _sdk = new VelraDorSdk(BuildEnvironment.MOCK);
 
         public PaiementMobileTests(ServerFixture server)
@@ -35,11 +35,11 @@ namespace Bill.Tests
             NetworkUtils.Init();
         }
 
-        JObject Post(string path, JObject body) =>
-            JObject.Parse(_http.PostAsync(path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+        internal static JObject Post(string path, JObject body) =>
+            JObject.Parse(Http.PostAsync(path, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
 
         /// <summary>The card's code checked by the app's server (VERIFIER_CARTE): its refresh token lets the platform enrol the user.</summary>
-        string RefreshToken()
+        internal static string RefreshToken()
         {
             var date = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             var hash = Convert.ToHexString(SHA512.HashData(Encoding.UTF8.GetBytes(Card + "4826" + date)));
@@ -49,11 +49,11 @@ namespace Bill.Tests
         List<byte> Typed(string pin, List<byte> mapping) => pin.Select(d => mapping[d - '0']).ToList();
 
         /// <summary>The user types a card on the platform's page; the page ends on the URL carrying state and token.</summary>
-        (string State, string Token) TypeCardOnPage(string url)
+        internal static (string State, string Token) TypeCardOnPage(string url)
         {
-            Assert.Contains("Numéro de carte", _http.GetStringAsync(url).Result);
-            var answer = _http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { ["numero"] = "4970 1012 3456 7890", ["expiration"] = DateTime.Today.AddYears(2).ToString("MMyy") })).Result;
-            var end = HttpUtility.ParseQueryString(answer.Headers.Location.OriginalString.Split('?')[1]);
+            Assert.Contains("Numéro de carte", Http.GetStringAsync(url).Result);
+            var answer = Http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { ["numero"] = "4970 1012 3456 7890", ["expiration"] = DateTime.Today.AddYears(2).ToString("MMyy") })).Result;
+            var end = HttpUtility.ParseQueryString(answer.Headers.Location.Query);
             return (end["state"], end["token"]);
         }
 
@@ -125,7 +125,7 @@ namespace Bill.Tests
             request.Headers.Add("X-Device-Fingerprint", fingerprint);
             request.Headers.Add("X-Signature", DependencyService.Get<VelraDor.PlatformSpecific.IPlatformEncryptionKeyHelper>().SignBase64($"GET transactions\n{fingerprint}\n"));
 
-            var answer = await _http.SendAsync(request);
+            var answer = await Http.SendAsync(request);
 
             Assert.Equal("SystemError", (string)JObject.Parse(await answer.Content.ReadAsStringAsync())["Failure"]);
             Assert.True((await _sdk.GetPayMethods()).IsSuccess());
