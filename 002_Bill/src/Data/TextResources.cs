@@ -144,6 +144,7 @@ namespace Bill.Data
         public static string File_Ecran_Minutes => "min";
         public static string File_Ecran_NumeroTicket => "Ticket n°";
         public static string File_Ecran_PassageTicket => "Passage";
+        public static string File_Ecran_PrendreTicket => "Prendre un ticket";
         public static string File_Ecran_SectionFiles => "Files d'attente";
         public static string File_Ecran_SectionTickets => "Mes tickets";
         public static string File_Ecran_SectionTicketsPasses => "Tickets passés";
@@ -178,6 +179,12 @@ namespace Bill.Data
         public static string Jeux_Consultation_Reglement => "Consulter le règlement";
         public static string Jeux_GrattageGeneral_Gagne => "Gagné !";
         public static string Jeux_GrattageGeneral_Perdu => "Perdu";
+        public static string Jeux_GrattageTuto_DescriptionGagner => "À chaque passage en caisse avec votre carte, recevez des cartes à gratter.";
+        public static string Jeux_GrattageTuto_DescriptionGratter => "Grattez la carte du bout du doigt pour découvrir si vous avez gagné.";
+        public static string Jeux_GrattageTuto_DescriptionProfiter => "Vos gains sont ajoutés à votre carte de fidélité.";
+        public static string Jeux_GrattageTuto_TitreGagner => "Recevez";
+        public static string Jeux_GrattageTuto_TitreGratter => "Grattez";
+        public static string Jeux_GrattageTuto_TitreProfiter => "Profitez";
         public static string Jeux_Grattage_QuantiteNonJouer => "{0} cartes à gratter";
         public static string Jeux_Grattage_QuantiteNonJouerSingulier => "{0} carte à gratter";
         public static string Jeux_Grattage_SousTitre => "Grattez vos cartes et découvrez si vous avez gagné.";
@@ -511,6 +518,8 @@ namespace Bill.Data
         public static string Tombola_JeuxListe_JeuxCourant => "{0} jeux en cours";
         public static string Tombola_JeuxListe_UnJeuCourant => "1 jeu en cours";
         public static string Tombola_JeuxListe_ValeurLot => "Valeur du lot : {0}";
+        public static string Tombola_JeuxListe_VoirLots => "Voir les lots";
+        public static string Tombola_JeuxListe_VoirResultat => "Voir le résultat";
         public static string Tombola_JouerTicket_Avec => "avec";
         public static string Tombola_JouerTicket_MultipleBulletin => "Jouer mes {0} bulletins";
         public static string Tombola_JouerTicket_SimpleBulletin => "Jouer mon bulletin";
@@ -518,7 +527,9 @@ namespace Bill.Data
         public static string Tombola_Jouer_ActionTirage => "Voir le tirage";
         public static string Tombola_Jouer_InfoBulletins => "{0} bulletin(s) à jouer";
         public static string Tombola_Jouer_Titre => "Jouer";
+        public static string Tombola_Lots_Titre => "Les lots";
         public static string Tombola_PasdeJeux_Header => "Aucun jeu en cours";
+        public static string Tombola_Resultat_EnSavoirPlus => "En savoir plus";
         public static string Tombola_Resultat_MultipleBulletin => "Bulletins gagnants : {0}";
         public static string Tombola_Resultat_QuantiteGagnerMultiple => "Vous avez gagné {0} lots !";
         public static string Tombola_Resultat_QuantiteGagnerSimple => "Vous avez gagné un lot !";

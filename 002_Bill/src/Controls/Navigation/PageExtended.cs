@@ -19,6 +19,24 @@ namespace Bill.Controls.Navigation
             set => SetValue(IsNavBarHiddenProperty, value);
         }
 
+        public static readonly BindableProperty SubTitleProperty = BindableProperty.Create(nameof(SubTitle), typeof(string), typeof(PageExtended), string.Empty,
+            propertyChanged: (bindable, oldValue, newValue) => ((PageExtended)bindable).UpdateNavBar());
+        public static readonly BindableProperty NavBarBackgroundColorProperty = BindableProperty.Create(nameof(NavBarBackgroundColor), typeof(Color), typeof(PageExtended), Color.White,
+            propertyChanged: (bindable, oldValue, newValue) => ((PageExtended)bindable).UpdateNavBar());
+
+        /// <summary>The nav bar's subtitle and colour (as a tab screen's).</summary>
+        public string SubTitle
+        {
+            get => (string)GetValue(SubTitleProperty);
+            set => SetValue(SubTitleProperty, value);
+        }
+
+        public Color NavBarBackgroundColor
+        {
+            get => (Color)GetValue(NavBarBackgroundColorProperty);
+            set => SetValue(NavBarBackgroundColorProperty, value);
+        }
+
         public PageExtended()
         {
             NavigationPage.SetHasNavigationBar(this, false);
@@ -34,6 +52,16 @@ namespace Bill.Controls.Navigation
         {
             base.OnApplyTemplate();
             UpdateNavBarVisibility();
+            UpdateNavBar();
+        }
+
+        void UpdateNavBar()
+        {
+            if (GetTemplateChild("NavView") is CustomNavView navView)
+            {
+                navView.SubTitle = SubTitle;
+                navView.NavBarBackgroundColor = NavBarBackgroundColor;
+            }
         }
 
         void UpdateNavBarVisibility()

@@ -194,7 +194,7 @@ namespace Bill.UI.Jeux
             }
             else
             {
-                NavigationService.PushModal(new PopUpWebViewModel(UrlHelper.UrlEncode(Url), TextResources.Jeux_ReglementModal_TitreVue));
+                NavigationService.PushModal(new PopUpWebViewModel(UrlHelper.UrlEncode(Url), TextResources.Jeux_ReglementModal_TitreVue, StatisticsInfo.Modules.None));
             }
         }
 

@@ -304,7 +304,7 @@ namespace Bill.UI.ListeAttente
                 var response = await DependencyService.Get<HttpService>().Post<Services.Http.GenericResponse<ReserveTicketResponse>>(Models.Services.ServiceDescriptor.RESERVER_FILE_ATTENTE_TICKET, requestBody);
                 // On error the list is not refreshed; IsLoading is still cleared by the finally
                 // block.
-                if (response.HasError())
+                if (response == null || response.HasError())
                 {
                     return;
                 }

@@ -37,7 +37,7 @@ namespace Bill.UI.Jeux.Grattage
 
         private const string OPTIONS_REGLEMENT = "Consulter le règlement";
 
-        private Settings _settingsReglement;
+        private Bill.Models.Settings.Settings _settingsReglement;
 
         private List<ScratchingGame> _groupingCardList;
         private bool _isOnBoardingVisible;
@@ -210,7 +210,7 @@ namespace Bill.UI.Jeux.Grattage
         private async Task LoadSettings()
         {
             _settingsReglement = await DependencyService.Get<CRCCacheService>()
-                .GetOrFetchAsync<Settings>(ServiceDescriptor.GET_SETTINGS,
+                .GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS,
                     ViewModelCancellationToken);
         }
 
@@ -407,8 +407,8 @@ namespace Bill.UI.Jeux.Grattage
                     {
                         await NavigationService.PushModal(new PopUpWebViewModel(
                             UrlHelper.UrlEncode(selectedGame.RuleUrl),
-                            TextResources.Jeux_ReglementModal_TitreVue, navModule: StatisticsInfo.Modules.None,
-                            isInternal: true), true);
+                            TextResources.Jeux_ReglementModal_TitreVue, statisticModuleKey: StatisticsInfo.Modules.None,
+                            displayNavButton: true), true);
                     }
                 }
             }

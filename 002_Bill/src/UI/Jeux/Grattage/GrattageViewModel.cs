@@ -104,7 +104,7 @@ namespace Bill.UI.Jeux.Grattage
             // it.
             await Task.Delay(500);
             DependencyService.Get<NotificationService>().RegisterNotificationUI(NotificationRegisterOrigin.Grattage, false);
-            if (_card.IsWinner && _resultRevealed)
+            if (_card.IsWinner && _hasTellGain)
             {
                 DependencyService.Get<NorlavexService>().TagEvent(NorlavexService.TrackEvent.GrattageGagnant);
             }

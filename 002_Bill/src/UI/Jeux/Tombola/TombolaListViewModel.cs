@@ -34,7 +34,7 @@ namespace Bill.UI.Jeux.Tombola
         #region PRIVATE VARIABLES / CONSTANTS
         private          ObservableCollection<TombolaGame> _gameList          = new ObservableCollection<TombolaGame>();
         private          TombolaListResponse               _oldGamesList;
-        private          Settings                          _settingsReglement;
+        private          Bill.Models.Settings.Settings     _settingsReglement;
         private          string                            _pendingGamesCountInfo;
         #endregion
 
@@ -231,7 +231,7 @@ namespace Bill.UI.Jeux.Tombola
                     {
                         ThreadHelper.InvokeOnUIThread(() => IsLoading = false, false);
 
-                        if (task == null)
+                        if (task.IsFaulted || task.Result?.Data == null)
                         {
                             ThreadHelper.InvokeOnUIThread(() =>
                             {
@@ -294,7 +294,7 @@ namespace Bill.UI.Jeux.Tombola
 
         private async Task LoadSettings()
         {
-            _settingsReglement = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken);
+            _settingsReglement = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken);
         }
 
         /// <summary>

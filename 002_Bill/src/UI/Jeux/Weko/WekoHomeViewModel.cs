@@ -186,7 +186,7 @@ namespace Bill.UI.Jeux.Weko
                 // further down is what stops the popup.
                 if (alreadyPlay != _reglement?.Version && Features.IsFeatureActive(Features.Feature.ReglementJeux))
                 {
-                    var settings = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken, false);
+                    var settings = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken, false);
                     // Returning here skips loading Info for this pass. The finally block still
                     // marks the view as loaded, with the previous Info, or null on a first load.
                     if (settings == null || ViewModelCancellationToken.IsCancellationRequested)

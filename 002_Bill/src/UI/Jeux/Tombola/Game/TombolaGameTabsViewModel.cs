@@ -87,6 +87,8 @@ namespace Bill.UI.Jeux.Tombola.Game
                 }
 
                 PlayViewModel.TombolaGame = TombolaGame;
+                // Pairs with the OnDisappearing passed on below: a new token and the countdown again.
+                PlayViewModel.OnAppearing();
             });
 
             // Raised after the UI update is queued; the view switches to the play tab only if it

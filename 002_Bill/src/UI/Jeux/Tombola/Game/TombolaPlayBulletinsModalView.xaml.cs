@@ -34,8 +34,6 @@ namespace Bill.UI.Jeux.Tombola.Game
         public TombolaPlayBulletinsModalView() : base( /* hasTopHairLine= */false, /* hasBottomHairLine=*/ false)
         {
             InitializeComponent();
-
-            TombolaBulletinsContainerPart.BulletinPanVerticalSwipeDone += TombolaBulletinsContainerPartVerticalSwipeDone;
         }
 
         /// <summary>

@@ -194,7 +194,7 @@ namespace Bill.UI.Jeux.Tombola.Game
             var response = await crcCacheService.Get<TombolaListResponse>(
                 ServiceDescriptor.GET_TOMBOLAHOME,
                 ViewModelCancellationToken,
-                useLocaleV2: true);
+                useLastInMemoryData: true);
 
             // No cached or fetched list means the screen keeps its current state.
             if (response == null)
@@ -240,7 +240,7 @@ namespace Bill.UI.Jeux.Tombola.Game
             {
                 // Tickets are marked played locally before the list reloads, so CanPlay turns
                 // false without waiting for the server refresh.
-                CurrentGame.Bulletins.Where((bulletin) => !bulletin.IsPlayed).ForEach((bulletin) => bulletin.IsPlayed = true);
+                CurrentGame.Bulletins.Where((bulletin) => !bulletin.IsPlayed).ToList().ForEach((bulletin) => bulletin.IsPlayed = true);
                 RaisePropertyChanged(nameof(CanPlay));
                 await TombolaListViewModel.Current.LoadDataFromServer();
 			}

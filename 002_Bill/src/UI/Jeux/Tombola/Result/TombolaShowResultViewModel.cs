@@ -216,11 +216,9 @@ namespace Bill.UI.Jeux.Tombola.Result
 
             if (hasWon)
             {
-                // The payload reads CurrentGame, which was assigned through the UI-thread call
-                // just above rather than directly here.
                 var payload = new TombolaRevealSignalPayload
                 {
-                    IdGame = CurrentGame.Id.ToString()
+                    IdGame = currentGame.Id.ToString()
                 };
                 
                 // The reveal is posted first and the game list is reloaded after it, so the list
