@@ -35,7 +35,7 @@ namespace Bill.Tests
 
         public CoreTests()
         {
-            Device.PlatformServices = DispatchProxy.Create<IPlatformServices, PaiementMobileSdkTests.FormsOffDevice>();
+            Forms.Init(Android.App.Application.Context, null);
             DependencyService.Register<IDeviceInfo, TestDevice>();
             DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
             App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));

@@ -19,6 +19,7 @@ namespace Bill.Controls.Form
         public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Xamarin.Forms.Keyboard), typeof(TextField), Xamarin.Forms.Keyboard.Default);
         public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(nameof(MaxLength), typeof(int), typeof(TextField), int.MaxValue);
         public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(TextField));
+        public static readonly BindableProperty MinLenghtProperty = BindableProperty.Create(nameof(MinLenght), typeof(int), typeof(TextField), 0);
 
         readonly Entry _entry = new Entry();
         readonly Label _errorLabel = new Label { TextColor = Color.Red, IsVisible = false };
@@ -34,7 +35,7 @@ namespace Bill.Controls.Form
 
         public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
 
-        public int MinLenght { get; set; }
+        public int MinLenght { get => (int)GetValue(MinLenghtProperty); set => SetValue(MinLenghtProperty, value); }
 
         public bool IsMandatory { get; set; }
 

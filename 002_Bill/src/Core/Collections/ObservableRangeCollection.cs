@@ -6,8 +6,8 @@ using System.ComponentModel;
 namespace Bill.Core.Collections
 {
     /// <summary>
-    /// An ObservableCollection whose content can be replaced at once, with a single Reset
-    /// notification instead of one per item.
+    /// An ObservableCollection whose content can be replaced or added to at once, with a
+    /// single notification instead of one per item.
     /// </summary>
     public class ObservableRangeCollection<T> : ObservableCollection<T>
     {
@@ -17,6 +17,22 @@ namespace Bill.Core.Collections
 
         public ObservableRangeCollection(IEnumerable<T> collection) : base(collection)
         {
+        }
+
+        /// <summary>Adds the items at the end with one notification: Add (the items and where they start) or Reset.</summary>
+        public void AddRange(IEnumerable<T> collection, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Add)
+        {
+            CheckReentrancy();
+            var items = new List<T>(collection);
+            var start = Count;
+            foreach (var item in items)
+                Items.Add(item);
+
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(notificationMode == NotifyCollectionChangedAction.Add
+                ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, items, start)
+                : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         public void ReplaceRange(IEnumerable<T> collection)

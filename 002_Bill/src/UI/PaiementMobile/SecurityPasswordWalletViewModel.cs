@@ -115,7 +115,7 @@ namespace Bill.UI.PaiementMobile
                     // Blocked or deleted: the flag makes the payment screens skip the base
                     // OnAppearing as they reappear.
                     PreventCallOnAppearing = true;
-                    NavigationService.PopModal(closeNavBar: true);
+                    NavigationService.PopModal(clearPopupStack: true);
                     break;
                 case Failure.SystemError:
                 // These failures leave the PIN screen open.

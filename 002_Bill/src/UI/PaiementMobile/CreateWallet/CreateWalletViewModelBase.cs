@@ -12,7 +12,7 @@ namespace Bill.UI.PaiementMobile.CreateWallet
     /// </summary>
     public abstract class CreateWalletViewModelBase : PaymentViewModelBase
     {
-        public const string FirstNameKey = "PhoneNumberKey";
+        public const string FirstNameKey = "FirstNameKey";
         public const string LastNameKey = "LastNameKey";
         public const string EmailKey = "EmailKey";
         public const string BirthdayKey = "BirthdayKey";

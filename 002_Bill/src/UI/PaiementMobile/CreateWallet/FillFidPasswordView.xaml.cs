@@ -12,7 +12,7 @@ namespace Bill.UI.PaiementMobile.CreateWallet
         /// <summary>
         /// Back gesture stays enabled.
         /// </summary>
-        public FillFidPasswordView() : base(backGestureAvailable:true, isLightStatusBar:true)
+        public FillFidPasswordView() : base()
         {
             InitializeComponent();
         }

@@ -1,7 +1,6 @@
 using Bill.Data;
 using Bill.Services;
 using Bill.ViewModels;
-using ZXing.Mobile;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

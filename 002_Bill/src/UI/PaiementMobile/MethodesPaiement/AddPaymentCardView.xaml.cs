@@ -11,7 +11,7 @@ namespace Bill.UI.PaiementMobile.MethodesPaiement
         /// <summary>
         /// Card-adding page; back goes through CancelAddingCommand, as set in the XAML.
         /// </summary>
-        public AddPaymentCardView() : base(closeModeOnBackButton: true, isModeV4: true) 
+        public AddPaymentCardView() : base() 
         {
             InitializeComponent();
         }

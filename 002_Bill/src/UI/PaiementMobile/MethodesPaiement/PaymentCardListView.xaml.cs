@@ -24,9 +24,9 @@ namespace Bill.UI.PaiementMobile.MethodesPaiement
 		{
 			if (e.PropertyName == Label.TextProperty.PropertyName)
 			{
-				// While editing, the button reads "Annuler", so the add button slides 500 units
-				// down out of view.
-				if (ModifyButton.Text == "Annuler")
+				// While editing, the button reads the cancel text, so the add button slides 500
+				// units down out of view.
+				if (ModifyButton.Text == TextResources.PaiementMobile_SelectionCarte_AnnulerTexte)
 				{
 					NewCardButton.TranslateTo(0, 500, 250, Easing.SinIn);
 				}

@@ -107,7 +107,7 @@ namespace Bill.UI.PaiementMobile.PendingPayment
 
         public string FormatedCalcultatedTotal
         {
-            get => string.Format(TextResources.PaiementMobile_PaiementAttente_PayerBouton, CalculatedTotal.ToGalmetroPriceString());
+            get => string.Format(TextResources.PaiementMobile_PaiementAttente_PayerBouton, CalculatedTotal.ToGalmetroPriceString(2, "€", false));
         }
         /// <summary>
         /// Each read builds a new command object.
@@ -142,7 +142,7 @@ namespace Bill.UI.PaiementMobile.PendingPayment
                 if (basketInformation == null)
                 {
                     // With no pending basket, the modal closes and nothing is loaded.
-                    DependencyService.Get<Services.NavigationService>().PopModal(applicationFakeFinish: false);
+                    DependencyService.Get<Services.NavigationService>().PopModal(clearPopupStack: false);
                     return;
                 }
 
@@ -161,7 +161,7 @@ namespace Bill.UI.PaiementMobile.PendingPayment
                 // Must come after PendingPaymentInformation is set, because the GotTel setter
                 // recalculates the total.
                 GotTel = _valueTEL > 0;
-                FormatedTel = _valueTEL.ToGalmetroPriceString();
+                FormatedTel = _valueTEL.ToGalmetroPriceString(2, "€", false);
                 CalculFinalPrice();
                 IsLoaded = true;
 
@@ -321,7 +321,7 @@ namespace Bill.UI.PaiementMobile.PendingPayment
         {
             if (await Application.Current.MainPage.DisplayAlert(TextResources.PaiementMobile_PopUpAnnulationPaiement_Titre, TextResources.PaiementMobile_PopUpAnnulationPaiement_Description, TextResources.Commun_PopUp_Oui, TextResources.Commun_PopUp_Non))
             {
-                NavigationService.PopModal(applicationFakeFinish:false);
+                NavigationService.PopModal(clearPopupStack: false);
             }
         }
         #endregion

@@ -81,7 +81,7 @@ namespace Bill.UI.PaiementMobile.PendingPayment
             }
             else
             {
-                NavigationService.PopModal(applicationFakeFinish: false);
+                NavigationService.PopModal(clearPopupStack: false);
             }
         }
 
