@@ -50,7 +50,7 @@ namespace BillServer
 
         static JToken Scratch(Ctx c)
         {
-            var vignette = c.CarteRequise["GET_SCRATCHINGCARD"]?.SelectMany(g => g["VIGNETTES"]).OfType<JObject>().FirstOrDefault(v => (string)v["NO_VIGNETTE"] == c.S("NumberId"))
+            var vignette = c.CarteRequise["GET_SCRATCHINGCARD"]?.SelectMany(g => g["VIGNETTES"]).OfType<JObject>().FirstOrDefault(v => (string)v["NO_VIGNETTE"] == c.S("NO_VIGNETTE"))
                 ?? throw new Refus(30, "Cette vignette est introuvable.");
             if ((bool)vignette["EST_GRATTEE"] || (DateTime)vignette["DATE_LIMITE"] < DateTime.Now) throw new Refus(31, "Cette vignette ne peut plus être grattée.");
             vignette["EST_GRATTEE"] = true;
