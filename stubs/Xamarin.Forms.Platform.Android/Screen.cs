@@ -171,7 +171,14 @@ namespace Xamarin.Forms.Platform.Android
             for (Element current = element; current != null && !(current is Page && current != touched); current = current.Parent)
             {
                 if (current is VisualElement visual && visual.InputTransparent)
+                {
+                    // The touch goes through to a tappable view drawn under it (an earlier child covering it).
+                    if (current.Parent is Layout<View> layout && current is View self)
+                        foreach (View under in layout.Children.TakeWhile(child => child != self).Reverse())
+                            if (under.IsVisible && !under.InputTransparent && under.GestureRecognizers.Any() && under.Bounds.Contains(self.Bounds.Center))
+                                return Fire(screen, under, touched);
                     continue;
+                }
                 switch (current)
                 {
                     case Button button:

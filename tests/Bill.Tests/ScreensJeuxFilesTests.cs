@@ -72,6 +72,10 @@ namespace Bill.Tests
             CacheService.Current.ClearCacheAsync(clearImageCache: false).Wait();
             Push.Events.Clear();
             _watch = new Watch(_sent);
+            if (Looper.MainLooper == null)
+                new Thread(() => { Looper.PrepareMainLooper(); Looper.Loop(); }) { IsBackground = true }.Start();
+            while (Looper.MainLooper == null)
+                Thread.Sleep(10);
             // Screens push views that only the app registers (App.2): on the main thread that fails, as it should here.
             _crash = Looper.MainLooper.UncaughtException;
             Looper.MainLooper.UncaughtException = e => { };
@@ -80,7 +84,8 @@ namespace Bill.Tests
         public void Dispose()
         {
             _watch.Dispose();
-            Looper.MainLooper.UncaughtException = _crash;
+            if (Looper.MainLooper is Looper main)
+                main.UncaughtException = _crash;
             Messenger.Default.Unregister(this);
         }
 

@@ -192,7 +192,7 @@ namespace Bill.Data
         public static string Jeux_Grattage_TitreExpand => "Mes cartes à gratter";
         public static string Jeux_GrilleResultatWeko_Gagnants => "Gagnants";
         public static string Jeux_GrilleResultatWeko_Gains => "Gains";
-        public static string Jeux_GrilleResultatWeko_NombreGagnant => "{0} gagnant(s)";
+        public static string Jeux_GrilleResultatWeko_NombreGagnant => "{0} gagnant";
         public static string Jeux_GrilleResultatWeko_Numero => "Bons numéros";
         public static string Jeux_JouerWeko_ConfirmationDescription => "Votre grille est enregistrée pour le tirage du {0}.";
         public static string Jeux_JouerWeko_ConfirmationTitre => "Grille validée";
@@ -538,9 +538,9 @@ namespace Bill.Data
         public static string Tombola_JouerTicket_Avec => "avec";
         public static string Tombola_JouerTicket_MultipleBulletin => "Jouer mes {0} bulletins";
         public static string Tombola_JouerTicket_SimpleBulletin => "Jouer mon bulletin";
-        public static string Tombola_Jouer_ActionJeuEnCours => "{0} bulletin(s) joué(s)";
+        public static string Tombola_Jouer_ActionJeuEnCours => "{0} bulletin(s) à jouer";
         public static string Tombola_Jouer_ActionTirage => "Voir le tirage";
-        public static string Tombola_Jouer_InfoBulletins => "{0} bulletin(s) à jouer";
+        public static string Tombola_Jouer_InfoBulletins => "{0} bulletin(s) joué(s)";
         public static string Tombola_Jouer_Titre => "Jouer";
         public static string Tombola_Lots_Titre => "Les lots";
         public static string Tombola_PasdeJeux_Header => "Aucun jeu en cours";

@@ -46,8 +46,9 @@ namespace Bill.UI.Jeux.Weko.Parts
 			_headerBackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["TormeliaBackgroundColor"];
 			_headerTextColor = (Color)Xamarin.Forms.Application.Current.Resources["TormeliaPrimaryColor"];
 			_rowColor = Color.White;
-			// Alternate rows use the game colour, so the table stripes white and game colour.
-			_rowAlternateColor = (Color)WekoStyles.Current["WekoColor"];
+			// Alternate rows use the game colour, so the table stripes white and game colour. The
+			// page's WekoStyles is set after its controls are built: the first one may not exist yet.
+			_rowAlternateColor = (Color)(WekoStyles.Current ?? new WekoStyles())["WekoColor"];
 
 			_grid = new Grid();
 		}

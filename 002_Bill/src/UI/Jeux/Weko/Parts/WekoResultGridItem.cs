@@ -48,8 +48,8 @@ namespace Bill.UI.Jeux.Weko.Parts
 
 		private void UpdateColor()
 		{
-			// The view's XAML merges WekoStyles before its items are built, so Current is set.
-			_circle.BackgroundColor = (Color)WekoStyles.Current[IsWin ? "WekoColor" : "ColorNumberItem"];
+			// The page merges WekoStyles only once its controls are built.
+			_circle.BackgroundColor = (Color)(WekoStyles.Current ?? new WekoStyles())[IsWin ? "WekoColor" : "ColorNumberItem"];
 		}
 	}
 }
