@@ -54,7 +54,14 @@ namespace AndroidHost
                 _mainThread.Start();
                 ready.Wait();
             }
-            DeviceHost.MainThreadDispatcher = action => new Handler(_looper).Post(action);
+            // Work the app hands to the main thread runs there (at once when it is already there).
+            DeviceHost.MainThreadDispatcher = action =>
+            {
+                if (_looper.IsCurrentThread)
+                    action();
+                else
+                    new Handler(_looper).Post(action);
+            };
         }
 
         /// <summary>Where the devices' data lives: beside the host.</summary>
