@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Android.Content;
+using Android.OS;
+using Android.Runtime;
 using AndroidHost;
 using Bill.Data;
 using Bill.Droid;
@@ -37,6 +39,10 @@ namespace Bill.Tests
 
         // The one device's session on the server.
         JObject Session => (JObject)_server.Store.Sessions.Properties().Single().Value;
+
+        // The device tags the app handed the push SDK since call number <paramref name="from"/>.
+        static Bundle[] TagsSent(int from)
+            => JavaSide.Calls.Skip(from).Where(c => c.MethodName == "updateDeviceInfo").Select(c => (Bundle)c.Arguments[0]).ToArray();
 
         bool HasSession(string carte, string magasin)
             => _server.Store.Sessions.Properties().Any(s => (string)s.Value["NO_CARTE"] == carte && (string)s.Value["NO_MAGASIN"] == magasin);
@@ -173,19 +179,23 @@ namespace Bill.Tests
             Onboard();
             Restart();
 
+            int calls = JavaSide.Calls.Count;
             _phone.Open("tormeliaheyo://marche?magasinId=1432");
             Assert.Contains(string.Format(TextResources.Notification_ChangerMagasin_Contenu, "Tormelia Villeurbanne"), _phone.Screen);
             Done(_phone.Tap(TextResources.Commun_PopUp_Oui));
 
             Assert.Equal("1432", (string)Session["NO_MAGASIN"]);
+            Assert.Contains(TagsSent(calls), tags => tags.GetString("magasincourant") == "1432");
         }
 
         [Fact]
         public void TerminalModeStartsOnTheGivenStoreAndCardAndALaterCardReloadsTheAccount()
         {
+            int calls = JavaSide.Calls.Count;
             _phone.Launch(Terminal("1432", Card));
 
             Assert.Contains("Tormelia Villeurbanne", _phone.Screen);
+            Assert.All(TagsSent(calls), tags => Assert.Equal(new[] { "optin_pay" }, tags.KeySet()));
             Assert.True(HasSession(Card, "1432"));
 
             _phone.Deliver(Terminal("1432", OtherCard));
