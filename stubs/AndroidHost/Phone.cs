@@ -279,7 +279,10 @@ namespace AndroidHost
                 case "resume": Resume(); break;
                 case "offline": SetOnline(false); break;
                 case "online": SetOnline(true); break;
-                case "callback": error = rest.Contains(' ') ? Answer(rest.Split(' ', 2)[0], rest.Split(' ', 2)[1]) : "say which call and what: METHOD VALUE"; break;
+                case "callback":
+                    string[] call = rest.Split(' ', 2);
+                    error = call.Length == 2 ? Answer(call[0], call[1]) : "say which call and what: METHOD VALUE";
+                    break;
                 case "sms": ReceiveSms(rest); break;
                 default: error = "unknown action '" + verb + "'"; break;
             }

@@ -49,15 +49,21 @@ namespace Bill.Tests
 
         static void Done(string error) => Assert.Null(error);
 
-        // A first run on a company device: skip the slides, take the local back end, search the store, choose it.
-        string Onboard(string search = "Grenoble", string magasin = Grenoble)
+        // A first run on a company device up to the store choice: skip the slides, take the local back end.
+        void ToStoreChoice()
         {
             _phone.Launch();
             Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
             Done(_phone.Pick("EnvironmentChoicePicker", "MOCK_LOCAL"));
             Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
-            Done(_phone.Type("", search));
-            Done(_phone.Select(magasin));
+        }
+
+        // Then search the store and choose it.
+        string Onboard()
+        {
+            ToStoreChoice();
+            Done(_phone.Type("", "Grenoble"));
+            Done(_phone.Select(Grenoble));
             return _phone.Screen;
         }
 
@@ -93,10 +99,7 @@ namespace Bill.Tests
         [InlineData("69100", "Tormelia Villeurbanne", "Tormelia Lyon Part-Dieu")]
         public void StoreSearchFindsByNameDepartmentAndZipCode(string search, string found, string left)
         {
-            _phone.Launch();
-            Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
-            Done(_phone.Pick("EnvironmentChoicePicker", "MOCK_LOCAL"));
-            Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
+            ToStoreChoice();
             Done(_phone.Type("", search));
 
             Assert.Contains(found, _phone.Screen);
