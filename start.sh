@@ -5,8 +5,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 .ci/hosts
-dotnet build stubs/BillServer -v quiet -nologo
-dotnet build stubs/AndroidHost -v quiet -nologo
+dotnet build stubs/BillServer -v quiet -nologo -clp:NoSummary
+dotnet build stubs/AndroidHost -v quiet -nologo -clp:NoSummary
 log=$(mktemp)
 dotnet run --project stubs/BillServer --no-build >"$log" 2>&1 &
 server=$!
