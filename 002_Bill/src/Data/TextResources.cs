@@ -157,10 +157,16 @@ namespace Bill.Data
         public static string Home_Horaire_OuvreA => "Ouvre à {0}h{1}";
         public static string Home_TuileUtilisateur_MultipleBon => "{0} bons d'achat";
         public static string Home_TuileUtilisateur_SimpleBon => "{0} bon d'achat";
+        public static string Home_Tuile_AccessMarche => "Voir le marché";
         public static string Home_Tuile_AccessProspectus => "Voir les prospectus";
+        public static string Home_Tuile_AccessScanAchat => "Commencer mes courses";
+        public static string Home_Tuile_ActualiteLien => "En savoir plus";
+        public static string Home_Tuile_Actualites => "Actualités";
         public static string Home_Tuile_CGU => "Conditions générales d'utilisation";
         public static string Home_Tuile_FastPass => "Fast Pass";
         public static string Home_Tuile_Prospectus => "Prospectus";
+        public static string Home_Tuile_ScanAchat => "Scan'achat";
+        public static string Home_Tuile_ScanAchatDescription => "Scannez vos articles pendant vos courses et passez en caisse plus vite.";
         public static string InfoProduit_General_AjouterMemo => "Ajouter au mémo";
         public static string InfoProduit_General_MemoOK => "Ajouté au mémo";
         public static string InfoProduit_General_TitreVue => "Fiche produit";
@@ -228,6 +234,7 @@ namespace Bill.Data
         public static string Jeux_WekoDetail_Date => "Tirage du {0}";
         public static string Jeux_WekoGeneral_Date => "Tirage du {0}";
         public static string Jeux_Weko_HeaderProchainTirage => "Prochain tirage";
+        public static string Liens_General_TitreVue => "Sites et applications";
         public static string ListeMemo_Bandeau_NonSync => "Votre mémo n'est pas synchronisé.";
         public static string ListeMemo_General_AjoutProduit => "Ajouter un produit";
         public static string ListeMemo_General_Attention => "Attention";
@@ -248,7 +255,11 @@ namespace Bill.Data
         public static string ListeMemo_Suppression_DescriptionPopUp => "Voulez-vous supprimer les produits sélectionnés ?";
         public static string ListeMemo_Suppression_TitrePopUp => "Supprimer";
         public static string ListeMemo_Suppression_Validation => "Supprimer";
+        public static string Magasin_Changer_Carte => "Carte";
         public static string Magasin_Changer_CarteTitre => "Itinéraire";
+        public static string Magasin_Changer_Choisir => "Choisir ce magasin";
+        public static string Magasin_Changer_Liste => "Liste";
+        public static string Magasin_Changer_Titre => "Changer de magasin";
         public static string Magasin_Concept_Appeler => "Appeler";
         public static string Magasin_Concept_Itineraire => "Itinéraire";
         public static string Magasin_MonMagasin_FermeturesExceptionnelles => "Fermetures exceptionnelles";
@@ -280,6 +291,14 @@ namespace Bill.Data
         public static string Notification_ChangerMagasin_ContenuAutre => "Cette offre concerne un autre magasin.";
         public static string Notification_ChangerMagasin_Question => "Voulez-vous changer de magasin ?";
         public static string Notification_ChangerMagasin_Titre => "Changer de magasin";
+        public static string Notification_Demande_Accepter => "Activer les notifications";
+        public static string Notification_Demande_Description => "Recevez les offres de votre magasin et les nouvelles de vos jeux.";
+        public static string Notification_Demande_DescriptionBons => "Soyez prévenu de l'arrivée de nouveaux bons et offres.";
+        public static string Notification_Demande_DescriptionJeux => "Soyez prévenu des résultats de vos jeux.";
+        public static string Notification_Demande_DescriptionPaiement => "Soyez prévenu de chaque paiement fait avec votre téléphone.";
+        public static string Notification_Demande_PlusTard => "Plus tard";
+        public static string Notification_Demande_Refuser => "Non merci";
+        public static string Notification_Demande_Titre => "Restez informé";
         public static string Notification_Message_Titre => "Nouveau message";
         public static string PCE_Accueil_TexteIncitation => "Complétez votre profil pour profiter de tous vos avantages.";
         public static string PCE_Accueil_TexteUltimatum => "Plus que {0} jours pour compléter votre profil.";
@@ -566,6 +585,8 @@ namespace Bill.Data
         public static string Tuto_Presentation_TitreSolde => "Ma cagnotte";
         public static string Tuto_SelectionMagasin_Autours => "Autour de moi";
         public static string Tuto_SelectionMagasin_Erreur => "La liste des magasins n'a pas pu être chargée.";
+        public static string Tuto_SelectionMagasin_Recherche => "Ville, code postal ou département";
+        public static string Tuto_SelectionMagasin_Tutoriel => "Touchez un magasin pour le choisir.";
         public static string Tuto_TicketDemat_TitrePage => "Ticket dématérialisé";
     }
 }

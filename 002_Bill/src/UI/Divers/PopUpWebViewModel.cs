@@ -119,7 +119,11 @@ namespace Bill.UI.Divers
                 Messenger.Default.Send(new DisplayStatusMessage(DisplayStatusMessage.GeneralMessage.NoConnexion, DisplayStatusMessage.Severity.Warning));
             }
             else
+            {
                 NoConnectionNoData = false;
+                // A popup built offline loads its page once the connection is back.
+                URL = URL ?? urlToShowAfterChangeConnection;
+            }
         }
 
         /// <summary>

@@ -70,6 +70,7 @@ namespace Bill.UI.Divers
         #region Méthodes
         public override void OnAppearing()
         {
+            base.OnAppearing();
             var pm = Parameters.FirstOrDefault(parameter => parameter.Key == CaseParameterKey)?.Value;
             // A missing or unparseable "case" parameter leaves ActualCase unchanged, so the modal
             // shows whatever case was set before, which is Enseigne (the first enum value) if

@@ -58,7 +58,7 @@ namespace Bill.UI.Home
 				Id = "PCEIncitation",
 				Predicate = (viewModel) => viewModel.HomeInformation.PCEStatus != null &&
 				                           viewModel.HomeInformation.PCEStatus.Status <=
-				                           PCEStatusEnum.EnAttenteAdhesionFid
+				                           Models.Home.PCEStatusInformations.PCEStatus.Blocked
 			},
 			new BlockItemDefinition<Home_Prospectus>()
 			{

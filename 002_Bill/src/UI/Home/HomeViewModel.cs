@@ -278,10 +278,9 @@ namespace Bill.UI.Home
                     {
                         informations = await crcCacheService.Get<HomeInformation>(ServiceDescriptor.HOME, ViewModelCancellationToken, true);
 
-                        // On the cache pass, news is taken from the cached home data only when the
-                        // comparison with the displayed News succeeds; otherwise the local stays
-                        // null and News is left untouched.
-                        if (informations != null && informations.News != null && News.IsEqualWith(news))
+                        // On the cache pass, news is taken from the cached home data only when it
+                        // differs from the displayed News, as on the server pass below.
+                        if (informations != null && informations.News != null && !News.IsEqualWith(informations.News))
                             news = informations.News;
                     }
                     else
@@ -716,7 +715,7 @@ namespace Bill.UI.Home
 
         private void UpdateHeader()
         {
-            Magasin magasin = App.AppContext.CurrentMagasin;
+            Models.Magasin.Magasin magasin = App.AppContext.CurrentMagasin;
             if (magasin == null)
                 return;
 

@@ -52,7 +52,7 @@ namespace Bill.UI.Liens
             }
             else
             {
-                mobileApps = await service.FetchAsync<List<Bill.Models.Partenaire.ListePartenaires>>(ServiceDescriptor.LISTE_PARTENAIRES, ViewModelCancellationToken, useCache: false, isProtected: false);
+                mobileApps = await service.FetchAsync<List<Bill.Models.Partenaire.ListePartenaires>>(ServiceDescriptor.LISTE_PARTENAIRES, ViewModelCancellationToken, forceUpdate: false, throwsOnServerException: false);
             }
 
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using Bill.Models.Magasin;
 using System.Threading.Tasks;
@@ -41,6 +42,8 @@ namespace Bill.UI.Magasin
         public bool HasHoraires => Concept?.Horaires != null && Concept?.Horaires.Count > 0;
 
         public List<Horaire> HorairesExceptionnels => Concept?.HorairesExceptionnels ?? new List<Horaire>();
+        public List<Horaire> OuverturesExceptionnelles => HorairesExceptionnels.Where(horaire => !horaire.IsFermetureExceptionnel).ToList();
+        public List<Horaire> FermeturesExceptionnelles => HorairesExceptionnels.Where(horaire => horaire.IsFermetureExceptionnel).ToList();
 
         #region Properties
 
@@ -56,11 +59,12 @@ namespace Bill.UI.Magasin
                     // Every new non-null Concept recentres the map on its coordinates; a null
                     // value would throw here after Set has already stored it.
                     CameraPosition = new Position(Concept.Latitude, Concept.Longitude);
-                    // Pins, HasHoraires and HorairesExceptionnels are computed from Concept, so
+                    // Pins, HasHoraires and the exceptional hours are computed from Concept, so
                     // the view only refreshes them on these explicit notifications.
                     RaisePropertyChanged(() => Pins);
                     RaisePropertyChanged(() => HasHoraires);
-                    RaisePropertyChanged(() => HorairesExceptionnels);
+                    RaisePropertyChanged(() => OuverturesExceptionnelles);
+                    RaisePropertyChanged(() => FermeturesExceptionnelles);
                 }
             }
         }
@@ -132,6 +136,9 @@ namespace Bill.UI.Magasin
                     NoConnectionNoData = true;
                     return;
                 }
+                // Opened by its link ("magasin/concepts?id="), the concept is the store's one with that id.
+                if (Concept == null)
+                    Concept = entity.Concepts?.FirstOrDefault(concept => concept.IdConcept == Parameters.FirstOrDefault(parameter => parameter.Key == ConceptIdKey)?.Value);
                 IsLoaded = true;
             }
             finally

@@ -62,7 +62,7 @@ namespace Bill.UI.Magasin
         private bool _pinInformationFrameVisible;
         public bool PinInformationFrameVisible { get => _pinInformationFrameVisible; set { Set(() => PinInformationFrameVisible, ref _pinInformationFrameVisible, value); } }
 
-        private ObservableCollection<Pin> _pins;
+        private ObservableCollection<Pin> _pins = new ObservableCollection<Pin>();
         public ObservableCollection<Pin> Pins { get => _pins; set { Set(() => Pins, ref _pins, value); } }
         private MapSpan _startRegion;
         public MapSpan StartRegion { get => _startRegion; set { Set(() => StartRegion, ref _startRegion, value); } }

@@ -6,6 +6,7 @@ using Bill.Controls.Navigation;
 using Bill.Models.Partenaire;
 using Xamarin.Essentials;
 using FFImageLoading;
+using Bill.Data;
 using Bill.Controls.Map;
 
 
@@ -44,7 +45,7 @@ namespace Bill.UI.Magasin
             var magasinHoraireLabel = new Label();
             magasinHoraireLabel.SetBinding(Label.TextProperty, nameof(MagasinViewModel.MagasinHoraire));
 
-            var changeMagasinButton = new Button();
+            var changeMagasinButton = new Button { Text = TextResources.Magasin_Changer_Titre };
             changeMagasinButton.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.IsNotMc18AndHasNetwork));
             changeMagasinButton.SetBinding(Button.CommandProperty, nameof(MagasinViewModel.ChangeMagasinCommand));
 
@@ -59,14 +60,14 @@ namespace Bill.UI.Magasin
             addressTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(MagasinViewModel.MapPopupCommand));
             addressLabel.GestureRecognizers.Add(addressTap);
 
-            var callButton = new Button();
+            var callButton = new Button { Text = TextResources.Magasin_Concept_Appeler };
             callButton.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasPhoneNumber));
             callButton.SetBinding(Button.CommandProperty, nameof(MagasinViewModel.CallMagasinCommand));
 
-            var roadMapButton = new Button();
+            var roadMapButton = new Button { Text = TextResources.Magasin_Concept_Itineraire };
             roadMapButton.SetBinding(Button.CommandProperty, nameof(MagasinViewModel.RoadMapCommand));
 
-            var planButton = new Button();
+            var planButton = new Button { Text = TextResources.Plan_MonPlan_TitreVue };
             planButton.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasMapMagActivated));
             planButton.SetBinding(Button.CommandProperty, nameof(MagasinViewModel.LoadPlanMagasinCommand));
 
@@ -75,7 +76,7 @@ namespace Bill.UI.Magasin
                 Orientation = StackOrientation.Horizontal,
                 Children = { callButton, roadMapButton, planButton }
             };
-            actionsLayout.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.IsMc18));
+            actionsLayout.SetBinding(IsVisibleProperty, NotMc18());
 
             var planSeparator = new BoxView { HeightRequest = 1 };
             planSeparator.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasMapMagActivated));
@@ -83,7 +84,7 @@ namespace Bill.UI.Magasin
             var planImage = new Image();
             planImage.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasMapMagActivated));
 
-            var planLabel = new Label();
+            var planLabel = new Label { Text = TextResources.Plan_Liste_TitreVue };
             planLabel.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasMapMagActivated));
 
             var planTap = new TapGestureRecognizer();
@@ -94,7 +95,7 @@ namespace Bill.UI.Magasin
                 Orientation = StackOrientation.Horizontal,
                 Children = { planImage, planLabel }
             };
-            planSection.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.IsMc18));
+            planSection.SetBinding(IsVisibleProperty, NotMc18());
             planSection.GestureRecognizers.Add(planTap);
 
             var planBottomSeparator = new BoxView { HeightRequest = 1 };
@@ -102,28 +103,36 @@ namespace Bill.UI.Magasin
 
             var ouvertureSeparator = new BoxView { HeightRequest = 1 };
             ouvertureSeparator.SetBinding(IsVisibleProperty, "Magasin.HasOuvertureExceptionnel");
-            var ouvertureSection = new StackLayout();
+            var ouvertureSection = new StackLayout { Children = { new Label { Text = TextResources.Magasin_MonMagasin_OuverturesExceptionnelles } } };
             ouvertureSection.SetBinding(IsVisibleProperty, "Magasin.HasOuvertureExceptionnel");
             var ouvertureList = new StackLayout();
             ouvertureList.SetBinding(IsVisibleProperty, "Magasin.HasOuvertureExceptionnel");
             ouvertureList.SetBinding(BindableLayout.ItemsSourceProperty, "Magasin.OuvertureExceptionnels");
+            BindableLayout.SetItemTemplate(ouvertureList, RowTemplate(nameof(Horaire.HoraireExceptionelDisplay)));
             ouvertureSection.Children.Add(ouvertureList);
 
             var fermetureSeparator = new BoxView { HeightRequest = 1 };
             fermetureSeparator.SetBinding(IsVisibleProperty, "Magasin.HasFermetureExceptionnels");
-            var fermetureSection = new StackLayout();
+            var fermetureSection = new StackLayout { Children = { new Label { Text = TextResources.Magasin_MonMagasin_FermeturesExceptionnelles } } };
             fermetureSection.SetBinding(IsVisibleProperty, "Magasin.HasFermetureExceptionnels");
             var fermetureList = new StackLayout();
             fermetureList.SetBinding(IsVisibleProperty, "Magasin.HasFermetureExceptionnels");
             fermetureList.SetBinding(BindableLayout.ItemsSourceProperty, "Magasin.FermetureExceptionnels");
+            BindableLayout.SetItemTemplate(fermetureList, RowTemplate(nameof(Horaire.HoraireExceptionelDisplay)));
             fermetureSection.Children.Add(fermetureList);
 
-            var horairesList = new StackLayout();
-            horairesList.SetBinding(BindableLayout.ItemsSourceProperty, "Magasin.Horaires");
+            var horairesList = new HorairesView();
+            horairesList.SetBinding(HorairesView.HorairesProperty, "Magasin.Horaires");
 
             var carburantList = new StackLayout();
             carburantList.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasCarburant));
             carburantList.SetBinding(BindableLayout.ItemsSourceProperty, "InfoCarburants.Carburants");
+            BindableLayout.SetItemTemplate(carburantList, new DataTemplate(() =>
+            {
+                var carburant = new Label();
+                carburant.SetBinding(Label.TextProperty, new MultiBinding { StringFormat = "{0} : {1}", Bindings = { new Binding(nameof(Carburant.Titre)), new Binding(nameof(Carburant.Prix)) } });
+                return carburant;
+            }));
 
             var carburantInfosLabel = new Label();
             carburantInfosLabel.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasCarburant));
@@ -132,18 +141,21 @@ namespace Bill.UI.Magasin
             var conceptList = new StackLayout();
             conceptList.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasConcepts));
             conceptList.SetBinding(BindableLayout.ItemsSourceProperty, "Magasin.Concepts");
+            BindableLayout.SetItemTemplate(conceptList, RowTemplate(nameof(Concept.DisplayedName), nameof(MagasinViewModel.GoToConceptCommand)));
 
             var applicationList = new StackLayout();
             applicationList.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasApplications));
             applicationList.SetBinding(BindableLayout.ItemsSourceProperty, "Magasin.Applications");
+            BindableLayout.SetItemTemplate(applicationList, RowTemplate(nameof(Partenaire.Name), nameof(MagasinViewModel.GoToApplicationCommand)));
 
-            var sitesButton = new Button();
-            sitesButton.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.IsMc18));
+            var sitesButton = new Button { Text = TextResources.Liens_General_TitreVue };
+            sitesButton.SetBinding(IsVisibleProperty, NotMc18());
             sitesButton.SetBinding(Button.CommandProperty, nameof(MagasinViewModel.GoToSitesCommand));
 
             var socialNetworkList = new StackLayout { Orientation = StackOrientation.Horizontal };
             socialNetworkList.SetBinding(IsVisibleProperty, nameof(MagasinViewModel.HasReseauxSociaux));
             socialNetworkList.SetBinding(BindableLayout.ItemsSourceProperty, nameof(MagasinViewModel.ListKnowedSocialNetwork));
+            BindableLayout.SetItemTemplate(socialNetworkList, RowTemplate(nameof(SocialNetwork.Description), nameof(MagasinViewModel.ReseauxSocialCommand)));
 
             var mainLayout = new StackLayout
             {
@@ -181,6 +193,23 @@ namespace Bill.UI.Magasin
 
             Content = refreshView;
         }
+
+        private static Binding NotMc18() => new Binding(nameof(MagasinViewModel.IsMc18), converter: (IValueConverter)Application.Current.Resources["BoolToReversedBoolConverter"]);
+
+        /// <summary>A row showing the item's text; a tap runs the page's command with the item.</summary>
+        private DataTemplate RowTemplate(string textPath, string commandName = null) => new DataTemplate(() =>
+        {
+            var row = new Label();
+            row.SetBinding(Label.TextProperty, textPath);
+            if (commandName != null)
+            {
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + commandName, source: this));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                row.GestureRecognizers.Add(tap);
+            }
+            return row;
+        });
     }
 }
 #pragma warning restore RECS0001

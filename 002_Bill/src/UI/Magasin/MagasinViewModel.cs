@@ -103,7 +103,7 @@ namespace Bill.UI.Magasin
                 {
                     return Magasin
                         .ReseauxSociaux
-                        .Where(x => x.TypeEnum != ReseauxSociauxType.Unknown)
+                        .Where(x => x.TypeEnum != App.SocialNetworkType.UNKNOWN)
                         .ToList();
                 }
 

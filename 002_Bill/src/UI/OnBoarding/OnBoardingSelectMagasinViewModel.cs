@@ -243,7 +243,7 @@ namespace Bill.UI.OnBoarding
                     try
                     {
                         IsLoading = true;
-                        await AuthenticationService.Authenticate(magasin.Id, fromOnboarding: true);
+                        await AuthenticationService.Authenticate(magasin.Id, forceUpdateReferentials: true);
                         // A null result is taken as success; only an explicit false fails the
                         // sign-in.
                         if (App.AppContext.IsLastAuthenticationSuccess != null)

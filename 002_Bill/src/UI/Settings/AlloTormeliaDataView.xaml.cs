@@ -49,6 +49,19 @@ namespace Bill.UI.Settings
             PageTitle = pageTitle;
         }
 
+        /// <summary>
+        /// Opened by its link, the page shows the support address of the settings.
+        /// </summary>
+        public AlloTormeliaDataViewModel() : this(null, Data.TextResources.Reglages_Support_AlloTormelia)
+        {
+        }
+
+        public override async System.Threading.Tasks.Task OnAppearingAsync()
+        {
+            if (_urlToLoad == null && IsNetworkConnected)
+                Url = _urlToLoad = (await DependencyService.Get<Services.CRCCacheService>().GetOrFetchAsync<Models.Settings.Settings>(Models.Services.ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken))?.AlloTormeliaURL;
+        }
+
         public override void OnAppearing()
         {
             // Set before the connection check so the indicator shows at once; the offline branch

@@ -251,7 +251,7 @@ namespace Bill.UI.Settings
             IsLoading = true;
             await App.AppContext.ClearCurrentAccountAsync();
             await CacheService.Current.ClearCacheAsync(null, true);
-            _ = MessageHelper.DisplayConfirmation("Vider le cache", "Le cache a été vidé.", (response) =>
+            MessageHelper.DisplayConfirmation("Vider le cache", "Le cache a été vidé.", (response) =>
             {
                 if (response)
                 {
@@ -349,7 +349,7 @@ namespace Bill.UI.Settings
 
                 // A null result or null MSettings skips the notification values, and unknown keys
                 // are ignored.
-                var setting = await DependencyService.Get<CRCCacheService>().FetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS);
+                var setting = await DependencyService.Get<CRCCacheService>().FetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken);
 
 
                 if (setting != null && setting.MSettings != null)
