@@ -146,8 +146,9 @@ namespace BillServer
             if (c.Session == null) throw new Refus(1, "Session inconnue.");
             foreach (var name in new[] { "MOBINAUT_ID", "NO_JETON_NOTIF", "CODE_SERVICE_NOTIF" })
                 if (c.S(name) != null) c.Session[name] = c.S(name);
-            SetSetting(c, "NOTIFICATION_PROMO", c.S("OPTIN_COMM"));
-            SetSetting(c, "NOTIFICATION_JEU", c.S("OPTIN_JEUX"));
+            // The app sends its opt-ins as Y/N and reads these settings as True/False.
+            SetSetting(c, "NOTIFICATION_PROMO", c.S("OPTIN_COMM") == null ? null : (c.S("OPTIN_COMM") == "Y").ToString());
+            SetSetting(c, "NOTIFICATION_JEU", c.S("OPTIN_JEUX") == null ? null : (c.S("OPTIN_JEUX") == "Y").ToString());
             return "OK";
         }
 

@@ -8,6 +8,7 @@ using Bill.Data;
 using Bill.Models.Compte;
 using Bill.Models.Home;
 using Bill.Models.Magasin;
+using Bill.Models.Services;
 using Bill.Services.DeviceInfo;
 using Bill.Tools.Framework;
 using Bill.UI.Home;
@@ -106,9 +107,11 @@ namespace Bill.Tests
         [InlineData("PCEIncitation", true, 0, 0, null)]       // no status sent
         [InlineData("LeMarche", false, 0, 2, typeof(Home_LeMarche))]
         [InlineData("LeMarche", false, 0, 0, null)]
-        [InlineData("FastPass", false, 0, 0, null)]           // no tile is defined for it
+        [InlineData("FastPass", false, 0, 0, typeof(Home_FastPass))]
+        [InlineData("Grattage", false, 0, 0, null)]           // games need a card
         public void HomeShowsTheTileOfTheBlockThatFitsTheState(string block, bool withAccount, int pceStatus, int marketProducts, Type expected)
         {
+            ServiceDescriptor.SetBaseUrls(new List<ListeServicesItem> { new ListeServicesItem { Code = "FASTPASS", Url = ServerFixture.BaseUrl + "Pages/FastPass", IsActive = true } });
             App.AppContext.CurrentAccount = withAccount ? new AccountPersonalData() : null;
             var home = new HomeViewModel
             {

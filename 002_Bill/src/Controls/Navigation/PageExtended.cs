@@ -54,6 +54,12 @@ namespace Bill.Controls.Navigation
             (BindingContext as ViewModelExtended)?.OnDisappearing();
         }
 
+        /// <summary>
+        /// Back belongs to the app (a PageModal closes through NavigationService, which keeps track
+        /// of its modals): Page's own handling would pop a modal behind its back.
+        /// </summary>
+        protected override bool OnBackButtonPressed() => false;
+
         public virtual void Dispose()
         {
             (BindingContext as ViewModelExtended)?.Dispose();

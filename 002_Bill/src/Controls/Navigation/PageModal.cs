@@ -169,6 +169,16 @@ namespace Bill.Controls.Navigation
             return true;
         }
 
+        /// <summary>
+        /// The nav bar shows the page's title, as TabContentView's does.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == TitleProperty.PropertyName && NavView != null && Title != null)
+                NavView.Title = Title;
+        }
+
         protected override void OnChildAdded(Element child)
         {
             base.OnChildAdded(child);

@@ -105,6 +105,11 @@ namespace Bill.UI.Home
 				Id = "ScanAchat",
 				Predicate = (viewModel) => ServiceDescriptor.SCAN_ACHAT.IsActivated() && App.AppContext.CurrentAccount != null
 			},
+			new BlockItemDefinition<Home_FastPass>
+			{
+				Id = "FastPass",
+				Predicate = (viewModel) => ServiceDescriptor.FASTPASS.IsActivated()
+			},
 			new BlockItemDefinition<Home_Banners>
 			{
 				Id = "Banners",
