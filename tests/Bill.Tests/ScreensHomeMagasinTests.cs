@@ -33,7 +33,7 @@ namespace Bill.Tests
         public ScreensHomeMagasinTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(null, null);
+            Forms.Init(Android.App.Application.Context, null);
             DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
             // The same device as the core tests: the cache keeps the folder it first saw.
             DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
