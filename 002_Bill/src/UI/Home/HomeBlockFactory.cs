@@ -58,7 +58,7 @@ namespace Bill.UI.Home
 				Id = "PCEIncitation",
 				Predicate = (viewModel) => viewModel.HomeInformation.PCEStatus != null &&
 				                           viewModel.HomeInformation.PCEStatus.Status <=
-				                           PCEStatusEnum.EnAttenteAdhesionFid
+				                           Models.Home.PCEStatusInformations.PCEStatus.Blocked
 			},
 			new BlockItemDefinition<Home_Prospectus>()
 			{
@@ -104,6 +104,11 @@ namespace Bill.UI.Home
 			{
 				Id = "ScanAchat",
 				Predicate = (viewModel) => ServiceDescriptor.SCAN_ACHAT.IsActivated() && App.AppContext.CurrentAccount != null
+			},
+			new BlockItemDefinition<Home_FastPass>
+			{
+				Id = "FastPass",
+				Predicate = (viewModel) => ServiceDescriptor.FASTPASS.IsActivated()
 			},
 			new BlockItemDefinition<Home_Banners>
 			{
