@@ -42,6 +42,14 @@ namespace Bill.Tools.Framework
         {
             return GetBaseUrlByConfig() + "Services/";
         }
+
+        /// <summary>
+        /// The address lookup; the local configuration's server answers it on this machine.
+        /// </summary>
+        public static string GEOPOSTAL_URL()
+        {
+            return MOCK_LOCAL_CONFIG.Equals(CurrentConfig) ? "http://localhost:5000/search/" : "https://api-adresse.data.gouv.fr/search/";
+        }
         #endregion
 
         #region Config handler

@@ -64,7 +64,7 @@ namespace Bill.UI.Compte
             }
             else
             {
-                temp = await httpService.FetchAsync<List<AdvantagesHistoryOperation>>(ServiceDescriptor.GET_AVANTAGES_HISTORY, ViewModelCancellationToken, forceFetchFromServer: false, filterException: false);
+                temp = await httpService.FetchAsync<List<AdvantagesHistoryOperation>>(ServiceDescriptor.GET_AVANTAGES_HISTORY, ViewModelCancellationToken, forceUpdate: false, throwsOnServerException: false);
                 if (temp == null)
                     return false;
                 else if(_advantagesHistory != null && _advantagesHistory.IsEqualWith(temp))

@@ -40,7 +40,10 @@ namespace Bill.UI.Compte
         internal async Task ProcessFidelityCardRegistration(string cardNumber, string password, Action<bool> actionOnResult, string email = null, bool? optinSms = null, bool? optinMail = null, bool? optinCom = null, Action<int> customActionOnEmailRequired = null)
         {
             if (!IsValidButtonEnable)
+            {
                 actionOnResult(false);
+                return;
+            }
 
             IsLoaded = false;
             IsLoading = true;

@@ -170,7 +170,7 @@ namespace Bill.UI.Compte
                 && !string.IsNullOrWhiteSpace(AccountPersonalData.LastName)
                 && emailIsValid
                 && IsPostalCodeValid
-                && PhoneHelper.Validate(AccountPersonalData.PhoneNumberCellular)
+                && PhoneHelper.Validate(AccountPersonalData.PhoneNumberCellular, true)
                 && PhoneHelper.Validate(AccountPersonalData.PhoneNumber, false)
                 && CheckIfAgeAndValid();
         }

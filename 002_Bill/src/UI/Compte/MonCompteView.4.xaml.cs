@@ -8,7 +8,11 @@ namespace Bill.UI.Compte {
 
     public partial class MonCompteView : Bill.Controls.Navigation.TabContentView {
 
-        internal object LoadVoirPlusTemplate ( ) {
+        private object CreateVoucherItem ( ) {
+            return new Bill.UI.Compte.BonAchat.Cell.CouponVoucherCell ( );
+        }
+
+        internal object CreateVoucherLastItemAddVoucher ( ) {
             var cell = new ViewCell ( );
 
             var frame = new Frame {

@@ -9,9 +9,17 @@ namespace Bill.UI.Compte
 {
     public partial class MonCompteView : TabContentView
     {
+        /// <summary>
+        /// The view itself, registered under its name so the tiles built in code find it with
+        /// FindByName.
+        /// </summary>
+        private MonCompteView Me;
+
         public MonCompteView() : base()
         {
             InitializeComponent();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, new Xamarin.Forms.Internals.NameScope());
+            Xamarin.Forms.Internals.NameScope.GetNameScope(this).RegisterName(nameof(Me), Me);
         }
 
 

@@ -509,9 +509,9 @@ namespace Bill.UI.Compte
 				// An existing wallet opens the mobile payment home. Otherwise the wallet creation
 				// flow starts with the card password step.
 				if (walletExist.Value)
-					this.NavigationService.PushModal(new HomePaiementMobileViewModel(), displayNavigationBar: true);
+					this.NavigationService.PushModal(new HomePaiementMobileViewModel(), createNavigationPage: true);
 				else
-					this.NavigationService.PushModal(new PaiementMobile.CreateWallet.FillFidPasswordViewModel(), displayNavigationBar: true);
+					this.NavigationService.PushModal(new PaiementMobile.CreateWallet.FillFidPasswordViewModel(), createNavigationPage: true);
 			}
 			catch (Exception)
 			{ 
@@ -679,7 +679,7 @@ namespace Bill.UI.Compte
         /// </summary>
         private Task GoToPassJeunesEnrollementAsync()
         {
-            return DependencyService.Get<NavigationService>().PushModal<SelectionDocumentViewModel>(displayNavigationBar: true);
+            return DependencyService.Get<NavigationService>().PushModal<SelectionDocumentViewModel>(createNavigationPage: true);
         }
 
         private void GoToPassJeunes()
@@ -724,7 +724,7 @@ namespace Bill.UI.Compte
                 FidelityCardNumber = App.AppContext.FidelityCardNumber
             };
 
-            return this.NavigationService.PushModal(viewmodel, outsideTabbar: false);
+            return this.NavigationService.PushModal(viewmodel);
         }
 
         public CommandAsync GoToFullscreenCommand => new CommandAsync(GoToFullScreen);

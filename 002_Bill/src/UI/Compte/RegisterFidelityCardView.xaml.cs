@@ -32,9 +32,8 @@ namespace Bill.UI.Compte
                 paint.IsAntialias = true;
                 // The shadow's blur sigma equals the canvas height, and ShadowOnly means only the
                 // blurred shadow at alpha 30 is painted, never the rectangle itself.
-                paint.ImageFilter = SKImageFilter.CreateDropShadow(0, 0, (float) height, (float) height,
-                                                                   new SKColor(0, 0, 0, 30),
-                                                                   SKDropShadowImageFilterShadowMode.DrawShadowOnly);
+                paint.ImageFilter = SKImageFilter.CreateDropShadowOnly(0, 0, (float) height, (float) height,
+                                                                   new SKColor(0, 0, 0, 30));
                 
                 paint.Style = SKPaintStyle.Fill;
                 paint.StrokeWidth = othersFactor;

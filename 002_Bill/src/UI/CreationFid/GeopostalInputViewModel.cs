@@ -29,10 +29,10 @@ namespace Bill.UI.CreationFid
         public GeopostalInputViewModel() : base(StatisticsInfo.Modules.CreationFid, TrackView.None)
         {
             // Throttle emits only after 250 ms with no new input, so each pause in typing sends at
-            // most one request; it fires on a timer thread, not the UI thread.
+            // most one request; it fires on a timer thread, so the list is updated on the UI thread.
             _subscription = _searchSubject
                 .Throttle(TimeSpan.FromMilliseconds(250))
-                .Subscribe(UpdateList);
+                .Subscribe(input => ThreadHelper.InvokeOnUIThread(() => UpdateList(input)));
         }
 
         public string GeopointInput
@@ -93,7 +93,7 @@ namespace Bill.UI.CreationFid
             ThreadHelper.InvokeOnUIThread(() => { IsLoading = true; });
             var geoPostalResponse =
                 await DependencyService.Get<HttpService>().GetExternalApi<GeoPostalResponse>(
-                    "https://api-adresse.data.gouv.fr/search/?q=" + Uri.EscapeDataString(input) +
+                    ConfigurationSettings.GEOPOSTAL_URL() + "?q=" + Uri.EscapeDataString(input) +
                     "&type=housenumber&autocomplete=1");
 
             // A null response, null features or an empty feature list all show the placeholder

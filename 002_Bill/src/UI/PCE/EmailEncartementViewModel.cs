@@ -60,7 +60,7 @@ namespace Bill.UI.PCE
                     OptinCom = OptinCom,
                     OnSuccess = () =>
                     {
-                        NavigationService.PopModal();
+                        NavigationService.PopBackInNavigationPage().FireAndForget();
                     },
                     OnEmailInvalid = (code) =>
                     {
@@ -97,7 +97,7 @@ namespace Bill.UI.PCE
             {
                 if (!response)
                 {
-                    NavigationService.PopModal();
+                    NavigationService.PopBackInNavigationPage().FireAndForget();
                 }
             },
             TextResources.PCE_IncitationSaisieMail_Saisir,

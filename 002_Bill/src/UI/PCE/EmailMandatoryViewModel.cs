@@ -8,6 +8,7 @@ using Bill.Models.PCE;
 using Bill.Models.Referentials;
 using Bill.Models.Services;
 using Bill.Services;
+using Bill.Services.Http;
 using Bill.Tools.Framework;
 using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;

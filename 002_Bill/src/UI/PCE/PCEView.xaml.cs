@@ -14,8 +14,21 @@ using Xamarin.Forms.Xaml;
 
 namespace Bill.UI.PCE
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PCEView : Grid
     {
+        public static readonly BindableProperty EmailProperty = BindableProperty.Create(nameof(Email), typeof(string), typeof(PCEView), null, BindingMode.TwoWay, propertyChanged: EmailChanged);
+        public static readonly BindableProperty IsEmailValidProperty = BindableProperty.Create(nameof(IsEmailValid), typeof(bool), typeof(PCEView), true);
+        public static readonly BindableProperty ForceHideContactProperty = BindableProperty.Create(nameof(ForceHideContact), typeof(bool), typeof(PCEView), false);
+        public static readonly BindableProperty IsEmailNotExistProperty = BindableProperty.Create(nameof(IsEmailNotExist), typeof(bool), typeof(PCEView), false);
+        public static readonly BindableProperty PhoneNumberProperty = BindableProperty.Create(nameof(PhoneNumber), typeof(string), typeof(PCEView), null, propertyChanged: PhoneNumberChanged);
+        public static readonly BindableProperty IsOptinMailActiveProperty = BindableProperty.Create(nameof(IsOptinMailActive), typeof(bool?), typeof(PCEView), null, BindingMode.TwoWay);
+        public static readonly BindableProperty IsOptinSmsActiveProperty = BindableProperty.Create(nameof(IsOptinSmsActive), typeof(bool?), typeof(PCEView), null, BindingMode.TwoWay);
+        public static readonly BindableProperty IsOptinComActiveProperty = BindableProperty.Create(nameof(IsOptinComActive), typeof(bool?), typeof(PCEView), null, BindingMode.TwoWay);
+        public static readonly BindableProperty CurrentCaseProperty = BindableProperty.Create(nameof(CurrentCase), typeof(PCEViewContext), typeof(PCEView), PCEViewContext.Encartement, propertyChanged: CurrentCaseChanged);
+        public static readonly BindableProperty IsSmsAvailableProperty = BindableProperty.Create(nameof(IsSmsAvailable), typeof(bool), typeof(PCEView), false, propertyChanged: SmsDispoChanged);
+        public static readonly BindableProperty IsMailAvailableProperty = BindableProperty.Create(nameof(IsMailAvailable), typeof(bool), typeof(PCEView), false, propertyChanged: MailDispoChanged);
+
         private bool _onlyOnce = false;
         private NavigationService _navigationService;
 

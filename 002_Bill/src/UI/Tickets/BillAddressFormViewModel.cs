@@ -88,14 +88,14 @@ namespace Bill.UI.Tickets
 
         private void CheckPostalCode()
         {
-            IsPostalCodeValid = PostalCodeHelper.Validate(BillAddress.BillCP);
+            IsPostalCodeValid = PostalCodeHelper.Validate(BillAddress.BillCP, true);
         }
 
         private bool CanExecuteUpdateBillAddress()
         {
             return BillAddress != null
                    && !string.IsNullOrWhiteSpace(BillAddress.BillCity)
-                   && BillAddress.BillCP.Length == 5
+                   && BillAddress.BillCP?.Length == 5
                    && !string.IsNullOrWhiteSpace(BillAddress.BillName)
                    && !string.IsNullOrWhiteSpace(BillAddress.BillAddress);
         }

@@ -198,7 +198,7 @@ namespace Bill.UI.Tickets
             // navigating.
             if (ticketDetail == null)
             {
-                _ = MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
+                MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
                  TextResources.Ticket_Detail_ErreurDemande);
                 return;
             }
@@ -210,11 +210,11 @@ namespace Bill.UI.Tickets
                 if (!TicketMissing && ticketDetail.TicketCanBeBilled)
                     BillTypeChoiceRedirection(ticketDetail);
                 else
-                    _ = MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
+                    MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
                         TextResources.Ticket_Detail_DateDepasseDemande);
             }
             else
-                _ = MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
+                MessageHelper.DisplayInformation(TextResources.Ticket_Detail_TitreDemandeFacture,
                  TextResources.Commun_PasDeConnexion_Description);
         }
 

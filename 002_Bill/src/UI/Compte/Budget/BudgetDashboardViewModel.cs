@@ -16,6 +16,7 @@ using Bill.Services.Statistics;
 using static Bill.Services.NorlavexService;
 using Bill.UI.CGU;
 using Bill.Extensions;
+using Entry = Microcharts.Entry;
 
 namespace Bill.UI.Compte.Budget
 {
@@ -626,7 +627,7 @@ namespace Bill.UI.Compte.Budget
 
         private void GoToWebCGU()
         {
-            NavigationService.PushViewFromTabControl<TermsAndCondtionsViewModel>();
+            NavigationService.PushModal<TermsAndCondtionsViewModel>();
         }
 
         private void ShowTuto()

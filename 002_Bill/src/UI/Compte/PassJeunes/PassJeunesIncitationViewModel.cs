@@ -29,7 +29,7 @@ namespace Bill.UI.Compte.PassJeunes
 			// The popup is closed before the modal opens, so the modal is not pushed on top of it.
 			DependencyService.Get<NavigationService>().PopPopin();
 			// Opens document selection in a modal with a navigation page.
-			return DependencyService.Get<NavigationService>().PushModal<SelectionDocumentViewModel>(withNavigationPage: true, withContainerPage: true);
+			return DependencyService.Get<NavigationService>().PushModal<SelectionDocumentViewModel>(createNavigationPage: true);
 
 		}
 	}

@@ -2,7 +2,6 @@ using Bill.Data;
 using Bill.Helpers;
 using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using Bill.Services.Client_DataContract;
 using Xamarin.Forms;
 using Bill.Services;
 

@@ -8,10 +8,7 @@ namespace Bill.UI.Compte.PassJeunes
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SuccessIdentityView : PageModal
     {
-        /// <summary>
-        /// Passes isModal: false to the base page, yet the view model closes it with PopModal.
-        /// </summary>
-        public SuccessIdentityView() : base(isModal: false)
+        public SuccessIdentityView()
         {
             InitializeComponent ();
         }

@@ -1,9 +1,6 @@
 using Bill.Controls.Navigation;
 using Bill.Data;
 using static Bill.Services.NorlavexService;
-using Bill.Services.Client_DataContract;
-using Bill.Services.Genie_Api_DataContract;
-using Bill.Services.Genie_Api_Rest_Service_CS;
 using Bill.Services.Statistics;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
