@@ -238,8 +238,9 @@ namespace BillServer
 
         /// <summary>
         /// The purchases dashboard: the children of the asked category (0 = top), each with its
-        /// monthly amounts (purchases of its subtree, filtered by the asked characteristic) and
-        /// their share of the asked category's total.
+        /// monthly amounts (purchases of its subtree, filtered by the asked characteristic), their
+        /// share of the asked category's total, and its own children (LISTE_CATEGORIES_SOUS_ENFANT,
+        /// shares of that child's total).
         /// </summary>
         static JToken Budget(Ctx c)
         {
@@ -250,15 +251,18 @@ namespace BillServer
             decimal[] Amounts(int id) => Enumerable.Range(0, months).Select(m => budget["ACHATS"].Where(a => (int)a["MOIS"] == m
                 && (id == 0 || Under(categories.FirstOrDefault(p => (int)p["ID"] == (int)a["CATEGORIE"]), id))
                 && (filter == 0 || a["CARACTERISTIQUES"].Values<int>().Contains(filter))).Sum(a => (decimal)a["MONTANT"])).ToArray();
-            JObject Line(JObject cat, decimal[] total)
+            JObject Line(JObject cat, decimal[] total, bool withChildren = false)
             {
                 var amounts = Amounts((int)cat["ID"]);
-                return new JObject
+                var line = new JObject
                 {
                     ["ID"] = cat["ID"], ["LIBELLE"] = cat["LIBELLE"], ["COULEUR"] = cat["COULEUR"], ["LISTE_MONTANT"] = new JArray(amounts),
                     ["LISTE_PCT"] = new JArray(amounts.Select((a, m) => total[m] == 0 ? 0L : (long)Math.Round(100 * a / total[m]))),
                     ["CONTIENT_SOUS_CATEGORIES"] = categories.Any(p => (int?)p["PARENT"] == (int)cat["ID"]),
                 };
+                if (withChildren)
+                    line["LISTE_CATEGORIES_SOUS_ENFANT"] = new JArray(categories.Where(p => (int?)p["PARENT"] == (int)cat["ID"]).Select(p => Line(p, amounts)));
+                return line;
             }
             int asked = (int?)c.Req["ID_CATEGORIE"] ?? 0;
             var current = categories.FirstOrDefault(p => (int)p["ID"] == asked);
@@ -267,7 +271,7 @@ namespace BillServer
             return new JObject
             {
                 ["CONFIGURATION"] = budget["CONFIGURATION"].DeepClone(),
-                ["CATEGORIES_ENFANT"] = new JArray(categories.Where(p => ((int?)p["PARENT"] ?? 0) == asked).Select(p => Line(p, totalAsked))),
+                ["CATEGORIES_ENFANT"] = new JArray(categories.Where(p => ((int?)p["PARENT"] ?? 0) == asked).Select(p => Line(p, totalAsked, true))),
                 ["CATEGORIE_COURANT"] = current == null ? null : Line(current, Amounts((int?)current["PARENT"] ?? 0)),
                 ["CATEGORIE_PARENT"] = parent == null ? null : Line(parent, Amounts((int?)parent["PARENT"] ?? 0)),
             };
