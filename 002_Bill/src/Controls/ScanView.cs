@@ -77,6 +77,12 @@ namespace Bill.Controls
             Children.Add(close);
         }
 
+        /// <summary>Releases the camera: no code is read until Repose.</summary>
+        public void Dispose() => IsAnalyzing = false;
+
+        /// <summary>Takes the camera again after Dispose.</summary>
+        public void Repose() => IsAnalyzing = true;
+
         /// <summary>A code read by the camera (the platform's scanner calls it with the format it read).</summary>
         public void OnScanResult(string value, BarcodeFormat format)
         {

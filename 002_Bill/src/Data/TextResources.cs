@@ -165,8 +165,10 @@ namespace Bill.Data
         public static string InfoProduit_General_MemoOK => "Ajouté au mémo";
         public static string InfoProduit_General_TitreVue => "Fiche produit";
         public static string InfoProduit_General_VoirListeMemo => "Voir mon mémo";
+        public static string InfoProduit_Audio_Disque => "Disque {0}";
         public static string InfoProduit_MentionsLegales_Titre => "Mentions légales";
         public static string InfoProduit_Prospectus_VueDans => "Vu dans le prospectus";
+        public static string InfoProduit_Video_Voir => "Voir la vidéo";
         public static string Jeux_AccueilWeko_AGagner => "À gagner";
         public static string Jeux_AccueilWeko_FuturTirage => "Prochain tirage";
         public static string Jeux_AccueilWeko_JeuIndisponible => "Le jeu n'est pas disponible pour le moment.";
@@ -228,6 +230,8 @@ namespace Bill.Data
         public static string Jeux_WekoDetail_Date => "Tirage du {0}";
         public static string Jeux_WekoGeneral_Date => "Tirage du {0}";
         public static string Jeux_Weko_HeaderProchainTirage => "Prochain tirage";
+        public static string ListeMemo_Ajout_AjouterSaisie => "Ajouter « {0} »";
+        public static string ListeMemo_Ajout_Recherche => "Rechercher un produit";
         public static string ListeMemo_Bandeau_NonSync => "Votre mémo n'est pas synchronisé.";
         public static string ListeMemo_General_AjoutProduit => "Ajouter un produit";
         public static string ListeMemo_General_Attention => "Attention";
@@ -450,6 +454,8 @@ namespace Bill.Data
         public static string Reglages_Support_Tuto => "Revoir le tutoriel";
         public static string Reglages_Veille_Desactiver => "Empêcher la mise en veille";
         public static string Reglages_Veille_Titre => "Mise en veille";
+        public static string ScanAchat_General_Scanner => "Scanner un produit";
+        public static string ScanAchat_General_TitreVue => "Scan achat";
         public static string Scan_ScanControle_ConseilCarte => "Placez le code-barres de votre carte dans le cadre.";
         public static string Scan_ScanControle_ConseilProduit => "Placez le code-barres du produit dans le cadre.";
         public static string Scan_ScanControle_ErreurProduit => "Ce produit n'a pas été trouvé.";

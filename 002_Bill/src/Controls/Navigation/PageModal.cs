@@ -112,6 +112,17 @@ namespace Bill.Controls.Navigation
 
         public CustomNavView NavView { get; set; }
 
+        /// <summary>The nav bar's colour (white unless set).</summary>
+        public Color NavBarBackgroundColor
+        {
+            get => NavView?.NavBarBackgroundColor ?? Color.White;
+            set
+            {
+                if (NavView != null)
+                    NavView.NavBarBackgroundColor = value;
+            }
+        }
+
         private NoDataToDisplayAfterError _noDataToDisplayAfterErrorView;
 
         private SKCanvasView _sKCanvasViewBackground;

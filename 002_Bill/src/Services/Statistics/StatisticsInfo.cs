@@ -35,7 +35,8 @@ namespace Bill.Services.Statistics
             FileAttente = 22,
             PaiementMobile = 23,
             Tombola = 24,
-            PassJeunes = 25
+            PassJeunes = 25,
+            SEARCHBAR_OUVERTURE_URL = 26
         };
 
         /// <summary>
@@ -68,6 +69,7 @@ namespace Bill.Services.Statistics
             { Modules.PaiementMobile, "PAIEMENT_MOBILE" },
             { Modules.Tombola, "TOMBOLA" },
             { Modules.PassJeunes, "PASS_JEUNES" },
+            { Modules.SEARCHBAR_OUVERTURE_URL, "SEARCHBAR_OUVERTURE_URL" },
             { Modules.CreationFid, "CREATION_FID" },
         };
     }

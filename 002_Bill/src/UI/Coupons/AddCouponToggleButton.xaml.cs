@@ -10,14 +10,12 @@ using static Bill.Services.NorlavexService;
 using static Bill.Tools.Messages.Msg;
 using GalaSoft.MvvmLight.Messaging;
 using Bill.Services.Statistics;
-using Bill.Tools.Null_Capabilities;
 using Bill.Tools;
 using Xamarin.Forms;
 using Bill.Helpers;
 using System.IO;
 using Xamarin.Essentials;
 using System.Runtime.InteropServices.ComTypes;
-using Bill.Tools.Null_Capabilities.Models;
 
 #endregion
 

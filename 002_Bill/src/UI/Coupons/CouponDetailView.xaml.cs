@@ -46,7 +46,7 @@ namespace Bill.UI.Coupons
 			carousel.SetValue(CarouselViewControlExtended.IndicatorsVisibilityProperty, CarouselViewControlExtended.CarouselIndicatorsVisibility.AlwaysHidden);
 			carousel.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsLoaded"));
 			carousel.SetBinding(CarouselViewControl.ItemsSourceProperty, new Binding("CouponsList"));
-			carousel.SetValue(CarouselViewControl.ItemTemplateProperty, new DataTemplate(LoadCouponTemplate));
+			carousel.SetValue(CarouselViewControl.ItemTemplateProperty, new DataTemplate(LoadDataTemplate));
 
 			var activityIndicator = new ActivityIndicatorView();
 

@@ -9,7 +9,6 @@ using Bill.Models.Liste;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.Http;
-using Bill.Services.V6;
 using Bill.Tools.Framework;
 
 using Xamarin.Forms;
@@ -106,18 +105,18 @@ namespace Bill.UI.Coupons
         }
 
         /// <summary>
-        /// With useCache the stored list is fetched and a missing entry throws. Otherwise the
-        /// service Get is called with its third argument set to true.
+        /// With fromServer the list is fetched from the server, a server error being thrown.
+        /// Otherwise the cached list is read (the last one held in memory if any).
         /// </summary>
-        internal static async Task<CouponsInfo> GetCouponData(bool useCache, CancellationToken cancellationToken)
+        internal static async Task<CouponsInfo> GetCouponData(bool fromServer, CancellationToken cancellationToken)
         {
             await _couponsCacheSemaphore.WaitAsync().ConfigureAwait(false);
             try
             {
-                if (useCache)
+                if (fromServer)
                 {
                     return await DependencyService.Get<CRCCacheService>(DependencyFetchTarget.GlobalInstance).
-                                           FetchAsync<CouponsInfo>(ServiceDescriptor.LISTE_BONS, cancellationToken, createIfNeeded: false, shouldThrowIfNotExist: true);
+                                           FetchAsync<CouponsInfo>(ServiceDescriptor.LISTE_BONS, cancellationToken, forceUpdate: false, throwsOnServerException: true);
                 }
                 else
                 {

@@ -23,7 +23,7 @@ namespace Bill.UI.InfoProduit
 
 			infoProduitBasique = this;
 			SetValue(TabContentView.TitleProperty, TextResources.InfoProduit_General_TitreVue);
-			SetBinding(TabContentView.HasBackButtonProperty, "HasBackButton");
+			this.SetBinding(TabContentView.HasBackButtonProperty, "HasBackButton");
 
 			var stackLayout = new StackLayout { Spacing = 0 };
 
@@ -69,18 +69,7 @@ namespace Bill.UI.InfoProduit
 			carouselView.SetBinding(CarouselViewControl.IsSwipeEnabledProperty, "EnableCarouselSwiping");
 			carouselView.SetBinding(VisualElement.IsVisibleProperty, "ShowPhotoCarousel");
 			carouselView.SetBinding(CarouselViewControl.ItemsSourceProperty, "InfoProduit.ProductPhotos");
-			carouselView.SetValue(CarouselViewControl.ItemTemplateProperty, new DataTemplate(() =>
-			{
-				var photoGrid = new Grid
-				{
-					HorizontalOptions = LayoutOptions.Fill,
-					VerticalOptions = LayoutOptions.Fill
-				};
-				var photoImage = new WebImage { HasPlaceHolderError = false };
-				photoImage.SetBinding(CachedImage.SourceProperty, ".");
-				photoGrid.Children.Add(photoImage);
-				return photoGrid;
-			}));
+			carouselView.SetValue(CarouselViewControl.ItemTemplateProperty, LoadDataTemplate());
 			rootGrid.Children.Add(carouselView);
 
 			ActivityIndicatorCarousel = new ActivityIndicator
@@ -99,13 +88,19 @@ namespace Bill.UI.InfoProduit
 				InputTransparent = true
 			};
 			pastillesStackLayout.SetBinding(BindableLayout.ItemsSourceProperty, "InfoProduit.Pastilles");
-			BindableLayout.SetItemTemplate(pastillesStackLayout, new DataTemplate(() => new Grid
+			BindableLayout.SetItemTemplate(pastillesStackLayout, new DataTemplate(() =>
 			{
-				Margin = new Thickness(0, 8, 0, 0),
-				BackgroundColor = Color.White,
-				WidthRequest = 46,
-				HeightRequest = 46,
-				HorizontalOptions = LayoutOptions.End
+				var pastilleImage = new WebImage { HasPlaceHolderError = false };
+				pastilleImage.SetBinding(CachedImage.SourceProperty, nameof(Models.InfoProduit.ProductImage.Url));
+				return new Grid
+				{
+					Margin = new Thickness(0, 8, 0, 0),
+					BackgroundColor = Color.White,
+					WidthRequest = 46,
+					HeightRequest = 46,
+					HorizontalOptions = LayoutOptions.End,
+					Children = { pastilleImage }
+				};
 			}));
 			rootGrid.Children.Add(pastillesStackLayout);
 

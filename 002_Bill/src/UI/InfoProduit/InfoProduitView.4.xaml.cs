@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using ZXing;
-using ZXing.Mobile;
 using Bill.Controls.Images;
 
 namespace Bill.UI.InfoProduit

@@ -7,6 +7,10 @@ namespace Bill.UI.InfoProduit
 {
     public partial class InfoProduitView : TabContentView
     {
+        private TabContentView infoProduitBasique;
+        private ActivityIndicator ActivityIndicatorCarousel;
+        private InfoProduitAudioView InfoProduitAudioView;
+
         public InfoProduitView()
         {
             InitializeComponent();

@@ -6,7 +6,6 @@ using Bill.Helpers;
 using Bill.Models.InfoProduit;
 using Bill.Models.Liste;
 using Bill.Models.Services;
-using Bill.Models.Settings;
 using Bill.Services;
 using Bill.Services.Http;
 using Bill.Services.Statistics;
@@ -297,7 +296,7 @@ namespace Bill.UI.InfoProduit
 
 				// A non-numeric id leaves productId at 0, which is then used as the promotion
 				// product id.
-				int.TryParse(paramPromotionId.Value, out var productId);
+				long.TryParse(paramPromotionId.Value, out var productId);
 
 				PromotionProductId = productId;
 			}

@@ -187,13 +187,7 @@ namespace Bill.UI.ListeMemo
                     var infoProduit = resp?.ToObject<InfoProduitDetails>();
                     if (infoProduit != null)
                     {
-                        var metadata = new ExpMemoMetadata
-                        {
-                            Mag = Bill.App.AppContext.CurrentMagasin.Name,
-                            From = "Info produit",
-                            Quantit = 0,
-                            Ean = infoProduit.Ean
-                        };
+                        var metadata = new ExpMemoMetadata("Info produit", 0, infoProduit.Ean, null, Bill.App.AppContext.CurrentMagasin.Name);
                         // The add is awaited but its result is not checked, so the view is popped
                         // and counted as added either way.
                         await ListeMemoManager.Shared.AddAsync(infoProduit.Libelle, infoProduit.Ean, null, metadata);

@@ -5,8 +5,14 @@ namespace Bill.UI.ListeMemo
 {
     public partial class ListeMemoView : TabContentView
     {
-        private sealed partial class MemoEntryTemplate
+        private sealed class MemoItemTemplateLoader
         {
+            /// <summary>The memo screen, whose name scope holds ListeMemoViewInstance.</summary>
+            internal ListeMemoView root;
+
+            /// <summary>The template and the elements above the rows, searched for names and resources.</summary>
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one memo row: a 60-high grid with columns of 30 (checkbox), star (content)
             /// and 22 (delete). A two-by-two content grid sits in the middle column.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Bill.Controls.Navigation;
 using Bill.Data;
@@ -19,6 +18,14 @@ namespace Bill.UI.ListeMemo
     [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class ListeMemoView : TabContentView
     {
+        public ListeMemoView ()
+        {
+            InitializeComponent ();
+            // As x:Name would: the rows' template finds this view by name to bind its commands.
+            var nameScope = new Xamarin.Forms.Internals.NameScope ();
+            Xamarin.Forms.Internals.NameScope.SetNameScope (this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName (nameof (ListeMemoViewInstance), ListeMemoViewInstance);
+        }
     }
 
     public class ListeMemoViewModel : ViewModelExtended, IListeMemoListener

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bill.Controls.Containers;
 using Bill.Controls.Navigation;
 using Bill.Data;
-using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,6 +9,13 @@ namespace Bill.UI.ListeMemo
 {
     public partial class ListeMemoView : TabContentView
     {
+        /// <summary>
+        /// Holds this view itself, assigned first in InitializeComponent, so other code can reach
+        /// the tab by name.
+        /// </summary>
+        private Bill.Controls.Navigation.TabContentView ListeMemoViewInstance;
+        private Bill.Controls.Containers.CollectionViewExtended MemoListeView;
+
         /// <summary>
         /// Builds the whole screen in code. Every resource key read here must exist in the
         /// application resources, or the lookup throws.

@@ -7,11 +7,12 @@ namespace Bill.UI.Marche
 {
 	public partial class MarcheDetailView
 	{
-		void LoadDataTemplate()
+		/// <summary>
+		/// A quality label of the product (built once for each of its labels): its logo, which
+		/// opens the label's details.
+		/// </summary>
+		View CreateLabelItemView()
 		{
-			// The factory runs once per item view, so each image gets its own tap recognizer.
-			marketDetailCarousel.ItemTemplate = new DataTemplate(() =>
-            {
                 var img = new Controls.Images.WebImage
                 {
                     WidthRequest = 55,
@@ -30,7 +31,6 @@ namespace Bill.UI.Marche
                    new Binding("."));
                 img.GestureRecognizers.Add(tapGestureRecognizer);
                 return img;
-            });
 		}
 	}
 }

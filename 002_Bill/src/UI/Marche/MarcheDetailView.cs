@@ -12,20 +12,8 @@ using Bill.Data;
 
 namespace Bill.UI.Marche
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MarcheDetailView : TabContentView
     {
-        #region Constructors
-
-        public MarcheDetailView()
-        {
-            // This loads the XAML, including any page Resources, which must exist before
-            // GetResource is called.
-            InitializeComponent();
-        }
-
-        #endregion
-
         #region Product template
 
         /// <summary>

@@ -11,7 +11,10 @@ namespace Bill.UI.Marche
         
         public MarcheDetailView()
         {
+            // This loads the XAML, including any page Resources, which must exist before
+            // GetResource is called.
             InitializeComponent();
+            marketDetailCarousel.ItemTemplate = new DataTemplate(CreateProductDetailView);
         }
 
         public override void OnDisappearing(bool mustPersist = false)

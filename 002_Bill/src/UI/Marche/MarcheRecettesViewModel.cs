@@ -61,7 +61,7 @@ namespace Bill.UI.Marche
                 try
                 {
                     Models.Marche.Marche marketData =
-                        await DependencyService.Get<Services.CRCCacheService>().GetOrFetchAsync<Models.Marche.Marche>(ServiceDescriptor.LE_MARCHE, ViewModelCancellationToken, forceFetch: false);
+                        await DependencyService.Get<Services.CRCCacheService>().GetOrFetchAsync<Models.Marche.Marche>(ServiceDescriptor.LE_MARCHE, ViewModelCancellationToken, forceUpdate: false);
                     // Without a URL, the web view gets no source, and the loading state stays on
                     // unless the call throws.
                     if (marketData != null && marketData.ShowRecipeTab && marketData.RecipesPageURL != null)

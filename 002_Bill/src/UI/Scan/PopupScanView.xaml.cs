@@ -2,7 +2,6 @@ using Bill.Data;
 using Microcharts;
 using Plugin.Media;
 using SkiaSharp;
-using ZXing.Mobile;
 using Xamarin.Forms;
 using Bill.Controls.Navigation;
 using ZXing.Net.Mobile.Forms;
@@ -15,7 +14,7 @@ namespace Bill.UI.Scan
 {
     public partial class PopupScanView : PageModal
     {
-        public PopupScanView() : base(haveToolbar: false, haveTabbar: false)
+        public PopupScanView() : base(showOfflineModeOnLaunch: false, useAdjustResizeViewInputMode: false)
         {
             InitializeComponent();
         }

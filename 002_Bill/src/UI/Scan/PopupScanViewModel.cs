@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using ZXing;
 using static Bill.Services.NorlavexService;
 using Bill.Services.Statistics;
-using ZXing.Mobile;
 using Bill.Helpers;
 using Bill.Tools.Messages;
 using static Bill.Tools.Messages.Msg;

@@ -33,6 +33,11 @@ namespace Bill.UI.Scan
         public bool CanScan { get; set; }
         public IScanListener ScanListener { get; set; }
 
+        public SuperScanViewModel() : base(StatisticsInfo.Modules.Scan, NorlavexService.TrackView.None)
+        {
+            ScanListener = this;
+        }
+
         public bool GotInfoProduit
         {
             get { return ServiceDescriptor.INFOS_PRODUITS.IsActivated(); }

@@ -10,6 +10,8 @@ using Bill.Services.Abstract;
 using Bill.Services.Statistics;
 using static Bill.Tools.Messages.Msg;
 using Bill.UI.Scan;
+using Bill.Data;
+using Bill.Core;
 using Bill.UI.Settings;
 using GalaSoft.MvvmLight.Messaging;
 using Xamarin.Forms;

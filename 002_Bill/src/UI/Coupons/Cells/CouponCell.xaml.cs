@@ -2,11 +2,19 @@ using System.ComponentModel;
 using Bill.Controls.Containers;
 using Bill.Tools.Framework;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Bill.UI.Coupons.Cells
 {
+    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
     public partial class CouponCell : ViewCell
     {
+        /// <summary>
+        /// Bindable flag for the cell, false unless set.
+        /// </summary>
+        public static readonly BindableProperty CanAddProperty =
+            BindableProperty.Create("CanAdd", typeof(bool), typeof(CouponCell), false);
+
         public bool CanAdd
         {
             get => (bool)GetValue(CanAddProperty); 

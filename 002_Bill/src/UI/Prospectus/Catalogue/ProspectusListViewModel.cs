@@ -117,6 +117,7 @@ namespace Bill.UI.Prospectus.Catalogue
                 IsRefreshing = false;
                 IsLoading = false;
                 IsLoaded = true;
+                RaisePropertyChanged(() => NoProspectus);
             });
         }
 

@@ -12,7 +12,6 @@ using Bill.Services;
 using Bill.Tools.Framework;
 using Bill.UI.InfoProduit;
 using FFImageLoading.Cache;
-using MediaManager.Forms;
 using Xamarin.Forms;
 using static Bill.Models.Prospectus.Catalogue.ProspectusManager;
 

@@ -28,9 +28,8 @@ namespace Bill.UI.Prospectus.Catalogue
                 // from any thread.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // ScrollTo takes a zero-based item index, so page numbers are treated as
-                    // starting at 1; page 1 scrolls to item 0.
-                    gridMosaic.ScrollTo(page - 1, position: ScrollToPosition.Start, animate: false);
+                    // ScrollTo takes a zero-based item index, as the view model's page index is.
+                    gridMosaic.ScrollTo(page, position: ScrollToPosition.Start, animate: false);
                 });
 
             };

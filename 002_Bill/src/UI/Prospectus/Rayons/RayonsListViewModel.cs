@@ -26,8 +26,7 @@ namespace Bill.UI.Prospectus.Rayons
 
         public override void OnDisappearing(bool mustPersist = false)
         {
-            DependencyService.Get<INorlavexService>()
-                .TrackViewDisappear("testview");
+            base.OnDisappearing(mustPersist);
         }
         #endregion
         public RayonsListViewModel() : base(LoadingMode.LoadFromCacheThenServer, Services.Statistics.StatisticsInfo.Modules.Promotions, NorlavexService.TrackView.Prospectus)
