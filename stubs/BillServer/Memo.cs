@@ -41,9 +41,9 @@ namespace BillServer
         {
             if (c.Store.Memos[c.S("sToken") ?? ""] is not JObject entry) return Result(WrongToken, null);
             var memo = entry["MEMO"] as JObject;
-            var sentId = (string)c.Req["objIdMemo"]?["tIdMemoExt"];
+            var sentId = (string)(c.Req["objIdMemo"] as JObject)?["tIdMemoExt"];
             if (memo != null && sentId != null && sentId != (string)memo["tIdMemoExt"]) return Result(WrongIdObjMemo, memo);
-            entry["MEMO"] = memo ??= new JObject { ["tIdMemoExt"] = Guid.NewGuid().ToString("N"), ["sNom"] = "MonMémo", ["lstExp"] = new JArray(), ["dernierId"] = 0 };
+            memo ??= (JObject)(entry["MEMO"] = new JObject { ["tIdMemoExt"] = Guid.NewGuid().ToString("N"), ["sNom"] = "MonMémo", ["lstExp"] = new JArray(), ["dernierId"] = 0 });
             var stored = (JArray)memo["lstExp"];
             int refused = 0, max = (int?)c.Store.Global["MEMO_MAX_EXPRESSIONS"] ?? 100;
             foreach (var exp in c.Req["objMemo"]?["lstExp"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())

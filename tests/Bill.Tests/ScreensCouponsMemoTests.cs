@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using Bill.Extensions;
+using Bill.Models.Coupons;
+using Bill.Models.InfoProduit;
+using Bill.Models.Liste;
+using Bill.Models.Magasin;
+using Bill.Models.Services;
+using Bill.Services;
+using Bill.Services.DeviceInfo;
+using Bill.UI.Coupons;
+using Bill.UI.Marche;
+using Bill.UI.Scan;
+using Newtonsoft.Json.Linq;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace Bill.Tests
+{
+    /// <summary>
+    /// Rules the coupons, scan, market and memo screens rest on, run against the server
+    /// stand-in: the card 2950972719579 on store 1431, on a fresh device.
+    /// </summary>
+    [Collection("BillServer")]
+    public class ScreensCouponsMemoTests : IDisposable
+    {
+        const string Card = "2950972719579";
+        readonly ServerFixture _server;
+        readonly List<string> _alerts = new List<string>();
+
+        public ScreensCouponsMemoTests(ServerFixture server)
+        {
+            _server = server.Fresh();
+            Device.PlatformServices = DispatchProxy.Create<IPlatformServices, MainThreadNow>();
+            DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
+            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-s8-tests"), "phone", fresh: true);
+            DeviceHost.Online = true;
+            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
+            DependencyService.Get<CRCCacheService>().ClearMemoryCache();
+
+            var token = Guid.NewGuid().ToString("N");
+            _server.Store.Sessions[token] = new JObject { ["NO_MAGASIN"] = "1431", ["NO_CARTE"] = Card };
+            typeof(AppContext).GetProperty(nameof(AppContext.Token)).SetValue(App.AppContext, token);
+            App.AppContext.CurrentMagasin = new Magasin { Id = "1431", Name = "Tormelia Centre" };
+            ServiceDescriptor.SetBaseUrls(((JObject)_server.Store.Global["SERVICES"]).Properties().Select(p => new ListeServicesItem
+            {
+                Code = p.Name, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + p.Name, IsActive = true
+            }).ToList());
+
+            DependencyService.Register<ISystemResourcesProvider, NoSystemResources>();
+            typeof(NorlavexService).GetField("nativeService", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DependencyService.Get<NorlavexService>(), new NoTracking());
+            var page = new ContentPage();
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(page, true);
+            Application.Current = new Application { MainPage = page };
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (sender, alert) =>
+            {
+                lock (_alerts)
+                    _alerts.Add(alert.Title + ": " + alert.Message);
+                alert.SetResult(true);
+            });
+        }
+
+        public void Dispose() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
+
+        /// <summary>Forms off a device, its main thread being whichever thread posts to it.</summary>
+        public class MainThreadNow : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == nameof(IPlatformServices.BeginInvokeOnMainThread))
+                    ((Action)args[0])();
+                if (method.Name == nameof(IPlatformServices.GetAssemblies))
+                    return AppDomain.CurrentDomain.GetAssemblies();
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+        }
+
+        /// <summary>The push-marketing SDK, which tracks nothing here.</summary>
+        public class NoTracking : INorlavexService
+        {
+            public void SendDeviceInfo(List<KeyValuePair<string, string>> values) { }
+            public void TrackEvent(long idEvent) { }
+            public void TrackViewAppear(string nameView) { }
+            public void TrackViewDisappear(string nameView) { }
+            public void GetMobinauteID(Action<string> onGetMobinauteCompleted) { }
+        }
+
+        public class NoSystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+
+        async Task<string> NextAlert(int waits = 100)
+        {
+            for (var wait = 0; wait < waits; wait++)
+            {
+                lock (_alerts)
+                    if (_alerts.Any())
+                        return _alerts.Last();
+                await Task.Delay(50);
+            }
+            return null;
+        }
+
+        [Fact]
+        public async Task CouponsAreGroupedByTypeUnderCountedHeadersAndOrderedByEndDate()
+        {
+            var viewModel = new CouponsViewModel();
+            Assert.True(await viewModel.LoadDataFromServer());
+
+            var ofTheMonth = $"Les bons du mois de {DateTime.Now.ToMonthName()} (1)";
+            Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "B1004", "B1003", ofTheMonth, "B1001" }, viewModel.CouponsItemsToAdd.Select(Describe));
+            Assert.Equal(new[] { "Rien que pour vous (2)", "P2002", "P2001", ofTheMonth, "B1002" }, viewModel.CouponsItemsOnCard.Select(Describe));
+            Assert.Equal(3, viewModel.CouponsItemsToAddCount);
+            Assert.Equal("3 jours restants", viewModel.CouponsItemsToAdd.OfType<CouponItem>().First().Coupon.CouponLastRemainingDaysText);
+
+            static string Describe(ICouponItem item) => item is CouponItem coupon ? coupon.Coupon.CouponId : item.ToString();
+        }
+
+        [Fact]
+        public void ValidCouponsKeepTodayOnAndAreOrderedByEndDateThenId()
+        {
+            Coupon Ending(string id, int days) => new Coupon { CouponId = id, ActivationEndDate = DateTime.Now.Date.AddDays(days).AddHours(20) };
+            var info = new CouponsInfo { CouponData = new List<Coupon> { Ending("B3", 2), Ending("B9", -1), Ending("B2", 2), Ending("B5", 0), Ending("B1", 7) } };
+
+            Assert.Equal(new[] { "B5", "B2", "B3", "B1" }, CouponsManager.GetValidOrderedCoupons(info).Select(c => c.CouponId));
+            Assert.Empty(CouponsManager.GetValidOrderedCoupons(null));
+        }
+
+        [Theory]
+        [InlineData("3250390000024", "3250390000024", true)]
+        [InlineData("0012345678905", "12345678905", true)]
+        [InlineData("3250390000024", "3250390000017", false)]
+        [InlineData(null, "3250390000031", true)]
+        [InlineData(null, "3250390000017", false)]
+        public async Task AScannedProductIsCheckedAgainstTheCouponsEansOrElseByTheServer(string ean, string scanned, bool concerned)
+        {
+            var coupon = new Coupon { CouponId = "B1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
+
+            new CouponOnCardScanListener(coupon).GotScanResult(new ScanResult { BarcodeValue = scanned, BarcodeFormat = "EAN_13" });
+
+            Assert.Equal(concerned ? "Produit concerné: Ce produit est concerné par le bon." : "Oups: Ce produit n'est pas concerné par le bon.", await NextAlert());
+        }
+
+        [Theory]
+        [InlineData("3250390000017", "INFOS_PRODUIT", "Yaourts nature x 8")]
+        [InlineData("9900000000017", "OUVERTURE_IXNELIA:", "9900000000017")]
+        [InlineData("1234567890128", "PRODUIT_INCONNU", "Le produit 1234567890128 n'est pas référencé dans votre magasin.")]
+        public async Task AScannedCodeIsAnalysedAsAProductThePrivateModeCodeOrAMessage(string code, string type, string value)
+        {
+            var results = new List<(string Type, object Data)>();
+            await DependencyService.Get<ScanService>().Analyze(code, "EAN_13", null, InfoProduitTagOrigin.Scan, (t, data) => results.Add((t, data)), error => results.Add((null, error)));
+
+            var (resultType, resultData) = Assert.Single(results);
+            Assert.Equal(type, resultType);
+            Assert.Equal(value, resultData is InfoProduitDetails product ? product.Libelle : (string)((Models.Scan.ScanDataResponse)resultData).Value.ToString());
+        }
+
+        [Theory]
+        [InlineData("9900000000017", "Succès !: Mode privé activé avec succès.")]
+        [InlineData("1234567890128", "Oups: Le produit 1234567890128 n'est pas référencé dans votre magasin.")]
+        [InlineData("3250390000017", null)]
+        public async Task TheScanScreenShowsThePrivateModeOrTheServersMessageAndOpensAProductsSheet(string code, string message)
+        {
+            var viewModel = new SuperScanViewModel();
+
+            viewModel.ScanListener.GotScanResult(new ScanResult { BarcodeValue = code, BarcodeFormat = "EAN_13" });
+
+            Assert.Equal(message, await NextAlert(message == null ? 20 : 100));
+            Assert.Equal(message?.StartsWith("Oups") == true, viewModel.IsAnalyzing);
+        }
+
+        [Theory]
+        [InlineData(101, true, true)]
+        [InlineData(202, true, true)]
+        [InlineData(999, true, false)]
+        [InlineData(101, false, false)]
+        public async Task AMarketProductIsAvailableOnlyWhileTheMarketOffersIt(int productId, bool online, bool available)
+        {
+            DeviceHost.Online = online;
+            Assert.Equal(available, await MarcheDetailViewModel.IsProductAvailable(productId, CancellationToken.None));
+        }
+
+        static JArray ServerMemo(ServerFixture server) => (JArray)server.Store.Memos.Properties().Single().Value["MEMO"]["lstExp"];
+
+        [Fact]
+        public async Task AnAddIgnoresBlankLabelsIsTrimmedAndIsRefusedOnceTheListHolds150Entries()
+        {
+            var memo = ListeMemoManager.Shared;
+            await memo.RefreshAsync();
+
+            Assert.False(await memo.AddAsync("   "));
+            Assert.True(await memo.AddAsync("  Lait demi-écrémé "));
+            Assert.Equal("Lait demi-écrémé", memo.GetExpressions().Single().ExpressionOrigine);
+
+            memo._list = new ListeMemo(Enumerable.Range(1, 150).Select(i => new ExpMemo { ServerId = i, ExpressionOrigine = "Produit " + i }));
+            Assert.False(await memo.AddAsync("Pain"));
+            Assert.StartsWith("Attention: Votre liste mémo a atteint le nombre maximal", await NextAlert());
+        }
+
+        [Fact]
+        public async Task ASyncNumbersNewEntriesSendsRemovalsAndMergesTheEntriesOfOtherDevices()
+        {
+            var memo = ListeMemoManager.Shared;
+            await memo.RefreshAsync();
+            await memo.AddAsync("Lait");
+            await memo.AddAsync("Yaourts nature x 8", "3250390000017", null, new ExpMemoMetadata("Info produit", 0, "3250390000017", null, "Tormelia Centre"));
+
+            Assert.Equal(new[] { "Yaourts nature x 8", "Lait" }, memo.GetExpressions().Select(entry => entry.ExpressionOrigine));
+            Assert.Equal(new long[] { 2, 1 }, memo.GetExpressions().Select(entry => entry.ServerId));
+            Assert.Equal("3250390000017", ((ExpMemo)memo.GetExpressions().First()).GetMetadata().Ean);
+            Assert.Equal(new[] { "Yaourts nature x 8", "Lait" }, ServerMemo(_server).Select(entry => (string)entry["sExpOrig"]));
+
+            ServerMemo(_server).Add(new JObject { ["iIdExp"] = 7, ["iOrdre"] = 2, ["sExpOrig"] = "Café", ["fValide"] = false, ["fSupprime"] = false, ["dModifSrv"] = "1" });
+            await memo.RemoveExpression(memo.GetExpressions().Last());
+
+            Assert.Equal(new[] { "Yaourts nature x 8", "Café" }, memo.GetExpressions().Select(entry => entry.ExpressionOrigine));
+            Assert.Equal(new[] { "Yaourts nature x 8", "Café" }, ServerMemo(_server).Select(entry => (string)entry["sExpOrig"]));
+        }
+
+        [Fact]
+        public async Task EntriesPastTheServersMaximumStayOnTheDeviceUnsynced()
+        {
+            _server.Store.Global["MEMO_MAX_EXPRESSIONS"] = 1;
+            var memo = ListeMemoManager.Shared;
+            await memo.RefreshAsync();
+            await memo.AddAsync("Lait");
+            await memo.AddAsync("Pain");
+
+            Assert.Equal(new[] { "Lait", "Pain" }, memo.GetExpressions().Select(entry => entry.ExpressionOrigine));
+            Assert.Equal(new long[] { 1, -1 }, memo.GetExpressions().Select(entry => entry.ServerId));
+            Assert.Equal(new[] { "Lait" }, ServerMemo(_server).Select(entry => (string)entry["sExpOrig"]));
+        }
+    }
+}
