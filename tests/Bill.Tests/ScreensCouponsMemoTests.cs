@@ -41,7 +41,8 @@ namespace Bill.Tests
             _server = server.Fresh();
             Device.PlatformServices = DispatchProxy.Create<IPlatformServices, MainThreadNow>();
             DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-s8-tests"), "phone", fresh: true);
+            // The same device as CoreTests: the app keeps the data folder it first saw.
+            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
             DeviceHost.Online = true;
             App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
             DependencyService.Get<CRCCacheService>().ClearMemoryCache();

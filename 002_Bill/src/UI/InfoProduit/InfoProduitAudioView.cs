@@ -4,9 +4,9 @@ using Xamarin.Forms;
 namespace Bill.UI.InfoProduit
 {
     /// <summary>
-    /// The product's audio extracts (a record's tracks, by disk): a tapped track plays in the
-    /// player below, whose arrows go to the previous or next track. Only listed when the
-    /// extracts cannot be listened to.
+    /// The product's audio extracts (a record's tracks, by disk): when they can be listened to,
+    /// a tapped track plays in the player below, whose arrows go to the previous or next track;
+    /// otherwise they are only listed.
     /// </summary>
     public class InfoProduitAudioView : ContentView
     {
