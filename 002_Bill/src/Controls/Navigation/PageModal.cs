@@ -205,16 +205,6 @@ namespace Bill.Controls.Navigation
             return true;
         }
 
-        /// <summary>
-        /// The nav bar shows the page's title, as TabContentView's does.
-        /// </summary>
-        protected override void OnPropertyChanged(string propertyName = null)
-        {
-            base.OnPropertyChanged(propertyName);
-            if (propertyName == TitleProperty.PropertyName && NavView != null && Title != null)
-                NavView.Title = Title;
-        }
-
         protected override void OnChildAdded(Element child)
         {
             base.OnChildAdded(child);
@@ -222,6 +212,7 @@ namespace Bill.Controls.Navigation
             // field stays null.
             _noDataToDisplayAfterErrorView = child.FindByName<NoDataToDisplayAfterError>("NoConnectionNoCacheView");
             NavView = child.FindByName<CustomNavView>("NavView");
+            UpdateNavTitles();
             _sKCanvasViewBackground = child.FindByName<SKCanvasView>("SKCanvas");
             // Detached again in Dispose.
             if (_sKCanvasViewBackground != null)
