@@ -545,7 +545,7 @@ namespace Bill.Data
         public static string Ticket_SaisieAdresse_FermetureTitre => "Quitter la saisie";
         public static string Ticket_SaisieAdresse_Nom => "Nom";
         public static string Ticket_SaisieAdresse_Ville => "Ville";
-        public static string Ticket_SelectionAdresse_DejaEnvoyer => "Une facture a déjà été envoyée pour ce ticket.";
+        public static string Ticket_SelectionAdresse_DejaEnvoyer => "Votre facture a été envoyée à votre adresse e-mail.";
         public static string Ticket_SelectionAdresse_EmailInvalide => "L'adresse e-mail n'est pas valide.";
         public static string Ticket_SelectionAdresse_Envoyer => "Recevoir la facture";
         public static string Ticket_SelectionAdresse_Incomplet => "L'adresse de facturation est incomplète.";
