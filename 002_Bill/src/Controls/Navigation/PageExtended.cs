@@ -24,7 +24,7 @@ namespace Bill.Controls.Navigation
         public static readonly BindableProperty NavBarBackgroundColorProperty = BindableProperty.Create(nameof(NavBarBackgroundColor), typeof(Color), typeof(PageExtended), Color.White,
             propertyChanged: (bindable, oldValue, newValue) => ((PageExtended)bindable).UpdateNavBar());
 
-        /// <summary>The nav bar's subtitle and colour (as a tab screen's).</summary>
+        /// <summary>The nav bar's subtitle and colour (as a tab screen's); the page's Title goes there too.</summary>
         public string SubTitle
         {
             get => (string)GetValue(SubTitleProperty);
@@ -59,9 +59,17 @@ namespace Bill.Controls.Navigation
         {
             if (GetTemplateChild("NavView") is CustomNavView navView)
             {
+                navView.Title = Title;
                 navView.SubTitle = SubTitle;
                 navView.NavBarBackgroundColor = NavBarBackgroundColor;
             }
+        }
+
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == TitleProperty.PropertyName)
+                UpdateNavBar();
         }
 
         void UpdateNavBarVisibility()

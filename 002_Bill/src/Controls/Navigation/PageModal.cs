@@ -112,31 +112,6 @@ namespace Bill.Controls.Navigation
 
         public CustomNavView NavView { get; set; }
 
-        public static readonly BindableProperty SubTitleProperty = BindableProperty.Create(nameof(SubTitle), typeof(string), typeof(PageModal),
-            propertyChanged: (bindable, oldValue, newValue) => ((PageModal)bindable).UpdateNavTitles());
-
-        /// <summary>The line under the title in the nav bar; the page's Title goes to the nav bar too.</summary>
-        public string SubTitle
-        {
-            get => (string)GetValue(SubTitleProperty);
-            set => SetValue(SubTitleProperty, value);
-        }
-
-        protected override void OnPropertyChanged(string propertyName = null)
-        {
-            base.OnPropertyChanged(propertyName);
-            if (propertyName == TitleProperty.PropertyName)
-                UpdateNavTitles();
-        }
-
-        void UpdateNavTitles()
-        {
-            if (NavView == null)
-                return;
-            NavView.Title = Title;
-            NavView.SubTitle = SubTitle;
-        }
-
         private NoDataToDisplayAfterError _noDataToDisplayAfterErrorView;
 
         private SKCanvasView _sKCanvasViewBackground;
