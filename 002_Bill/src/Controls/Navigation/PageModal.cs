@@ -112,42 +112,6 @@ namespace Bill.Controls.Navigation
 
         public CustomNavView NavView { get; set; }
 
-        public static readonly BindableProperty SubTitleProperty = BindableProperty.Create(nameof(SubTitle), typeof(string), typeof(PageModal),
-            propertyChanged: (bindable, oldValue, newValue) => ((PageModal)bindable).UpdateNavTitles());
-
-        /// <summary>The line under the title in the nav bar; the page's Title goes to the nav bar too.</summary>
-        public string SubTitle
-        {
-            get => (string)GetValue(SubTitleProperty);
-            set => SetValue(SubTitleProperty, value);
-        }
-
-        protected override void OnPropertyChanged(string propertyName = null)
-        {
-            base.OnPropertyChanged(propertyName);
-            if (propertyName == TitleProperty.PropertyName)
-                UpdateNavTitles();
-        }
-
-        void UpdateNavTitles()
-        {
-            if (NavView == null)
-                return;
-            NavView.Title = Title;
-            NavView.SubTitle = SubTitle;
-        }
-
-        /// <summary>The nav bar's colour (white unless set).</summary>
-        public Color NavBarBackgroundColor
-        {
-            get => NavView?.NavBarBackgroundColor ?? Color.White;
-            set
-            {
-                if (NavView != null)
-                    NavView.NavBarBackgroundColor = value;
-            }
-        }
-
         private NoDataToDisplayAfterError _noDataToDisplayAfterErrorView;
 
         private SKCanvasView _sKCanvasViewBackground;
@@ -212,7 +176,6 @@ namespace Bill.Controls.Navigation
             // field stays null.
             _noDataToDisplayAfterErrorView = child.FindByName<NoDataToDisplayAfterError>("NoConnectionNoCacheView");
             NavView = child.FindByName<CustomNavView>("NavView");
-            UpdateNavTitles();
             _sKCanvasViewBackground = child.FindByName<SKCanvasView>("SKCanvas");
             // Detached again in Dispose.
             if (_sKCanvasViewBackground != null)
