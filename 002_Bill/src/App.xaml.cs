@@ -94,6 +94,9 @@ namespace Bill
             {
                 Messenger.Default.Send("ConnectivityChanged");
             };
+
+            // Screens send the errors they show as DisplayMsg; the app shows each in an alert.
+            Messenger.Default.Register<Tools.Messages.Msg.DisplayMsg>(this, message => Helpers.MessageHelper.DisplayError(message.Title, message.Message));
         }
 
         private void InitializeAndPushApp()

@@ -41,6 +41,8 @@ namespace AndroidHost
             DeviceRecorder.Recorded += OnRecorded;
             DeviceHost.LaunchRequested += OnRecorded;
             Android.OS.Process.Killed += OnKilled;
+            // The phone's process has a main thread of its own: one left by an earlier start (or a test's Forms.Init) ends.
+            Looper.MainLooper?.Quit();
             using (var ready = new ManualResetEventSlim())
             {
                 _mainThread = new Thread(() =>
@@ -133,6 +135,8 @@ namespace AndroidHost
         public string Select(string item) => OnScreen(() => FormsScreen.Select(item));
 
         public string Swipe(string direction) => OnScreen(() => FormsScreen.Swipe(direction));
+
+        public string Refresh() => OnScreen(FormsScreen.Refresh);
 
         /// <summary>The back button: the app takes it, or its activity finishes and the one under it comes back.</summary>
         public void Back()
@@ -272,6 +276,7 @@ namespace AndroidHost
                 case "toggle": error = Toggle(rest); break;
                 case "select": error = Select(rest); break;
                 case "swipe": error = Swipe(rest); break;
+                case "refresh": error = Refresh(); break;
                 case "back": Back(); break;
                 case "open": Open(rest); break;
                 case "intent": Deliver(ParseIntent(rest)); break;
@@ -446,8 +451,8 @@ namespace AndroidHost
             EndProcess();
         }
 
-        // What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew).
-        static void EndProcess()
+        /// <summary>What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew).</summary>
+        public static void EndProcess()
         {
             var implementations = (System.Collections.IDictionary)typeof(Xamarin.Forms.DependencyService)
                 .GetField("DependencyImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);

@@ -19,6 +19,7 @@ Actions (one a line on stdin):
   toggle SWITCH          flip a switch or check box (named by its label)
   select ITEM            select a list item
   swipe left|right       swipe a carousel
+  refresh                pull down to refresh
   back                   the back button
   open LINK              open a link (app link) from outside
   intent [LINK] k=v ...  hand the app an intent with extras (k=""a b"" for spaces), e.g. an opened notification

@@ -17,13 +17,13 @@ namespace Xamarin.Forms
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
+            if (Looper.MainLooper == null)
+                StartMainLooper();
             if (IsInitialized)
             {
                 AndroidTicker.Rearm();
                 return;
             }
-            if (Looper.MainLooper == null)
-                StartMainLooper();
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);

@@ -149,6 +149,23 @@ namespace Xamarin.Forms.Platform.Android
             return "nothing to swipe on screen";
         }
 
+        /// <summary>Pulls down the first refresh view (or list with pull to refresh) on screen.</summary>
+        public static string Refresh()
+        {
+            switch (Render().Refreshables.FirstOrDefault())
+            {
+                case RefreshView refresh:
+                    refresh.IsRefreshing = true;
+                    return null;
+                case ListView list:
+                    list.BeginRefresh();
+                    ((IListViewController)list).SendRefreshing();
+                    return null;
+                default:
+                    return "nothing to pull down on screen";
+            }
+        }
+
         internal static void SetFocus(VisualElement visual, bool focus)
         {
             if (focus && _focused != null && _focused != visual)

@@ -42,6 +42,9 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Visible carousels and views with a swipe gesture, in screen order.</summary>
         public List<View> Swipeables { get; } = new List<View>();
 
+        /// <summary>Visible refresh views and lists a user can pull down, in screen order.</summary>
+        public List<View> Refreshables { get; } = new List<View>();
+
         public List<string> Lines { get; } = new List<string>();
 
         public IReadOnlyList<Dialog> Dialogs { get; private set; } = new List<Dialog>();
@@ -137,6 +140,8 @@ namespace Xamarin.Forms.Platform.Android
                 Controls.Add((VisualElement)element);
             if (element is View swiped && (swiped.GestureRecognizers.Any(g => g is SwipeGestureRecognizer) || Property(swiped, "Position") != null && Property(swiped, "ItemsSource") != null))
                 Swipeables.Add(swiped);
+            if (element is RefreshView refreshing && refreshing.IsEnabled || element is ListView pulled && pulled.IsPullToRefreshEnabled)
+                Refreshables.Add((View)element);
             switch (element)
             {
                 case NavigationPage navigation:

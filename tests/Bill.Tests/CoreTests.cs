@@ -6,20 +6,17 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Bill.Models.Coupons;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.DeviceInfo;
 using Bill.Services.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace Bill.Tests
@@ -35,11 +32,7 @@ namespace Bill.Tests
 
         public CoreTests()
         {
-            Forms.Init(Android.App.Application.Context, null);
-            DependencyService.Register<IDeviceInfo, TestDevice>();
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
-            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
-            DependencyService.Get<CRCCacheService>().ClearMemoryCache();
+            AppWorld.Fresh();
             ServiceDescriptor.SetBaseUrls(new List<ListeServicesItem>
             {
                 new ListeServicesItem { Code = "GET_VERSION_SERVEUR", Url = _server.Url + "GET_VERSION_SERVEUR", IsActive = true },
@@ -204,19 +197,6 @@ namespace Bill.Tests
             typeof(AppContext).GetProperty(nameof(AppContext.FidelityCardNumber)).SetValue(App.AppContext, null);
 
             Assert.Equal("http://x.example/0123/JT/?c=&m=0123", UrlHelper.UrlEncode("http://x.example/*NO_MAGASIN*/*NO_JETON*/?c=*NO_FID*&m=*NO_MAGASIN*"));
-        }
-
-        /// <summary>The phone's facts (the Android head provides them in the app).</summary>
-        public class TestDevice : IDeviceInfo
-        {
-            public string GenerateDeviceId() => "test-device";
-            public string OSCode() => "ANDROID";
-            public string PhoneModel() => "test";
-            public string OSVersion() => "13";
-            public string AppVersion() => "1.0";
-            public string AppVersionCode() => "1";
-            public bool IsGalmetroDevice() => true;
-            public void KillApp() { }
         }
 
         /// <summary>A local HTTP server answering each request with the next scripted answer, and keeping the JSON it received.</summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using BillServer;
-using VelraDor.Droid;
 using VelraDor.EntryPoint;
 using VelraDor.Model;
 using VelraDor.Utils;
@@ -16,8 +15,7 @@ namespace Bill.Tests
     {
         public PaiementMobileSdkTests()
         {
-            Forms.Init(Android.App.Application.Context, null);
-            SDKDroidSpecific.Initialize();
+            AppWorld.Fresh();
         }
 
         [Fact]

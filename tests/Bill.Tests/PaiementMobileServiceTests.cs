@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Bill.Services.PaiementMobile;
 using BillServer;
 using Newtonsoft.Json.Linq;
-using VelraDor.Droid;
 using VelraDor.Model;
 using Xamarin.Forms;
 using Xunit;
@@ -26,8 +25,7 @@ namespace Bill.Tests
         public PaiementMobileServiceTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(Android.App.Application.Context, null);
-            SDKDroidSpecific.Initialize();
+            AppWorld.Fresh();
             _service = DependencyService.Get<PaiementMobileService>();
             _service.ClearAsync().Wait();
         }

@@ -12,7 +12,6 @@ using Newtonsoft.Json.Linq;
 using VelraDor.Droid;
 using VelraDor.EntryPoint;
 using VelraDor.Model;
-using VelraDor.Utils;
 using Xamarin.Forms;
 using Xunit;
 
@@ -30,9 +29,7 @@ namespace Bill.Tests
         public PaiementMobileTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(Android.App.Application.Context, null);
-            SDKDroidSpecific.Initialize();
-            NetworkUtils.Init();
+            AppWorld.Fresh();
         }
 
         internal static JObject Post(string path, JObject body) =>

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Bill.Core;
@@ -10,7 +8,6 @@ using Bill.Models.Compte.FidelityCardRegistration;
 using Bill.Models.Services;
 using Bill.Models.Tickets;
 using Bill.Services;
-using Bill.Services.DeviceInfo;
 using Bill.Tools.Framework;
 using Bill.UI.Compte;
 using Bill.UI.Compte.Budget;
@@ -22,7 +19,6 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Android.OS;
 using Xunit;
 
 namespace Bill.Tests
@@ -33,41 +29,22 @@ namespace Bill.Tests
     /// when a test needs it).
     /// </summary>
     [Collection("BillServer")]
-    public class ScreensCompteTests : IDisposable
+    public class ScreensCompteTests
     {
         const string Card = "2950972719579";
         static readonly string[] Codes = { "MON_COMPTE_ENREGISTRER_CARTE", "MON_COMPTE_INFORMATIONS", "MON_COMPTE_VERIFICATION_CODE", "MON_COMPTE_CREATION_CARTE",
             "MON_COMPTE_RECUPERER_ACHAT", "PCE_SET_OPTIN", "UPDATE_TICKET_DEMAT", "GET_TICKETS" };
         readonly ServerFixture _server;
         readonly JObject _session = new JObject { ["NO_MAGASIN"] = "1431" };
-        readonly Action<Exception> _crash;
 
         public ScreensCompteTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(Android.App.Application.Context, null);
-            DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-compte-tests"), "phone", fresh: true);
-            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
-            DependencyService.Get<CRCCacheService>().ClearMemoryCache();
+            AppWorld.Fresh();
             ServiceDescriptor.SetBaseUrls(Codes.Select(code => new ListeServicesItem { Code = code, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + code, IsActive = true }).ToList());
             lock (_server.Store.Lock)
                 _server.Store.Sessions["jeton"] = _session;
             App.AppContext.SetTokenAsync("jeton").Wait();
-            // The screens then open views that only the app registers (App.2): on the main thread that fails, as it should here.
-            _crash = Looper.MainLooper.UncaughtException;
-            Looper.MainLooper.UncaughtException = e => { };
-        }
-
-        public void Dispose()
-        {
-            // What the test left queued on the main thread runs before the crash handler is back.
-            using (var flushed = new System.Threading.ManualResetEventSlim())
-            {
-                Device.BeginInvokeOnMainThread(flushed.Set);
-                flushed.Wait(5000);
-            }
-            Looper.MainLooper.UncaughtException = _crash;
         }
 
         JToken Account

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Bill.Extensions;
@@ -13,7 +10,6 @@ using Bill.Models.Liste;
 using Bill.Models.Magasin;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.DeviceInfo;
 using Bill.UI.Coupons;
 using Bill.UI.Marche;
 using Bill.UI.Scan;
@@ -39,13 +35,7 @@ namespace Bill.Tests
         public ScreensCouponsMemoTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Device.PlatformServices = DispatchProxy.Create<IPlatformServices, MainThreadNow>();
-            DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
-            // The same device as CoreTests: the app keeps the data folder it first saw.
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
-            DeviceHost.Online = true;
-            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
-            DependencyService.Get<CRCCacheService>().ClearMemoryCache();
+            AppWorld.Fresh();
 
             var token = Guid.NewGuid().ToString("N");
             _server.Store.Sessions[token] = new JObject { ["NO_MAGASIN"] = "1431", ["NO_CARTE"] = Card };
@@ -55,12 +45,6 @@ namespace Bill.Tests
             {
                 Code = p.Name, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + p.Name, IsActive = true
             }).ToList());
-
-            DependencyService.Register<ISystemResourcesProvider, NoSystemResources>();
-            typeof(NorlavexService).GetField("nativeService", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DependencyService.Get<NorlavexService>(), new NoTracking());
-            var page = new ContentPage();
-            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(page, true);
-            Application.Current = new Application { MainPage = page };
             MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (sender, alert) =>
             {
                 lock (_alerts)
@@ -70,34 +54,6 @@ namespace Bill.Tests
         }
 
         public void Dispose() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
-
-        /// <summary>Forms off a device, its main thread being whichever thread posts to it.</summary>
-        public class MainThreadNow : DispatchProxy
-        {
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                if (method.Name == nameof(IPlatformServices.BeginInvokeOnMainThread))
-                    ((Action)args[0])();
-                if (method.Name == nameof(IPlatformServices.GetAssemblies))
-                    return AppDomain.CurrentDomain.GetAssemblies();
-                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
-        /// <summary>The push-marketing SDK, which tracks nothing here.</summary>
-        public class NoTracking : INorlavexService
-        {
-            public void SendDeviceInfo(List<KeyValuePair<string, string>> values) { }
-            public void TrackEvent(long idEvent) { }
-            public void TrackViewAppear(string nameView) { }
-            public void TrackViewDisappear(string nameView) { }
-            public void GetMobinauteID(Action<string> onGetMobinauteCompleted) { }
-        }
-
-        public class NoSystemResources : ISystemResourcesProvider
-        {
-            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
-        }
 
         async Task<string> NextAlert(int waits = 100)
         {
@@ -116,6 +72,7 @@ namespace Bill.Tests
         {
             var viewModel = new CouponsViewModel();
             Assert.True(await viewModel.LoadDataFromServer());
+            AppWorld.Flush();
 
             var ofTheMonth = $"Les bons du mois de {DateTime.Now.ToMonthName()} (1)";
             Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "B1004", "B1003", ofTheMonth, "B1001" }, viewModel.CouponsItemsToAdd.Select(Describe));

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Bill.Data;
 using Bill.Models.Compte;
 using Bill.Models.Home;
 using Bill.Models.Magasin;
 using Bill.Models.Services;
-using Bill.Services.DeviceInfo;
 using Bill.Tools.Framework;
 using Bill.UI.Home;
 using Bill.UI.Magasin;
@@ -33,19 +30,7 @@ namespace Bill.Tests
         public ScreensHomeMagasinTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(Android.App.Application.Context, null);
-            DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
-            // The same device as the core tests: the cache keeps the folder it first saw.
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
-            if (!(Application.Current is App))
-            {
-                // The app's resources (Styles.xaml.cs) without the app's start.
-                var app = (App)RuntimeHelpers.GetUninitializedObject(typeof(App));
-                typeof(Application).GetConstructor(Type.EmptyTypes).Invoke(app, null);
-                typeof(App).GetMethod("InitializeComponent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(app, null);
-                Application.Current = app;
-            }
-            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
+            AppWorld.Fresh();
             ConfigurationSettings.CurrentConfig = "MOCK_LOCAL";
         }
 

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Android.OS;
 using Bill.Models.FileAttente;
 using Bill.Models.Jeux;
 using Bill.Models.Services;
 using Bill.Services;
-using Bill.Services.DeviceInfo;
 using Bill.Services.PaiementMobile;
 using Bill.UI.Jeux;
 using Bill.UI.Jeux.Grattage;
@@ -23,8 +19,6 @@ using Bill.UI.PaiementMobile.PendingPayment;
 using BillServer;
 using GalaSoft.MvvmLight.Messaging;
 using Newtonsoft.Json.Linq;
-using VelraDor.Droid;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using static Bill.Services.PaiementMobile.PaiementMobileServiceExtensions;
@@ -44,16 +38,11 @@ namespace Bill.Tests
         readonly JObject _session;
         readonly List<string> _sent = new List<string>();
         readonly Watch _watch;
-        readonly Action<Exception> _crash;
 
         public ScreensJeuxFilesTests(ServerFixture server)
         {
             _server = server.Fresh();
-            Forms.Init(Android.App.Application.Context, null);
-            DependencyService.Register<IDeviceInfo, CoreTests.TestDevice>();
-            DependencyService.Register<INorlavexService, Push>();
-            DeviceHost.UseDevice(Path.Combine(Path.GetTempPath(), "bill-core-tests"), "phone", fresh: true);
-            App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
+            AppWorld.Fresh();
             typeof(AppContext).GetProperty(nameof(AppContext.Token)).SetValue(App.AppContext, Token);
             typeof(AppContext).GetProperty(nameof(AppContext.FidelityCardNumber)).SetValue(App.AppContext, Card);
             lock (_server.Store.Lock)
@@ -64,28 +53,12 @@ namespace Bill.Tests
             ServiceDescriptor.SetBaseUrls(new[] { "GET_SETTINGS", "SET_SCRATCHEDCARD", "SET_WEKOGRID", "TOMBOLA_EST_TIRE", "GET_FILES_AND_TICKET_ATTENTE",
                     "RESERVER_FILE_ATTENTE_TICKET", "EVALUER_FILE_ATTENTE_SERVICE" }
                 .Select(code => new ListeServicesItem { Code = code, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + code, IsActive = true }).ToList());
-            DependencyService.Get<CRCCacheService>().ClearMemoryCache();
-            // The configurations the app's resources name (the payment platform follows the current one).
-            Application.Current = new Application();
-            foreach (var config in new[] { "DEV", "RCT", "IMG", "PRD", "MOCK", "MOCK_LOCAL" })
-                Application.Current.Resources[config + "_CONFIG"] = config;
-            CacheService.Current.ClearCacheAsync(clearImageCache: false).Wait();
-            Push.Events.Clear();
             _watch = new Watch(_sent);
-            if (Looper.MainLooper == null)
-                new Thread(() => { Looper.PrepareMainLooper(); Looper.Loop(); }) { IsBackground = true }.Start();
-            while (Looper.MainLooper == null)
-                Thread.Sleep(10);
-            // Screens push views that only the app registers (App.2): on the main thread that fails, as it should here.
-            _crash = Looper.MainLooper.UncaughtException;
-            Looper.MainLooper.UncaughtException = e => { };
         }
 
         public void Dispose()
         {
             _watch.Dispose();
-            if (Looper.MainLooper is Looper main)
-                main.UncaughtException = _crash;
             Messenger.Default.Unregister(this);
         }
 
@@ -131,7 +104,7 @@ namespace Bill.Tests
             Assert.True((bool)Carte("GET_SCRATCHINGCARD[0].VIGNETTES[0].EST_GRATTEE"));
             scratch.PercentScrached = 80;
             ((ICommand)scratch.ClosePopupCmd).Execute(null);
-            await Until(() => Push.Events.Contains(1001));
+            await Until(() => AppWorld.Push.Events.Contains(1001));
             Assert.Equal(1, revealed);
         }
 
@@ -236,7 +209,6 @@ namespace Bill.Tests
             Payment.SetBankAccepts(_server.Store, true);
             JArray Paid() { lock (_server.Store.Lock) return (JArray)_server.Store.State["paiement"]["WALLETS"][Card]["TRANSACTIONS"].DeepClone(); }
             App.AppContext.CurrentAccount = new Models.Compte.AccountPersonalData { FirstName = "Camille", LastName = "Moreau" };
-            SDKDroidSpecific.Initialize();
             var service = DependencyService.Get<PaiementMobileService>();
             await service.ClearAsync();
             (List<byte>, List<byte>) Typed()
@@ -267,17 +239,6 @@ namespace Bill.Tests
 
             await Until(() => Carte("MON_COMPTE_INFORMATIONS.SOLDE_CARTE_FIDELITE_NUMERIQUE").Value<decimal>() * 100 == balance - paidByBalance && Paid().Count == 1);
             Assert.Equal(total, (int)Paid()[0]["Amount"]);
-        }
-
-        /// <summary>The push-marketing SDK's side (the Android head provides it in the app): the events it was sent.</summary>
-        public class Push : INorlavexService
-        {
-            public static List<long> Events { get; } = new List<long>();
-            public void SendDeviceInfo(List<KeyValuePair<string, string>> values) { }
-            public void TrackEvent(long idEvent) => Events.Add(idEvent);
-            public void TrackViewAppear(string nameView) { }
-            public void TrackViewDisappear(string nameView) { }
-            public void GetMobinauteID(Action<string> onGetMobinauteCompleted) { }
         }
 
         /// <summary>The addresses of the app's HTTP requests.</summary>

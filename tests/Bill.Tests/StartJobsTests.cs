@@ -32,6 +32,7 @@ namespace Bill.Tests
         public StartJobsTests(ServerFixture server)
         {
             _server = server.Fresh();
+            AppWorld.Fresh();
             _phone = new Phone(typeof(MainActivity), "jobs", fresh: true);
         }
 
@@ -58,16 +59,18 @@ namespace Bill.Tests
             Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
         }
 
-        // Then search the store and choose it.
+        // Then search the store and choose it; the home tab's first display asks for notifications: no thanks.
         string Onboard()
         {
             ToStoreChoice();
             Done(_phone.Type("", "Grenoble"));
             Done(_phone.Select(Grenoble));
+            Assert.Contains(TextResources.Notification_Demande_Titre, _phone.Screen);
+            Done(_phone.Tap(TextResources.Notification_Demande_Refuser));
             return _phone.Screen;
         }
 
-        // Onboarded, then started again (the home tab without the first display's consent popin).
+        // Onboarded, then started again.
         string Restart()
         {
             _phone.Dispose();
@@ -111,8 +114,7 @@ namespace Bill.Tests
         {
             _phone.Launch();
             _phone.SetOnline(false);
-            Done(_phone.Tap(TextResources.Tuto_Bouton_Passer));
-            Done(_phone.Tap(TextResources.Tuto_Presentation_Choisir));
+            ToStoreChoice();
 
             Assert.Contains(TextResources.Tuto_Presentation_PasInternet, _phone.Screen);
         }
@@ -154,12 +156,14 @@ namespace Bill.Tests
             Onboard();
             string home = Restart();
 
+            Done(_phone.Tap(TextResources.TabBar_General_Plus));
+            string more = _phone.Screen;
+
             _phone.Open(SettingsLink);
             Assert.Contains("Version 1.0 (1)", _phone.Screen);
 
             _phone.Back();
-            Assert.DoesNotContain("Version 1.0 (1)", _phone.Screen);
-            Assert.NotEqual(home, _phone.Screen);
+            Assert.Equal(more, _phone.Screen);
 
             _phone.Back();
             Assert.Equal(home, _phone.Screen);
@@ -184,7 +188,7 @@ namespace Bill.Tests
 
             int calls = JavaSide.Calls.Count;
             _phone.Open("tormeliaheyo://marche?magasinId=1432");
-            Assert.Contains(string.Format(TextResources.Notification_ChangerMagasin_Contenu, "Tormelia Villeurbanne"), _phone.Screen);
+            Assert.Contains(TextResources.Notification_ChangerMagasin_Question, _phone.Screen);
             Done(_phone.Tap(TextResources.Commun_PopUp_Oui));
 
             Assert.Equal("1432", (string)Session["NO_MAGASIN"]);
@@ -229,8 +233,7 @@ namespace Bill.Tests
 
             lock (_server.Store.Lock)
                 _server.Store.Magasins["2040"]["MON_MAGASIN"]["NOM_MAGASIN"] = "Tormelia Grenoble Gare";
-            Done(_phone.Tap(TextResources.TabBar_General_Magasin));
-            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
+            Done(_phone.Refresh());
 
             Assert.Contains("Tormelia Grenoble Gare", _phone.Screen);
         }

@@ -40,7 +40,7 @@ namespace Bill.Services
             }
         }
 
-        private string _rootFolder = FileSystem.AppDataDirectory;
+        private string _rootFolder => FileSystem.AppDataDirectory;
         private SemaphoreSlim _writeAccessSemaphore = new SemaphoreSlim(1, 1);
 
         #endregion

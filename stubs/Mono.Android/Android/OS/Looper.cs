@@ -62,8 +62,7 @@ namespace Android.OS
                     me.LastActivityTicks = DateTime.UtcNow.Ticks;
                 }
             }
-            if (_mainLooper == me)
-                _mainLooper = null;
+            Interlocked.CompareExchange(ref _mainLooper, null, me);
             _myLooper = null;
         }
 
