@@ -183,23 +183,26 @@ namespace BillServer
         /// <summary>Sends a 6-digit code by SMS to a French mobile number (the SMS lands in the state's "sms" list).</summary>
         static JToken SendPhoneCode(Ctx c)
         {
-            var numero = c.S("NUMERO_TELEPHONE") ?? "";
+            var numero = Numero(c);
             if (!Regex.IsMatch(numero, @"^(0|\+33)[67]\d{8}$")) throw new Refus(40, "Ce numéro de téléphone mobile est invalide.");
-            var code = RandomNumberGenerator.GetInt32(1000000).ToString("D6");
+            var code = RandomNumberGenerator.GetInt32(10000).ToString("D4");
             c.CarteRequise["CODE_TELEPHONE"] = new JObject { ["NUMERO"] = numero, ["CODE"] = code, ["ESSAIS"] = MaxEssais };
             ((JArray)(c.Store.Global["sms"] ??= new JArray())).Add(new JObject { ["NUMERO"] = numero, ["TEXTE"] = $"Votre code de validation : {code}" });
-            return new JObject { ["CODE_VALIDE"] = false, ["MSGERR"] = null };
+            return new JObject { ["CODE_VALIDE"] = true, ["MSGERR"] = null };
         }
 
         static JToken CheckPhoneCode(Ctx c)
         {
             var sent = c.CarteRequise["CODE_TELEPHONE"] ?? throw new Refus(40, "Aucun code n'a été envoyé.");
             var essais = (int)sent["ESSAIS"] - 1;
-            var valid = essais >= 0 && (string)sent["NUMERO"] == c.S("NUMERO_TELEPHONE") && (string)sent["CODE"] == c.S("CODE");
+            var valid = essais >= 0 && (string)sent["NUMERO"] == Numero(c) && (string)sent["CODE"] == c.S("CODE");
             sent["ESSAIS"] = valid ? 0 : essais;
-            if (valid) c.CarteRequise["MON_COMPTE_INFORMATIONS"]["TELEPHONE_PORTABLE"] = c.S("NUMERO_TELEPHONE");
+            if (valid) c.CarteRequise["MON_COMPTE_INFORMATIONS"]["TELEPHONE_PORTABLE"] = Numero(c);
             return new JObject { ["CODE_VALIDE"] = valid, ["MSGERR"] = valid ? null : essais > 0 ? "Code incorrect." : "Trop d'essais : demandez un nouveau code." };
         }
+
+        /// <summary>The phone number sent, without the spaces of the app's input mask.</summary>
+        static string Numero(Ctx c) => Regex.Replace(c.S("NUMERO_TELEPHONE") ?? "", @"\s", "");
 
         static JToken VerifyCardForPayment(Ctx c)
         {

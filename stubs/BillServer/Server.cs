@@ -54,7 +54,8 @@ namespace BillServer
         /// <summary>Starts the server on the given URLs with a fresh state seeded from data/.</summary>
         public static Server Start(params string[] urls)
         {
-            var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+            // No watching of config files: each watch takes one of the machine's few inotify instances.
+            var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory, Args = new[] { "--hostBuilder:reloadConfigOnChange=false" } });
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(urls);
             var app = builder.Build();

@@ -34,6 +34,11 @@ namespace Xamarin.Forms.Platform.Android
             List<Atom> found = Best(screen.Atoms, text);
             foreach (Atom atom in found)
             {
+                if (atom.Tapped != null)
+                {
+                    atom.Tapped();
+                    return null;
+                }
                 string result = Fire(screen, atom.Element, atom.Element);
                 if (result != NotTappable)
                     return result;
@@ -54,6 +59,12 @@ namespace Xamarin.Forms.Platform.Android
                 return null;
             }
             string error = FindEnabled(screen, field, "field", c => c is InputView input && !input.IsReadOnly, out VisualElement found);
+            Atom webField = Best(screen.Atoms.Where(a => a.Typed != null).ToList(), field).FirstOrDefault();
+            if (found == null && webField != null)
+            {
+                webField.Typed(text);
+                return null;
+            }
             if (error != null)
                 return error;
             var input = (InputView)found;

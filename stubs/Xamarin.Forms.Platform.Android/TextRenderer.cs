@@ -22,6 +22,12 @@ namespace Xamarin.Forms.Platform.Android
         public string Text { get; }
 
         public Element Element { get; }
+
+        /// <summary>A web page's link or button: what a tap on it does.</summary>
+        public Action Tapped { get; set; }
+
+        /// <summary>A web page's field: takes what the user types.</summary>
+        public Action<string> Typed { get; set; }
     }
 
     internal sealed class TextRenderer
@@ -103,6 +109,8 @@ namespace Xamarin.Forms.Platform.Android
 
         static void Enable(Element element)
         {
+            if (element is WebView web)
+                WebPage.Of(web);
             if (element is VisualElement visual)
             {
                 if (!visual.IsPlatformEnabled)
@@ -210,9 +218,7 @@ namespace Xamarin.Forms.Platform.Android
                     lines.Add("(progress " + Math.Round(progress.Progress * 100) + "%)");
                     return lines;
                 case WebView web:
-                    string source = web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? StripHtml(html.Html) : "";
-                    lines.Add(Add("(web " + source + ")", source, web));
-                    return lines;
+                    return WebLines(web);
                 case ListView list:
                     return ListViewLines(list);
                 case CarouselView carousel:
@@ -227,6 +233,23 @@ namespace Xamarin.Forms.Platform.Android
                 return LeafLines(view, lines);
             lines.AddRange(ChildrenLines(element));
             return Tappable(element, lines);
+        }
+
+        // A web page: its address, then its text with [links] and [buttons] to tap and {fields} to type into.
+        List<string> WebLines(WebView web)
+        {
+            WebPage page = WebPage.Of(web);
+            var lines = new List<string>();
+            if (page.Url != null)
+                lines.Add(Add("(web " + page.Url + ")", page.Url, web));
+            foreach (List<WebPage.Part> line in page.Lines)
+                lines.Add(Join(line.Select(part =>
+                {
+                    if (!string.IsNullOrWhiteSpace(part.Text))
+                        _atoms.Add(new Atom(part.Text, web) { Tapped = part.Tap, Typed = part.Field == null ? null : text => part.Field.Value = text });
+                    return part.Field != null ? "{" + part.Text + ": " + part.Field.Value + "}" : part.Tap != null ? "[" + part.Text + "]" : part.Text;
+                })));
+            return lines;
         }
 
         // A view of no Forms kind (a package's or the app's own control): an image if it has an image source, a carousel if it has items and a position.

@@ -50,6 +50,9 @@ namespace Bill.Tests
 
         static void Done(string error) => Assert.Null(error);
 
+        // One action line as the host reads it (see Phone.Do); it must find what it acts on.
+        void Act(string action) => Assert.False(_phone.Do(action).Contains("\n!! "), action + " failed on:\n" + _phone.Screen);
+
         // A first run on a company device up to the store choice: skip the slides, take the local back end.
         void ToStoreChoice()
         {
@@ -233,7 +236,10 @@ namespace Bill.Tests
 
             lock (_server.Store.Lock)
                 _server.Store.Magasins["2040"]["MON_MAGASIN"]["NOM_MAGASIN"] = "Tormelia Grenoble Gare";
+            // Home pulled down brings the store's new data: its message reloads the current store, shown when home comes back.
             Done(_phone.Refresh());
+            Done(_phone.Tap(TextResources.TabBar_General_Magasin));
+            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
 
             Assert.Contains("Tormelia Grenoble Gare", _phone.Screen);
         }
@@ -277,6 +283,38 @@ namespace Bill.Tests
         }
 
         [Fact]
+        public void AWebPageScreenShowsThePageOnceLoaded()
+        {
+            Onboard();
+            Done(_phone.Tap(TextResources.TabBar_General_Plus));
+            Done(_phone.Tap("Billetterie"));
+
+            Assert.Contains("Concert symphonique", _phone.Screen);
+            Assert.DoesNotContain("(loading)", _phone.Screen);
+        }
+
+        // The payment sign-up: the card's code, a phone checked by SMS, the terms, a PIN twice, then a card typed
+        // on the platform's page, which ends on the address the app intercepts.
+        [Fact]
+        public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWallet()
+        {
+            Onboard();
+            string[] pin = { "tap 1", "tap 3", "tap 5", "tap 7" };
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
+                "tap Plus", "tap Mon compte", "tap Payez vos courses avec votre téléphone", "type Code secret 4826", "type \"\" 612345678" })
+                Act(action);
+            string sms;
+            lock (_server.Store.Lock)
+                sms = (string)_server.Store.Global["sms"].Last["TEXTE"];
+            _phone.ReceiveSms(sms);
+            foreach (string action in new[] { "tap Suivant", "tap Lire les conditions générales", "tap J'ai lu et j'accepte", "tap Suivant" }.Concat(pin).Concat(pin)
+                .Concat(new[] { "tap Ajouter une carte", "type Numéro de carte 4970 1012 3456 7890", "type Expiration 1229", "tap Valider" }))
+                Act(action);
+
+            Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
+        }
+
+        [Fact]
         public void EveryRegisteredLinkOpensItsScreenWithoutACrash()
         {
             _phone.Launch(Terminal("1432", Card));
@@ -289,6 +327,15 @@ namespace Bill.Tests
                 Assert.True(_phone.Crashes.Count == 0, link + ": " + _phone.Crashes.FirstOrDefault());
                 _phone.Back();
             }
+
+            // Every registered screen as a caller opens it: its view with its view model (when that takes no arguments).
+            var factory = DependencyService.Get<ViewFactory>();
+            var views = (IDictionary)typeof(ViewFactory).GetField("_viewModelViewAssociations", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(factory);
+            foreach (DictionaryEntry pair in views)
+                Device.BeginInvokeOnMainThread(() => _ = ((Type)pair.Key).GetConstructor(Type.EmptyTypes) != null
+                    ? factory.GetFromType<VisualElement>((Type)pair.Key) : Activator.CreateInstance((Type)pair.Value));
+            Assert.NotNull(_phone.Screen);
+            Assert.True(_phone.Crashes.Count == 0, string.Join("\n", _phone.Crashes.Select(c => c.InnerException?.Message ?? c.Message)));
         }
     }
 }
