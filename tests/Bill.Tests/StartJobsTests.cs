@@ -272,6 +272,48 @@ namespace Bill.Tests
         }
 
         [Fact]
+        public void AcceptingNotificationsTagsBothOptinsYes()
+        {
+            ToStoreChoice();
+            Done(_phone.Type("", "Grenoble"));
+            Done(_phone.Select(Grenoble));
+            int calls = JavaSide.Calls.Count;
+
+            Done(_phone.Tap(TextResources.Notification_Demande_Accepter));
+
+            Assert.Equal(new[] { ("optin_jeux", "Y"), ("optin_comm", "Y") },
+                TagsSent(calls).Select(tags => (tags.KeySet().Single(), tags.GetString(tags.KeySet().Single()))));
+        }
+
+        [Fact]
+        public void ACardLoginTagsTheClientAndFirstName()
+        {
+            Onboard();
+            Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_SousTitreVue));
+            Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_ValidationCarte));
+            Done(_phone.Type(TextResources.Compte_LoginCarte_NumeroCarte, Card));
+            int calls = JavaSide.Calls.Count;
+
+            // The fourth digit of the code validates.
+            Done(_phone.Type(TextResources.Compte_LoginCarte_CodeSecret, "4826"));
+
+            Assert.Contains(TagsSent(calls), tags => tags.GetString("clientid") == Card && tags.GetString("prenom") == "Camille");
+        }
+
+        [Fact]
+        public void AViewShownAndLeftIsTracked()
+        {
+            Onboard();
+            int calls = JavaSide.Calls.Count;
+
+            Done(_phone.Tap(TextResources.TabBar_General_Magasin));
+            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
+
+            Assert.Equal(new[] { ("trackViewAppear", "MonMagasin"), ("trackViewDisappear", "MonMagasin") },
+                JavaSide.Calls.Skip(calls).Where(c => c.MethodName.StartsWith("trackView")).Select(c => (c.MethodName, c.Arguments.Single()?.ToString())));
+        }
+
+        [Fact]
         public void ThePushTokenTheSdkHandsReachesTheServer()
         {
             Onboard();
@@ -318,6 +360,7 @@ namespace Bill.Tests
         public void EveryRegisteredLinkOpensItsScreenWithoutACrash()
         {
             _phone.Launch(Terminal("1432", Card));
+            _phone.QuietPeriod = TimeSpan.FromMilliseconds(100);
             var links = (IDictionary)typeof(ViewFactory).GetField("_linkViewModelAssociations", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(DependencyService.Get<ViewFactory>());
 

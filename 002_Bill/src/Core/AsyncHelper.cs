@@ -14,7 +14,7 @@ namespace Bill.Core
         public static void RunSync(Func<Task> task)
         {
             var previous = SynchronizationContext.Current;
-            var context = new PumpingContext();
+            var context = new PumpingContext(previous);
             SynchronizationContext.SetSynchronizationContext(context);
             try
             {
@@ -49,13 +49,33 @@ namespace Bill.Core
         {
             readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
 
+            readonly SynchronizationContext _after;
+
             public Exception Error;
 
-            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+            public PumpingContext(SynchronizationContext after) => _after = after ?? new SynchronizationContext();
+
+            // Work started inside that goes on after the end (fire-and-forget) continues on the caller's context.
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (_queue)
+                {
+                    if (!_queue.IsAddingCompleted)
+                    {
+                        _queue.Add((d, state));
+                        return;
+                    }
+                }
+                _after.Post(d, state);
+            }
 
             public override void Send(SendOrPostCallback d, object state) => d(state);
 
-            public void Complete() => _queue.CompleteAdding();
+            public void Complete()
+            {
+                lock (_queue)
+                    _queue.CompleteAdding();
+            }
 
             public void Run()
             {

@@ -206,6 +206,12 @@ namespace Bill.Services
             {
                 return new HttpResponse { StatusCode = HttpResponse.DEFAULT_HTTP_ERROR_CODE, Message = "canceled" };
             }
+            catch (InvalidOperationException e) when (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
+            {
+                // An address without its base (a token dropped meanwhile) is a failed request, not a crash.
+                Logger.WriteLog($"<!> {url}: {e.Message}");
+                return new HttpResponse { StatusCode = HttpResponse.DEFAULT_HTTP_ERROR_CODE, Message = e.Message };
+            }
             catch (Exception e) when (e is HttpRequestException || e is OperationCanceledException)
             {
                 Logger.WriteLog($"<!> {url}: {e.Message}");
