@@ -245,6 +245,7 @@ namespace Bill.Tests
         }
 
         [Theory]
+        [InlineData("2", "Weko")]
         [InlineData("4", "Mes bons")]
         [InlineData("9", null)]
         public void AnOpenedNotificationGoesToItsTab(string typeAction, string shown)
