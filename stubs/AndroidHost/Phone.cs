@@ -75,9 +75,6 @@ namespace AndroidHost
         /// <summary>The longest wait for the app to settle.</summary>
         public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(20);
 
-        /// <summary>Whether the phone has a network (the offline and online actions set it).</summary>
-        public bool IsOnline => DeviceHost.Online;
-
         /// <summary>What the Android stand-in recorded so far (intents started, brightness, status bar colour, crashes).</summary>
         public IReadOnlyList<string> Records
         {
@@ -471,8 +468,8 @@ namespace AndroidHost
 
         bool Handles(Android.Net.Uri data)
         {
-            List<IntentFilterAttribute> filters = _activityType.GetCustomAttributes<IntentFilterAttribute>().Where(f => f.DataScheme != null || f.DataSchemes != null).ToList();
-            return filters.Count == 0 || filters.Any(f => (f.DataSchemes ?? new[] { f.DataScheme }).Contains(data.Scheme) && (f.DataHost == null || f.DataHost == data.Host));
+            List<IntentFilterAttribute> filters = _activityType.GetCustomAttributes<IntentFilterAttribute>().Where(f => f.DataScheme != null).ToList();
+            return filters.Count == 0 || filters.Any(f => f.DataScheme == data.Scheme);
         }
 
         // "\"NAME WITH SPACES\" REST", or unquoted words of which the longest lead that names something is the NAME.

@@ -180,7 +180,7 @@ namespace BillServer
             return "OK";
         }
 
-        /// <summary>Sends a 6-digit code by SMS to a French mobile number (the SMS lands in the state's "sms" list).</summary>
+        /// <summary>Sends a 4-digit code by SMS to a French mobile number (the SMS lands in the state's "sms" list).</summary>
         static JToken SendPhoneCode(Ctx c)
         {
             var numero = Numero(c);

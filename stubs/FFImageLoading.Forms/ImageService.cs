@@ -1,4 +1,4 @@
-// Stand-in for FFImageLoading's ImageService, Configuration and CacheType: holds the configuration and a memory cache of image information.
+// Stand-in for FFImageLoading's ImageService, Configuration and CacheType: takes the configuration and keeps a memory cache of image information.
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -12,11 +12,11 @@ namespace FFImageLoading
     {
         public static ImageService Instance { get; } = new ImageService();
 
-        public Configuration Config { get; private set; } = new Configuration();
-
         internal ConcurrentDictionary<string, ImageInformation> MemoryCache { get; } = new ConcurrentDictionary<string, ImageInformation>();
 
-        public void Initialize(Configuration configuration) => Config = configuration ?? new Configuration();
+        public void Initialize(Configuration configuration)
+        {
+        }
 
         /// <summary>There is no disk cache here, so only Memory and All clear anything.</summary>
         public Task InvalidateCacheAsync(CacheType cacheType)

@@ -21,18 +21,12 @@ namespace Plugin.MediaManager
 
         public MediaQueue MediaQueue { get; }
         public PlaybackController PlaybackController { get; }
-        public MediaPlayerStatus Status { get; private set; } = MediaPlayerStatus.Stopped;
-        public TimeSpan Position { get; private set; }
 
         public event EventHandler<StatusChangedEventArgs> StatusChanged;
         public event EventHandler<PlayingChangedEventArgs> PlayingChanged;
         public event EventHandler<MediaFileFailedEventArgs> MediaFileFailed;
 
-        public Task Seek(TimeSpan position)
-        {
-            Position = position;
-            return Task.CompletedTask;
-        }
+        public Task Seek(TimeSpan position) => Task.CompletedTask;
 
         public Task Stop() => PlaybackController.Stop();
 
@@ -44,9 +38,6 @@ namespace Plugin.MediaManager
                 MediaFileFailed?.Invoke(this, new MediaFileFailedEventArgs(new InvalidOperationException("No media to play")));
                 status = MediaPlayerStatus.Failed;
             }
-            if (status == MediaPlayerStatus.Stopped)
-                Position = TimeSpan.Zero;
-            Status = status;
             StatusChanged?.Invoke(this, new StatusChangedEventArgs(status));
         }
     }

@@ -24,14 +24,11 @@ namespace PCLStorage
 
     public interface IFolder
     {
-        string Name { get; }
-        string Path { get; }
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default);
     }
 
     public interface IFile
     {
-        string Name { get; }
         string Path { get; }
         Task<Stream> OpenAsync(FileAccess fileAccess, CancellationToken cancellationToken = default);
     }
@@ -60,7 +57,6 @@ namespace PCLStorage
     {
         public LocalFolder(string path) => Path = path;
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
 
         /// <summary>ReplaceExisting empties a file of that name; GenerateUniqueName picks "name (2).ext", "name (3).ext"… when it is taken.</summary>
@@ -85,7 +81,6 @@ namespace PCLStorage
     {
         public LocalFile(string path) => Path = path;
 
-        public string Name => System.IO.Path.GetFileName(Path);
         public string Path { get; }
 
         public Task<Stream> OpenAsync(FileAccess fileAccess, CancellationToken cancellationToken = default)

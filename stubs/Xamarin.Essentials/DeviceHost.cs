@@ -27,7 +27,6 @@ namespace Xamarin.Essentials
             Preferences.Store.Reload();
             SecureStorage.Store.Reload();
             Permissions.Reset();
-            Launched.Clear();
             Connectivity.Set(NetworkAccess.Internet);
         }
 
@@ -44,20 +43,14 @@ namespace Xamarin.Essentials
         /// <summary>What the user answers to a permission request.</summary>
         public static bool GrantPermissions { get; set; } = true;
 
-        public static Version OsVersion { get; set; } = new Version(13, 0);
-
         /// <summary>Runs an action on the app's UI thread; unset, actions run where they are called.</summary>
         public static Action<Action> MainThreadDispatcher { get; set; }
 
-        /// <summary>Everything the app asked the phone to open or do (map, dialer, mail, browser, settings, vibration), oldest first.</summary>
-        public static List<string> Launched { get; } = new List<string>();
-
+        /// <summary>What the app asks the phone to open or do (map, dialer, mail, browser, settings, vibration).</summary>
         public static event Action<string> LaunchRequested;
 
         internal static Task Record(string what)
         {
-            lock (Launched)
-                Launched.Add(what);
             LaunchRequested?.Invoke(what);
             return Task.CompletedTask;
         }
@@ -65,7 +58,7 @@ namespace Xamarin.Essentials
 
     public static class DeviceInfo
     {
-        public static Version Version => DeviceHost.OsVersion;
+        public static Version Version => new Version(13, 0);
     }
 
     public static class MainThread

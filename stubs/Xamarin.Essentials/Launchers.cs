@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials' launchers (Launcher, Map, PhoneDialer, Email, AppInfo settings, Vibration): each request is recorded in DeviceHost.Launched for the host to show.
+// Stand-in for Xamarin.Essentials' launchers (Launcher, Map, PhoneDialer, Email, AppInfo settings, Vibration): each request is handed to DeviceHost.LaunchRequested for the host to show.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.GoogleMaps' Map: a Forms view holding its pins and camera; the map tiles are the phone's part.
+// Stand-in for Xamarin.Forms.GoogleMaps' Map: a Forms view holding its pins; the map tiles are the phone's part.
 using System;
 using System.Collections.ObjectModel;
 
@@ -22,23 +22,10 @@ namespace Xamarin.Forms.GoogleMaps
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
 
-        /// <summary>Where the camera was last moved (target and zoom); null until then.</summary>
-        public CameraUpdate Camera { get; private set; }
-
         public event EventHandler<PinClickedEventArgs> PinClicked;
 
         public void MoveCamera(CameraUpdate cameraUpdate)
         {
-            Camera = cameraUpdate;
-            OnPropertyChanged(nameof(Camera));
-        }
-
-        /// <summary>A tap on a pin (the host's part); true when a handler marked it handled.</summary>
-        public bool SendPinClicked(Pin pin)
-        {
-            var args = new PinClickedEventArgs(pin);
-            PinClicked?.Invoke(this, args);
-            return args.Handled;
         }
     }
 
@@ -68,13 +55,10 @@ namespace Xamarin.Forms.GoogleMaps
 
     public class BitmapDescriptor
     {
-        internal BitmapDescriptor(string bundleName) => BundleName = bundleName;
-
-        public string BundleName { get; }
     }
 
     public static class BitmapDescriptorFactory
     {
-        public static BitmapDescriptor FromBundle(string bundleName) => new BitmapDescriptor(bundleName);
+        public static BitmapDescriptor FromBundle(string bundleName) => new BitmapDescriptor();
     }
 }

@@ -29,8 +29,6 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
-        public bool IsDestroyed { get; private set; }
-
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -102,11 +100,7 @@ namespace Android.App
 
         public void PerformStop() => OnStop();
 
-        public void PerformDestroy()
-        {
-            IsDestroyed = true;
-            OnDestroy();
-        }
+        public void PerformDestroy() => OnDestroy();
 
         public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
     }

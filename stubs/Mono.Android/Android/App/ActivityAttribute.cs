@@ -9,18 +9,8 @@ namespace Android.App
     {
         public string Label { get; set; }
 
-        public string Icon { get; set; }
-
-        public string RoundIcon { get; set; }
-
-        public string Theme { get; set; }
-
         public bool MainLauncher { get; set; }
 
-        public bool Exported { get; set; }
-
         public LaunchMode LaunchMode { get; set; }
-
-        public ConfigChanges ConfigurationChanges { get; set; }
     }
 }

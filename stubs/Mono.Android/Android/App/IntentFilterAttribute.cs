@@ -16,15 +16,5 @@ namespace Android.App
         public string[] Categories { get; set; }
 
         public string DataScheme { get; set; }
-
-        public string[] DataSchemes { get; set; }
-
-        public string DataHost { get; set; }
-
-        public string DataPathPrefix { get; set; }
-
-        public bool AutoVerify { get; set; }
-
-        public string Label { get; set; }
     }
 }

@@ -5,8 +5,6 @@ namespace Android.OS
     {
         public static string Fingerprint => "bill/host/host:10/QQ3A.200805.001/1:user/release-keys";
 
-        public static string Manufacturer => "Host";
-
         public static string Model => "Host phone";
 
         public partial class VERSION

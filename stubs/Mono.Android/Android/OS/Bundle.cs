@@ -1,4 +1,4 @@
-// Stand-in for Android.OS.Bundle: a map of typed values carried by intents and saved state.
+// Stand-in for Android.OS.Bundle: a map of string values carried by intents and saved state.
 using System.Collections.Generic;
 
 namespace Android.OS
@@ -20,31 +20,15 @@ namespace Android.OS
 
         public bool IsEmpty => _values.Count == 0;
 
-        public int Size() => _values.Count;
-
         public bool ContainsKey(string key) => _values.ContainsKey(key);
 
         public ICollection<string> KeySet() => _values.Keys;
 
-        public void Remove(string key) => _values.Remove(key);
-
         public void PutString(string key, string value) => _values[key] = value;
-
-        public void PutInt(string key, int value) => _values[key] = value;
-
-        public void PutLong(string key, long value) => _values[key] = value;
-
-        public void PutBoolean(string key, bool value) => _values[key] = value;
 
         public string GetString(string key) => GetString(key, null);
 
         public string GetString(string key, string defaultValue) => _values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-
-        public int GetInt(string key, int defaultValue = 0) => _values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-
-        public long GetLong(string key, long defaultValue = 0) => _values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
-
-        public bool GetBoolean(string key, bool defaultValue = false) => _values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
 
         public override string ToString() => "Bundle[{" + string.Join(", ", Describe()) + "}]";
 

@@ -5,8 +5,6 @@ namespace Android.Util
     {
         public int WidthPixels { get; set; } = 1080;
 
-        public int HeightPixels { get; set; } = 1920;
-
         public float Density { get; set; } = 3;
     }
 }

@@ -9,7 +9,6 @@ namespace Android.Security.Keystore
     {
         public string KeystoreAlias { get; private set; }
         public int KeySize { get; private set; } = 2048;
-        public KeyStorePurpose Purposes { get; private set; }
 
         public sealed partial class Builder
         {
@@ -18,7 +17,6 @@ namespace Android.Security.Keystore
             public Builder(string keystoreAlias, KeyStorePurpose purposes)
             {
                 _spec.KeystoreAlias = keystoreAlias;
-                _spec.Purposes = purposes;
             }
 
             public Builder SetKeySize(int keySize) { _spec.KeySize = keySize; return this; }
