@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Android.Content;
 using Android.OS;
+using Android.Runtime;
 using Android.Security;
 using Android.Security.Keystore;
 using VelraDor.Utils;

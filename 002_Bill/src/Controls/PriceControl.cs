@@ -1,4 +1,4 @@
-using System.Globalization;
+using Bill.Extensions;
 using Xamarin.Forms;
 
 namespace Bill.Controls
@@ -13,8 +13,6 @@ namespace Bill.Controls
             propertyChanged: (bindable, oldValue, newValue) => ((PriceControl)bindable).Show());
         public static readonly BindableProperty CustomFontSizeProperty = BindableProperty.Create(nameof(CustomFontSize), typeof(double), typeof(PriceControl), 24d,
             propertyChanged: (bindable, oldValue, newValue) => ((PriceControl)bindable).Show());
-
-        static readonly CultureInfo French = new CultureInfo("fr-FR");
 
         public decimal? Price { get => (decimal?)GetValue(PriceProperty); set => SetValue(PriceProperty, value); }
 
@@ -33,7 +31,7 @@ namespace Bill.Controls
                 FormattedText = null;
                 return;
             }
-            var text = Price.Value.ToString("0.00", French);
+            var text = Price.Value.ToString("0.00", IxneliaHelperExtensions.CurrentCulture);
             var comma = text.IndexOf(',');
             FormattedText = new FormattedString
             {

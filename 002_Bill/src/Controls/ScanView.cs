@@ -83,13 +83,6 @@ namespace Bill.Controls
         /// <summary>Takes the camera again after Dispose.</summary>
         public void Repose() => IsAnalyzing = true;
 
-        /// <summary>A code read by the camera (the platform's scanner calls it with the format it read).</summary>
-        public void OnScanResult(string value, BarcodeFormat format)
-        {
-            if (IsAnalyzing)
-                Found(value, ScanResult.ConvertZXingFormatToString(format));
-        }
-
         void Found(string value, string format)
         {
             if (string.IsNullOrWhiteSpace(value))

@@ -49,8 +49,7 @@ namespace Bill.Services
         }
 
         /// <summary>
-        /// Posts <paramref name="payload"/> to the service; <paramref name="beforeSend"/> gets the
-        /// payload and its token just before (a hash is computed there).
+        /// Posts <paramref name="payload"/> to the service.
         /// <paramref name="throwsOnServerException"/>: an error
         /// code throws ServerException. <paramref name="displayNoConnectionMessage"/>: offline, the
         /// no-connection banner is shown too. <paramref name="handleErrorCodes"/>: a technical error
@@ -64,11 +63,7 @@ namespace Bill.Services
             if (url == null)
                 return null;
 
-            return await Send<T>(url, () =>
-            {
-                beforeSend?.Invoke(payload, payload.Token);
-                return Json(payload);
-            }, throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
+            return await Send<T>(url, () => Json(payload), throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
         }
 
         /// <summary>Posts to a fixed URL (sign-in, public store list).</summary>
@@ -93,10 +88,7 @@ namespace Bill.Services
             return response.IsSuccessfull() ? response.Content : null;
         }
 
-        /// <summary>
-        /// Sends files as multipart/form-data; with <paramref name="withAuthentication"/>, the
-        /// envelope fields (token, check number, date) go along as form fields.
-        /// </summary>
+        /// <summary>Sends files as multipart/form-data.</summary>
         public async Task<T> UploadFile<T>(ServiceDescriptor descriptor, List<FileToUpload> files, bool withAuthentication = true,
             CancellationToken? cancellationToken = null) where T : GenericResponse, new()
         {
@@ -107,13 +99,6 @@ namespace Bill.Services
             return await Send<T>(url, () =>
             {
                 var content = new MultipartFormDataContent();
-                if (withAuthentication)
-                {
-                    var envelope = new GenericPayload();
-                    content.Add(new StringContent(envelope.Token ?? string.Empty), "JETON");
-                    content.Add(new StringContent(envelope.VerificationNumber), "NO_VERIFICATION");
-                    content.Add(new StringContent(envelope.DateRequest), "DATE_REQUETE");
-                }
                 foreach (var file in files)
                 {
                     var part = new ByteArrayContent(file.Content);

@@ -1,4 +1,5 @@
 using SkiaSharp;
+using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 
 namespace Bill.Tools.UI
@@ -37,12 +38,9 @@ namespace Bill.Tools.UI
             using (var paint = new SKPaint())
             {
                 paint.Shader = SKShader.CreateLinearGradient(new SKPoint(0, 0), new SKPoint(0, height),
-                    new[] { ToSKColor(top), ToSKColor(bottom) }, null, SKShaderTileMode.Clamp);
+                    new[] { top.ToSKColor(), bottom.ToSKColor() }, null, SKShaderTileMode.Clamp);
                 canvas.DrawPaint(paint);
             }
         }
-
-        static SKColor ToSKColor(Color color)
-            => new SKColor((byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255), (byte)(color.A * 255));
     }
 }

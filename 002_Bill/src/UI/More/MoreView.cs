@@ -1,3 +1,4 @@
+using Bill.Controls.Buttons;
 using Bill.Controls.Navigation;
 using Bill.Data;
 using Xamarin.Forms;
@@ -32,24 +33,9 @@ namespace Bill.UI.More
         /// <summary>A white row with its title and a chevron; tapping it runs the command.</summary>
         private static View CreateRow(string title, string commandName, string visibilityName = null)
         {
-            var row = new Grid
-            {
-                Padding = new Thickness(20),
-                BackgroundColor = Color.White,
-                ColumnDefinitions = { new ColumnDefinition { Width = GridLength.Star }, new ColumnDefinition { Width = GridLength.Auto } }
-            };
-            row.Children.Add(new Label
-            {
-                FontSize = (double)Application.Current.Resources["FontSizeBody1"],
-                FontFamily = (string)Application.Current.Resources["SemiBoldFont"],
-                TextColor = (Color)Application.Current.Resources["TormeliaPrimaryColor"],
-                Text = title
-            });
-            row.Children.Add(new Image { HeightRequest = 14, Source = "chevron_cta" }, 1, 0);
-
-            var tap = new TapGestureRecognizer();
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, commandName);
-            row.GestureRecognizers.Add(tap);
+            var row = new CTALarge();
+            row.SetValue(CTALarge.TextProperty, title);
+            row.SetBinding(CTALarge.CommandProperty, commandName);
             if (visibilityName != null)
                 row.SetBinding(IsVisibleProperty, visibilityName);
             return row;
