@@ -7,6 +7,7 @@ using System.Threading;
 using Android.OS;
 using AndroidHost;
 using Bill.Services.DeviceInfo;
+using Bill.Droid;
 using Bill.Services;
 using VelraDor.Droid;
 using Xamarin.Essentials;
@@ -36,9 +37,8 @@ namespace Bill.Tests
             Looper.MainLooper.UncaughtException = e => { lock (Crashes) Crashes.Add(e); };
             DeviceHost.UseDevice(Phone.DataFolder, "tests", fresh: true);
             PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
-            DependencyService.Register<IDeviceInfo, TestDevice>();
-            DependencyService.Register<INorlavexService, Push>();
-            Push.Events.Clear();
+            DependencyService.Register<IDeviceInfo, DeviceInfoAndroid>();
+            DependencyService.Register<INorlavexService, NorlavexNativeService>();
 
             var app = (App)RuntimeHelpers.GetUninitializedObject(typeof(App));
             typeof(Application).GetConstructor(Type.EmptyTypes).Invoke(app, null);
@@ -60,30 +60,6 @@ namespace Bill.Tests
                     new Handler(main).Post(flushed.Set);
                     flushed.Wait(5000);
                 }
-        }
-
-        /// <summary>The phone's facts (the Android head provides them in the app).</summary>
-        public class TestDevice : IDeviceInfo
-        {
-            public string GenerateDeviceId() => "test-device";
-            public string OSCode() => "ANDROID";
-            public string PhoneModel() => "test";
-            public string OSVersion() => "13";
-            public string AppVersion() => "1.0";
-            public string AppVersionCode() => "1";
-            public bool IsGalmetroDevice() => true;
-            public void KillApp() { }
-        }
-
-        /// <summary>The push-marketing SDK's side (the Android head provides it in the app): the events it was sent.</summary>
-        public class Push : INorlavexService
-        {
-            public static List<long> Events { get; } = new List<long>();
-            public void SendDeviceInfo(List<KeyValuePair<string, string>> values) { }
-            public void TrackEvent(long idEvent) => Events.Add(idEvent);
-            public void TrackViewAppear(string nameView) { }
-            public void TrackViewDisappear(string nameView) { }
-            public void GetMobinauteID(Action<string> onGetMobinauteCompleted) { }
         }
     }
 }

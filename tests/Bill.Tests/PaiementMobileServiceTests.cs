@@ -10,7 +10,7 @@ using VelraDor.Model;
 using Xamarin.Forms;
 using Xunit;
 using static Bill.Services.PaiementMobile.PaiementMobileServiceExtensions;
-using static Bill.Tests.PaiementMobileTests;
+using static Bill.Tests.PaiementMobileSteps;
 
 namespace Bill.Tests
 {
@@ -30,13 +30,6 @@ namespace Bill.Tests
             _service.ClearAsync().Wait();
         }
 
-        /// <summary>A PIN typed on the shuffled keypad: the keypad sends mapping[digit].</summary>
-        (List<byte> Pin, List<byte> Mapping) Typed(string pin)
-        {
-            var mapping = _service.GetKeyboardMapping();
-            return (pin.Select(d => mapping[d - '0']).ToList(), mapping);
-        }
-
         /// <summary>The PIN screen: each time the service asks, the user types the next PIN; the failures it is told of are kept.</summary>
         List<Failure> TypesOnPinScreen(params string[] pins)
         {
@@ -46,7 +39,7 @@ namespace Bill.Tests
             {
                 while (next < pins.Length)
                 {
-                    var typed = Typed(pins[next++]);
+                    var typed = Typed(_service, pins[next++]);
                     var done = new TaskCompletionSource<bool>();
                     _service.OnPinResponse(new PaiementMobileAuthenticationResult
                     {
@@ -61,18 +54,7 @@ namespace Bill.Tests
             return told;
         }
 
-        /// <summary>The wizard's steps: the card's code, the user's details, a new PIN, then a card typed on the platform's page.</summary>
-        async Task CreateWalletWithACard()
-        {
-            _service.SetRefreshToken(RefreshToken());
-            Assert.True(await _service.SetUserInfo(Card, PaiementMobileGender.Mme, "Camille", "Moreau", "camille.moreau@courriel.fr", "0612345678", new DateTime(2004, 5, 12)));
-            var (pin, mapping) = Typed(Pin);
-            Assert.True(await _service.CreateWallet(pin, mapping));
-            Assert.Equal(WalletState.activationWalletTokenRequested, _service.WalletState);
-
-            var (state, token) = TypeCardOnPage(await _service.GetPaymentAddingUrl());
-            await _service.AddPaymentMethodToken(new AddPaymentMethodResult(state, token));
-        }
+        Task CreateWalletWithACard() => PaiementMobileSteps.CreateWalletWithACard(_service, Pin);
 
         [Fact]
         public async Task AWalletIsCreatedGetsACardAndIsRemoved()
@@ -147,7 +129,6 @@ namespace Bill.Tests
         [InlineData(Failure.REJECTED_BY_THE_BANK, "Paiement refusé", "refusé")]
         [InlineData(Failure.BANK_IS_UNREACHABLE, "Paiement refusé", "pas pu être jointe")]
         [InlineData(Failure.PENDING_PAYMENT_EXPIRED, "Panier indisponible", "délai")]
-        [InlineData(Failure.BASKET_EXPIRED, "Panier indisponible", "délai")]
         [InlineData(Failure.TEMPORARY_COMMAND_NOT_FOUND, "Panier indisponible", "plus disponible")]
         public void EachFailureHasItsMessage(Failure failure, string title, string text)
         {

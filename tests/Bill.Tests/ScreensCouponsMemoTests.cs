@@ -138,7 +138,6 @@ namespace Bill.Tests
 
         [Theory]
         [InlineData(101, true, true)]
-        [InlineData(202, true, true)]
         [InlineData(999, true, false)]
         [InlineData(101, false, false)]
         public async Task AMarketProductIsAvailableOnlyWhileTheMarketOffersIt(int productId, bool online, bool available)

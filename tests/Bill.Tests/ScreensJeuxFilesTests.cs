@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Android.Runtime;
 using Bill.Models.FileAttente;
 using Bill.Models.Jeux;
 using Bill.Models.Services;
@@ -22,7 +23,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 using static Bill.Services.PaiementMobile.PaiementMobileServiceExtensions;
-using static Bill.Tests.PaiementMobileTests;
+using static Bill.Tests.PaiementMobileSteps;
 
 namespace Bill.Tests
 {
@@ -104,7 +105,7 @@ namespace Bill.Tests
             Assert.True((bool)Carte("GET_SCRATCHINGCARD[0].VIGNETTES[0].EST_GRATTEE"));
             scratch.PercentScrached = 80;
             ((ICommand)scratch.ClosePopupCmd).Execute(null);
-            await Until(() => AppWorld.Push.Events.Contains(1001));
+            await Until(() => JavaSide.Calls.Any(c => c.MethodName == "trackEvent" && Convert.ToInt64(c.Arguments.Single()) == 1001));
             Assert.Equal(1, revealed);
         }
 
@@ -211,24 +212,14 @@ namespace Bill.Tests
             App.AppContext.CurrentAccount = new Models.Compte.AccountPersonalData { FirstName = "Camille", LastName = "Moreau" };
             var service = DependencyService.Get<PaiementMobileService>();
             await service.ClearAsync();
-            (List<byte>, List<byte>) Typed()
-            {
-                var mapping = service.GetKeyboardMapping();
-                return (Pin.Select(d => mapping[d - '0']).ToList(), mapping);
-            }
-            service.SetRefreshToken(RefreshToken());
-            Assert.True(await service.SetUserInfo(Card, PaiementMobileGender.Mme, "Camille", "Moreau", "camille.moreau@courriel.fr", "0612345678", new DateTime(2004, 5, 12)));
-            var (pin, mapping) = Typed();
-            Assert.True(await service.CreateWallet(pin, mapping));
-            var (state, cardToken) = TypeCardOnPage(await service.GetPaymentAddingUrl());
-            await service.AddPaymentMethodToken(new AddPaymentMethodResult(state, cardToken));
+            await CreateWalletWithACard(service, Pin);
             Post("VelraDor/api/till/scan", new JObject { ["Barcode"] = await service.GetBarcode(), ["StoreName"] = "Tormelia Lyon", ["Amount"] = total });
             Assert.True(await service.PullBasketInformation(new CancellationTokenSource(5000).Token));
 
             var pending = new HomePendingPaymentViewModel();
             service.OnPinRequired = () => Task.Run(() =>
             {
-                var (typed, keys) = Typed();
+                var (typed, keys) = Typed(service, Pin);
                 service.OnPinResponse(new PaiementMobileAuthenticationResult { EncodedPin = typed, Mapping = keys });
             });
             pending.OnAppearing();
