@@ -22,7 +22,12 @@ namespace Xamarin.Essentials
         {
             _folder = Path.Combine(hostDataDir, deviceId);
             if (fresh && Directory.Exists(_folder))
-                Directory.Delete(_folder, true);
+            {
+                // Set aside first: what an ended process still writes there cannot stop the wipe.
+                var old = _folder + ".old-" + Guid.NewGuid().ToString("N");
+                Directory.Move(_folder, old);
+                try { Directory.Delete(old, true); } catch (IOException) { }
+            }
             Directory.CreateDirectory(Path.Combine(_folder, "files"));
             Preferences.Store.Reload();
             SecureStorage.Store.Reload();
