@@ -72,17 +72,13 @@ namespace Bill.Droid
             DependencyService.Register<IBrightnessManagement, BrightnessManagement>();
             DependencyService.Register<IStatusBarService, StatusBarService>();
             DependencyService.Register<ILockScreenManagement, LockScreenManagement>();
-            DependencyService.Register<IExternalMaps, ExternalMaps>();
-            DependencyService.Register<IImageNativeCacheManager, ImageNativeCacheManager>();
             DependencyService.Register<ILoggingRelease, LoggingRelease>();
             DependencyService.Register<IMediaService, MediaService>();
             DependencyService.Register<INotificationConfiguration, NotificationConfiguration>();
-            DependencyService.Register<IPassKitService, PassKitService>();
             DependencyService.Register<IUrlScheme, UrlScheme>();
             DependencyService.Register<OpenFileService.IOpenFileHelper, OpenFileHelper>();
             DependencyService.Register<IListenToSmsRetriever, SmsRetrieverListener>();
             DependencyService.Register<ILaunchScanAchatForMC18, LaunchScanAchatForMC18>();
-            DependencyService.Register<IAndroidBackGestion, AndroidBackGestion>();
             DependencyService.Register<INorlavexService, NorlavexNativeService>();
         }
     }

@@ -34,8 +34,7 @@ namespace AndroidHost
         public Phone(Type activityType = null, string device = "phone", bool fresh = false, bool companyDevice = true)
         {
             _activityType = activityType ?? FindLauncher() ?? throw new InvalidOperationException("No activity has [Activity(MainLauncher = true)]; name one.");
-            DeviceHost.UseDevice(DataFolder, device, fresh);
-            PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
+            UseDevice(device, fresh);
             Application.Context.ApplicationInfo.Flags = companyDevice ? ApplicationInfoFlags.Debuggable : 0;
             HttpWatch.Start();
             DeviceRecorder.Recorded += OnRecorded;
@@ -64,6 +63,13 @@ namespace AndroidHost
                 else
                     new Handler(_looper).Post(action);
             };
+        }
+
+        /// <summary>Makes <paramref name="device"/>'s data (wiped first when <paramref name="fresh"/>) the one the app finds.</summary>
+        public static void UseDevice(string device, bool fresh)
+        {
+            DeviceHost.UseDevice(DataFolder, device, fresh);
+            PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
         }
 
         /// <summary>Where the devices' data lives: beside the host.</summary>

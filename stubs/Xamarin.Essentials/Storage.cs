@@ -96,8 +96,6 @@ namespace Xamarin.Essentials
     {
         public static string AppDataDirectory => DeviceFolder("files");
 
-        public static string CacheDirectory => DeviceFolder("cache");
-
         static string DeviceFolder(string name)
         {
             var path = Path.Combine(DeviceHost.Folder, name);

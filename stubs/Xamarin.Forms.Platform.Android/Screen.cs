@@ -169,7 +169,6 @@ namespace Xamarin.Forms.Platform.Android
                     refresh.IsRefreshing = true;
                     return null;
                 case ListView list:
-                    list.BeginRefresh();
                     ((IListViewController)list).SendRefreshing();
                     return null;
                 default:

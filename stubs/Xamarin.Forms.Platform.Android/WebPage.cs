@@ -1,4 +1,4 @@
-// Stand-in for the Android web view behind a Forms WebView: loads its source over HTTP, raises Navigating (cancellable) and Navigated, keeps the page as text with its links, fields and buttons; runs no script.
+// Stand-in for the Android web view behind a Forms WebView: loads its source over HTTP, raises Navigating (cancellable) and Navigated, keeps the page as text with its links, fields and buttons; runs no script (a page's height is measured from its lines).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +17,8 @@ namespace Xamarin.Forms.Platform.Android
         static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         static readonly Regex Tokens = new Regex(@"<(/?)([a-zA-Z0-9]+)([^>]*)>|([^<]+)");
         static readonly HashSet<string> Blocks = new HashSet<string> { "p", "div", "h1", "h2", "h3", "h4", "h5", "h6", "br", "tr", "li", "table", "form", "label", "ul", "ol", "section" };
+
+        const int LineHeight = 20;
 
         readonly WebView _view;
         readonly List<string> _history = new List<string>();
@@ -45,8 +47,8 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == WebView.SourceProperty.PropertyName)
                     Device.BeginInvokeOnMainThread(Load);
             };
-            view.EvaluateJavaScriptRequested += script => Task.FromResult<string>(null);
-            view.ReloadRequested += (sender, e) => Navigate(Url, null, WebNavigationEvent.Refresh);
+            // No script runs; one that measures the page's height is answered from its lines.
+            view.EvaluateJavaScriptRequested += script => Task.FromResult(script.Contains("offsetHeight") ? (Lines.Count * LineHeight).ToString() : null);
             view.GoBackRequested += (sender, e) =>
             {
                 if (_history.Count < 2)
@@ -100,7 +102,7 @@ namespace Xamarin.Forms.Platform.Android
                 bool success = !fetched.IsFaulted && fetched.Result.Ok;
                 Url = url;
                 Show(fetched.IsFaulted ? "<p>Page inaccessible</p>" : fetched.Result.Html);
-                if (kind != WebNavigationEvent.Back && kind != WebNavigationEvent.Refresh)
+                if (kind != WebNavigationEvent.Back)
                     _history.Add(url);
                 ((IWebViewController)_view).CanGoBack = _history.Count > 1;
                 ((IWebViewController)_view).SendNavigated(new WebNavigatedEventArgs(kind, _view.Source, url, success ? WebNavigationResult.Success : WebNavigationResult.Failure));

@@ -11,7 +11,7 @@ namespace Bill.Controls
     /// <summary>
     /// The scanner: the camera's picture (drawn by the platform) with its tips, a close button
     /// when CloseCmd is set, and, when ManualInputEnabled, a field to type the code instead. A code
-    /// read while IsAnalyzing, or typed and confirmed, goes to ScanResultListener.
+    /// typed and confirmed goes to ScanResultListener.
     /// </summary>
     public class ScanView : Grid
     {
@@ -77,10 +77,10 @@ namespace Bill.Controls
             Children.Add(close);
         }
 
-        /// <summary>Releases the camera: no code is read until Repose.</summary>
+        /// <summary>Stops the analysis (IsAnalyzing off) until Repose.</summary>
         public void Dispose() => IsAnalyzing = false;
 
-        /// <summary>Takes the camera again after Dispose.</summary>
+        /// <summary>Starts the analysis again after Dispose.</summary>
         public void Repose() => IsAnalyzing = true;
 
         void Found(string value, string format)

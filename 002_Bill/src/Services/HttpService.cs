@@ -49,7 +49,8 @@ namespace Bill.Services
         }
 
         /// <summary>
-        /// Posts <paramref name="payload"/> to the service.
+        /// Posts <paramref name="payload"/> to the service; <paramref name="beforeSend"/> gets the
+        /// payload and its token just before (a hash is computed there).
         /// <paramref name="throwsOnServerException"/>: an error
         /// code throws ServerException. <paramref name="displayNoConnectionMessage"/>: offline, the
         /// no-connection banner is shown too. <paramref name="handleErrorCodes"/>: a technical error
@@ -63,7 +64,11 @@ namespace Bill.Services
             if (url == null)
                 return null;
 
-            return await Send<T>(url, () => Json(payload), throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
+            return await Send<T>(url, () =>
+            {
+                beforeSend?.Invoke(payload, payload.Token);
+                return Json(payload);
+            }, throwsOnServerException, displayNoConnectionMessage, cancellationToken, handleErrorCodes);
         }
 
         /// <summary>Posts to a fixed URL (sign-in, public store list).</summary>

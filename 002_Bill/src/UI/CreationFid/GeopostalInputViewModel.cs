@@ -88,8 +88,7 @@ namespace Bill.UI.CreationFid
 
         private async Task InputToGeoPointList(string input)
         {
-            // Loading flags are marshalled to the UI thread because this runs from the throttle's
-            // thread.
+            // Loading flags are set on the UI thread, where the throttled input is handed.
             ThreadHelper.InvokeOnUIThread(() => { IsLoading = true; });
             var geoPostalResponse =
                 await DependencyService.Get<HttpService>().GetExternalApi<GeoPostalResponse>(

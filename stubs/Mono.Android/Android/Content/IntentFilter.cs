@@ -9,10 +9,8 @@ namespace Android.Content
 
         public IntentFilter(string action)
         {
-            AddAction(action);
+            _actions.Add(action);
         }
-
-        public void AddAction(string action) => _actions.Add(action);
 
         public bool HasAction(string action) => _actions.Contains(action);
     }

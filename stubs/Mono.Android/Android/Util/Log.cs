@@ -7,8 +7,6 @@ namespace Android.Util
     {
         public static int Info(string tag, string msg) => Write('I', tag, msg);
 
-        public static int Error(string tag, string msg) => Write('E', tag, msg);
-
         static int Write(char priority, string tag, string msg)
         {
             Console.Error.WriteLine(priority + "/" + tag + ": " + msg);

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bill.Models.Services;
@@ -49,17 +48,8 @@ namespace Bill.Models.Prospectus.Rayons
 
             IProduit[] ISousRayon.Produits => Produits;
 
-            /// <summary>
-            /// Takes this sub-department's products from the departments just fetched (from the
-            /// server with forceServerData); they keep what they had when it is no longer there.
-            /// </summary>
-            public async Task FetchAsync(CancellationToken cancellationToken, bool forceServerData = false)
-            {
-                var rayons = await RayonsManager.FetchAsync(cancellationToken, forceServerData);
-                var sousRayon = rayons?.SelectMany(rayon => rayon.SousUnivers ?? new ISousRayon[0]).OfType<InnerSousRayon>().FirstOrDefault(sr => sr.Id == Id);
-                if (sousRayon?.Produits != null)
-                    Produits = sousRayon.Produits;
-            }
+            /// <summary>The products came with the departments (LISTE_UNIVERS): nothing more to load.</summary>
+            public Task FetchAsync(CancellationToken cancellationToken, bool forceServerData = false) => Task.CompletedTask;
         }
 
         public class InnerProduit : IProduit, INotifyPropertyChanged

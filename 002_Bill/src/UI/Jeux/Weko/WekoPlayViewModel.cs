@@ -97,9 +97,9 @@ namespace Bill.UI.Jeux.Weko
                 GenericResponse<string> response = await DependencyService.Get<HttpService>().Post<GenericResponse<string>>(ServiceDescriptor.SET_WEKOGRID, payload);
 
                 // A failed response shows the server's own error message and leaves the page open.
-                if (response == null || !response.IsSuccessfull())
+                if (!response.IsSuccessfull())
                 {
-                    Messenger.Default.Send(new Tools.Messages.Msg.DisplayMsg(false) { Title = TextResources.Commun_PopUp_Desole, Message = response?.ErrorMsg ?? TextResources.Jeux_JouerWeko_ErreurServeur });
+                    Messenger.Default.Send(new Tools.Messages.Msg.DisplayMsg(false) { Title = TextResources.Commun_PopUp_Desole, Message = response.ErrorMsg });
                     return;
                 }
 

@@ -3,8 +3,6 @@ namespace Android.Content.PM
 {
     public partial class ApplicationInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
-
         public ApplicationInfoFlags Flags { get; set; }
     }
 }

@@ -6,7 +6,6 @@ namespace Android.Content.PM
     [Flags]
     public enum ApplicationInfoFlags
     {
-        System = 0x1,
         Debuggable = 0x2,
     }
 }

@@ -7,6 +7,5 @@ namespace Android.Content.PM
     public enum PackageInfoFlags
     {
         None = 0,
-        MetaData = 0x80,
     }
 }

@@ -22,23 +22,18 @@ namespace Android.Content.PM
         public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags)
         {
             string scheme = intent.Data?.Scheme;
-            return SystemAppSchemes.Contains(scheme) ? new ResolveInfo { PackageName = "android." + scheme } : null;
+            return SystemAppSchemes.Contains(scheme) ? new ResolveInfo() : null;
         }
 
         static PackageInfo ReadManifest(string path)
         {
             XElement manifest = File.Exists(path) ? XDocument.Load(path).Root : new XElement("manifest", new XAttribute("package", "app"));
-            XElement application = manifest.Element("application");
             return new PackageInfo
             {
                 PackageName = (string)manifest.Attribute("package"),
                 VersionName = (string)manifest.Attribute(AndroidNs + "versionName") ?? "1.0",
                 LongVersionCode = (long?)manifest.Attribute(AndroidNs + "versionCode") ?? 1,
-                ApplicationInfo = new ApplicationInfo
-                {
-                    PackageName = (string)manifest.Attribute("package"),
-                    Flags = (bool?)application?.Attribute(AndroidNs + "debuggable") == true ? ApplicationInfoFlags.Debuggable : 0,
-                },
+                ApplicationInfo = new ApplicationInfo(),
             };
         }
 

@@ -1,8 +1,7 @@
-// Stand-in for Android.Content.PM.ResolveInfo: the activity an intent resolves to (here only its package).
+// Stand-in for Android.Content.PM.ResolveInfo: the activity an intent resolves to (here only whether there is one).
 namespace Android.Content.PM
 {
     public partial class ResolveInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
     }
 }
