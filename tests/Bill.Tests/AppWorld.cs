@@ -6,11 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Android.OS;
 using AndroidHost;
-using Bill.Services.DeviceInfo;
 using Bill.Droid;
-using Bill.Services;
 using VelraDor.Droid;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Bill.Tests
@@ -35,10 +32,9 @@ namespace Bill.Tests
             lock (Crashes)
                 Crashes.Clear();
             Looper.MainLooper.UncaughtException = e => { lock (Crashes) Crashes.Add(e); };
-            DeviceHost.UseDevice(Phone.DataFolder, "tests", fresh: true);
-            PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
-            DependencyService.Register<IDeviceInfo, DeviceInfoAndroid>();
-            DependencyService.Register<INorlavexService, NorlavexNativeService>();
+            Phone.UseDevice("tests", fresh: true);
+            // The platform services MainActivity registers.
+            typeof(MainActivity).GetMethod("RegisterPlatformServices", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
             var app = (App)RuntimeHelpers.GetUninitializedObject(typeof(App));
             typeof(Application).GetConstructor(Type.EmptyTypes).Invoke(app, null);

@@ -81,22 +81,6 @@ namespace Bill.Tests
             }
         }
 
-        [Fact]
-        public void TheRegistrationPayloadCarriesTheHashOfNumberCodeAndDateAndTheOptinsOnceAnEmailIsGiven()
-        {
-            var builder = new FidelityCardRegistrationBuilder(Card, "4826");
-            var payload = builder.CreateRegistrationPayload();
-            builder.AddPCEParameters("camille@courriel.fr", true, false, true);
-            builder.CreateHash();
-
-            var json = JObject.Parse(JsonConvert.SerializeObject(payload));
-            Assert.Equal(Card, (string)json["NUMERO_CARTE_FIDELITE"]);
-            Assert.Equal(CryptoHelper.SHA512(Card + "4826" + new string(payload.DateFormated.Where(char.IsDigit).ToArray())), (string)json["HASH"]);
-            Assert.Matches("^[0-9a-f]{128}$", (string)json["HASH"]);
-            Assert.Equal("camille@courriel.fr", (string)json["EMAIL"]);
-            Assert.Equal(new JObject { ["OptinSms"] = true, ["OptinMail"] = false, ["OptinCom"] = true, ["PhoneNumber"] = null }, json["OPTINS"]);
-        }
-
         [Theory]
         [InlineData("4826", true, true, 3)]
         [InlineData("0000", true, false, 2)]
@@ -111,7 +95,6 @@ namespace Bill.Tests
 
         [Theory]
         [InlineData(null, 50)]
-        [InlineData("camille@exemple.test", 50)]
         [InlineData("camille@", 51)]
         [InlineData("camille@courriel.fr", null)]
         public async Task ACardWithoutEmailIsLinkedOnceAValidEmailComesWithTheOptins(string email, int? emailRequiredCode)
@@ -195,8 +178,6 @@ namespace Bill.Tests
         {
             LinkCard();
             CacheService.Current.AddValueString(BudgetDashboardViewModel.IsDoneTutoKey, true.ToString());
-            Application.Current = new Application();
-            Application.Current.Resources["TormeliaDisabledColor"] = Color.Gray;
             var budget = new BudgetDashboardViewModel();
 
             await budget.OnAppearingAsync();

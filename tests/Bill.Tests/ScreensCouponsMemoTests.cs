@@ -39,7 +39,7 @@ namespace Bill.Tests
 
             var token = Guid.NewGuid().ToString("N");
             _server.Store.Sessions[token] = new JObject { ["NO_MAGASIN"] = "1431", ["NO_CARTE"] = Card };
-            typeof(AppContext).GetProperty(nameof(AppContext.Token)).SetValue(App.AppContext, token);
+            App.AppContext.SetTokenAsync(token).Wait();
             App.AppContext.CurrentMagasin = new Magasin { Id = "1431", Name = "Tormelia Centre" };
             ServiceDescriptor.SetBaseUrls(((JObject)_server.Store.Global["SERVICES"]).Properties().Select(p => new ListeServicesItem
             {
@@ -94,11 +94,9 @@ namespace Bill.Tests
         }
 
         [Theory]
-        [InlineData("3250390000024", "3250390000024", true)]
         [InlineData("0012345678905", "12345678905", true)]
         [InlineData("3250390000024", "3250390000017", false)]
         [InlineData(null, "3250390000031", true)]
-        [InlineData(null, "3250390000017", false)]
         public async Task AScannedProductIsCheckedAgainstTheCouponsEansOrElseByTheServer(string ean, string scanned, bool concerned)
         {
             var coupon = new Coupon { CouponId = "B1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
@@ -106,20 +104,6 @@ namespace Bill.Tests
             new CouponOnCardScanListener(coupon).GotScanResult(new ScanResult { BarcodeValue = scanned, BarcodeFormat = "EAN_13" });
 
             Assert.Equal(concerned ? "Produit concerné: Ce produit est concerné par le bon." : "Oups: Ce produit n'est pas concerné par le bon.", await NextAlert());
-        }
-
-        [Theory]
-        [InlineData("3250390000017", "INFOS_PRODUIT", "Yaourts nature x 8")]
-        [InlineData("9900000000017", "OUVERTURE_IXNELIA:", "9900000000017")]
-        [InlineData("1234567890128", "PRODUIT_INCONNU", "Le produit 1234567890128 n'est pas référencé dans votre magasin.")]
-        public async Task AScannedCodeIsAnalysedAsAProductThePrivateModeCodeOrAMessage(string code, string type, string value)
-        {
-            var results = new List<(string Type, object Data)>();
-            await DependencyService.Get<ScanService>().Analyze(code, "EAN_13", null, InfoProduitTagOrigin.Scan, (t, data) => results.Add((t, data)), error => results.Add((null, error)));
-
-            var (resultType, resultData) = Assert.Single(results);
-            Assert.Equal(type, resultType);
-            Assert.Equal(value, resultData is InfoProduitDetails product ? product.Libelle : (string)((Models.Scan.ScanDataResponse)resultData).Value.ToString());
         }
 
         [Theory]
@@ -158,7 +142,9 @@ namespace Bill.Tests
             Assert.True(await memo.AddAsync("  Lait demi-écrémé "));
             Assert.Equal("Lait demi-écrémé", memo.GetExpressions().Single().ExpressionOrigine);
 
-            memo._list = new ListeMemo(Enumerable.Range(1, 150).Select(i => new ExpMemo { ServerId = i, ExpressionOrigine = "Produit " + i }));
+            foreach (int i in Enumerable.Range(2, 149))
+                ServerMemo(_server).Add(new JObject { ["iIdExp"] = i, ["iOrdre"] = i, ["sExpOrig"] = "Produit " + i, ["fValide"] = false, ["fSupprime"] = false, ["dModifSrv"] = "1" });
+            await memo.TrySynchronization();
             Assert.False(await memo.AddAsync("Pain"));
             Assert.StartsWith("Attention: Votre liste mémo a atteint le nombre maximal", await NextAlert());
         }

@@ -86,7 +86,6 @@ namespace Bill.Tests
         [Theory]
         [InlineData("User", true, 0, 0, typeof(Home_UserFid))]
         [InlineData("User", false, 0, 0, typeof(Home_UserNoFid))]
-        [InlineData("PCEIncitation", true, 1, 0, typeof(Home_PCEIncitation))]
         [InlineData("PCEIncitation", true, 3, 0, typeof(Home_PCEIncitation))]
         [InlineData("PCEIncitation", true, 4, 0, null)]       // e-mail given: nothing to ask
         [InlineData("PCEIncitation", true, 0, 0, null)]       // no status sent

@@ -44,8 +44,8 @@ namespace Bill.Tests
         {
             _server = server.Fresh();
             AppWorld.Fresh();
-            typeof(AppContext).GetProperty(nameof(AppContext.Token)).SetValue(App.AppContext, Token);
-            typeof(AppContext).GetProperty(nameof(AppContext.FidelityCardNumber)).SetValue(App.AppContext, Card);
+            App.AppContext.SetTokenAsync(Token).Wait();
+            App.AppContext.SetFidelityCardNumberAsync(Card).Wait();
             lock (_server.Store.Lock)
                 _server.Store.Sessions[Token] = _session = new JObject
                 {

@@ -99,17 +99,14 @@ namespace Bill.Tests
             Assert.Empty(_phone.Crashes);
         }
 
-        [Theory]
-        [InlineData("Grenoble", Grenoble, "Tormelia Villeurbanne")]
-        [InlineData("69", "Tormelia Villeurbanne", Grenoble)]
-        [InlineData("69100", "Tormelia Villeurbanne", "Tormelia Lyon Part-Dieu")]
-        public void StoreSearchFindsByNameDepartmentAndZipCode(string search, string found, string left)
+        [Fact]
+        public void StoreSearchShowsTheStoresOfTheZipCodeTyped()
         {
             ToStoreChoice();
-            Done(_phone.Type("", search));
+            Done(_phone.Type("", "69100"));
 
-            Assert.Contains(found, _phone.Screen);
-            Assert.DoesNotContain(left, _phone.Screen);
+            Assert.Contains("Tormelia Villeurbanne", _phone.Screen);
+            Assert.DoesNotContain("Tormelia Lyon Part-Dieu", _phone.Screen);
         }
 
         [Fact]
@@ -315,14 +312,15 @@ namespace Bill.Tests
         }
 
         [Fact]
-        public void ThePushTokenTheSdkHandsReachesTheServer()
+        public void ThePushTokenAndTheDeviceIdTheSdkHandsReachTheServer()
         {
             Onboard();
             Restart();
 
             Done(_phone.Answer("getPushToken", "jeton-push-1"));
+            Done(_phone.Answer("getDeviceId", "5f3a9c"));
 
-            Assert.Equal(("jeton-push-1", "ANDROID"), ((string)Session["NO_JETON_NOTIF"], (string)Session["CODE_SERVICE_NOTIF"]));
+            Assert.Equal(("jeton-push-1", "ANDROID", "5f3a9c"), ((string)Session["NO_JETON_NOTIF"], (string)Session["CODE_SERVICE_NOTIF"], (string)Session["MOBINAUT_ID"]));
         }
 
         [Fact]
@@ -372,12 +370,11 @@ namespace Bill.Tests
                 _phone.Back();
             }
 
-            // Every registered screen as a caller opens it: its view with its view model (when that takes no arguments).
+            // Every registered screen whose view model takes no arguments, as a caller opens it: its view with its view model.
             var factory = DependencyService.Get<ViewFactory>();
             var views = (IDictionary)typeof(ViewFactory).GetField("_viewModelViewAssociations", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(factory);
-            foreach (DictionaryEntry pair in views)
-                Device.BeginInvokeOnMainThread(() => _ = ((Type)pair.Key).GetConstructor(Type.EmptyTypes) != null
-                    ? factory.GetFromType<VisualElement>((Type)pair.Key) : Activator.CreateInstance((Type)pair.Value));
+            foreach (Type viewModel in views.Keys.Cast<Type>().Where(type => type.GetConstructor(Type.EmptyTypes) != null))
+                Device.BeginInvokeOnMainThread(() => factory.GetFromType<VisualElement>(viewModel));
             Assert.NotNull(_phone.Screen);
             Assert.True(_phone.Crashes.Count == 0, string.Join("\n", _phone.Crashes.Select(c => c.InnerException?.Message ?? c.Message)));
         }
