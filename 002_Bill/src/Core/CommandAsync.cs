@@ -21,8 +21,15 @@ namespace Bill.Core
         }
 
         public CommandAsync(Func<object, Task> execute, Func<object, bool> canExecute = null)
-            : base(_ => { })
+            : this(execute, canExecute, new CommandAsync[1])
         {
+        }
+
+        // The base Command runs this command's own Execute and CanExecute, so a caller holding it as a Command runs its action.
+        CommandAsync(Func<object, Task> execute, Func<object, bool> canExecute, CommandAsync[] self)
+            : base(p => self[0].Execute(p), p => self[0].CanExecute(p))
+        {
+            self[0] = this;
             _execute = execute;
             _canExecute = canExecute;
         }

@@ -19,20 +19,20 @@ namespace Bill.Tools.Framework
         }
 
         /// <summary>
-        /// Off the UI thread the action is queued to it. On the UI thread it is queued too, unless
-        /// <paramref name="async"/> is false: then it runs at once.
+        /// Off the UI thread the action is queued to it. On the UI thread it runs at once, unless
+        /// <paramref name="runNowOnUIThread"/> is false: then it is queued too.
         /// </summary>
-        public static void InvokeOnUIThread(Action action, bool async = true)
+        public static void InvokeOnUIThread(Action action, bool runNowOnUIThread = true)
         {
-            if (IsOnUIThread && !async)
+            if (IsOnUIThread && runNowOnUIThread)
                 action();
             else
                 Device.BeginInvokeOnMainThread(action);
         }
 
-        public static void InvokeOnUIThread(Func<Task> action, bool async = true)
+        public static void InvokeOnUIThread(Func<Task> action, bool runNowOnUIThread = true)
         {
-            InvokeOnUIThread(() => { Run(action); }, async);
+            InvokeOnUIThread(() => { Run(action); }, runNowOnUIThread);
         }
 
         static async void Run(Func<Task> action)
