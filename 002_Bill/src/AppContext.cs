@@ -194,7 +194,7 @@ namespace Bill
             try
             {
                 var message = await InitializeAsync();
-                var response = await AuthenticationService.Authenticate(IdMagasin);
+                var response = await AuthenticationService.Authenticate(IdMagasin, true);
                 if (response == null || !response.IsSuccessfull())
                     return message ?? response?.ErrorMsg ?? Data.TextResources.Commun_PasDeConnexion_Description;
 
@@ -501,6 +501,8 @@ namespace Bill
             // The logout is sent while the account data still exists, before it is cleared.
             DependencyService.Get<NorlavexService>().UpdateDeviceInfoForLogOut();
             await App.AppContext.ClearCurrentAccountAsync();
+            // Token and service list are gone: a sign-in without the card brings both back before the screens reload.
+            await ReloadServiceBaseUrls();
             Messenger.Default.Send(new Bill.Tools.Messages.Msg.FidelityCardDeletedMsg());
             await DependencyService.Get<Services.PaiementMobile.PaiementMobileService>().ClearAsync();
         }

@@ -83,6 +83,7 @@ namespace BillServer
         /// <summary>The home page: the store's news plus what the store's market and the card's games hold.</summary>
         static JToken Home(Ctx c)
         {
+            if (c.Session == null) throw new Refus(1, "Session inconnue.");
             var marche = c.Store.Find(c.Session, "LE_MARCHE");
             var produits = marche?["OFFRES"]?.SelectMany(o => o["PRODUITS"]).ToList() ?? new List<JToken>();
             var carte = c.Carte;
