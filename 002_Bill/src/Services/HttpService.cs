@@ -115,16 +115,27 @@ namespace Bill.Services
         }
 
         /// <summary>Posts raw JSON to an outside API (no envelope); the answer is read as <typeparamref name="T"/>, null on failure.</summary>
-        public async Task<T> PostExternalApi<T>(string url, string json) where T : class
+        public Task<T> PostExternalApi<T>(string url, string json) where T : class
         {
-            var response = await SendRaw(HttpMethod.Post, url, () => new StringContent(json ?? string.Empty, Encoding.UTF8, "application/json"), null);
-            return Read<T>(url, response);
+            return SendExternal<T>(HttpMethod.Post, url, () => new StringContent(json ?? string.Empty, Encoding.UTF8, "application/json"));
         }
 
-        public async Task<T> GetExternalApi<T>(string url) where T : class
+        public Task<T> GetExternalApi<T>(string url) where T : class
         {
-            var response = await SendRaw(HttpMethod.Get, url, null, null);
-            return Read<T>(url, response);
+            return SendExternal<T>(HttpMethod.Get, url, null);
+        }
+
+        /// <summary>Offline or out of reach, an outside API's answer is null too.</summary>
+        async Task<T> SendExternal<T>(HttpMethod method, string url, Func<HttpContent> content) where T : class
+        {
+            try
+            {
+                return Read<T>(url, await SendRaw(method, url, content, null));
+            }
+            catch (NoConnectionException)
+            {
+                return null;
+            }
         }
 
         async Task<T> Send<T>(string url, Func<HttpContent> content, bool throwsOnServerException,
