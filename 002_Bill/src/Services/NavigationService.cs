@@ -851,7 +851,12 @@ namespace Bill.Services
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         PushViewFromTabControl(tabContentCiew);
+                        SavePushState(viewModelExtended.GetType(), viewModelExtended.Parameters);
                     });
+                    break;
+                
+                case PopinView _:
+                    PushPopin(viewModelExtended);
                     break;
                 
                 case PageModal pageModal:
