@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Bill.Data;
 using Bill.Models.Magasin;
@@ -39,6 +40,9 @@ namespace Bill.UI.Magasin
             IsLoading = true;
             if (!await App.AppContext.UpdateMagasin(magasin.Id))
                 Messenger.Default.Send(new DisplayMsg(true) { Message = TextResources.Magasin_PopUp_PasInternet });
+            // Opened by a link away from the store tab, no store page lies under the list to close it.
+            else if (!NavigationService.GetTabControlStack().Any(view => view.BindingContext is MagasinViewModel))
+                NavigationService.PopViewFromTabControl();
             ThreadHelper.InvokeOnUIThread(() => IsLoading = false);
         }
     }
