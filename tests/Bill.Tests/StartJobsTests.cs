@@ -50,8 +50,15 @@ namespace Bill.Tests
 
         static void Done(string error) => Assert.Null(error);
 
-        // One action line as the host reads it (see Phone.Do); it must find what it acts on.
-        void Act(string action) => Assert.False(_phone.Do(action).Contains("\n!! "), action + " failed on:\n" + _phone.Screen);
+        // Action lines as the host reads them (see Phone.Do); each must find what it acts on.
+        void Act(params string[] actions)
+        {
+            foreach (string action in actions)
+                Assert.False(_phone.Do(action).Contains("\n!! "), action + " failed on:\n" + _phone.Screen);
+        }
+
+        // From the home tab, the seeded card linked with its code.
+        static readonly string[] LinkCard = { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826" };
 
         // A first run on a company device up to the store choice: skip the slides, take the local back end.
         void ToStoreChoice()
@@ -63,11 +70,11 @@ namespace Bill.Tests
         }
 
         // Then search the store and choose it; the home tab's first display asks for notifications: no thanks.
-        string Onboard()
+        string Onboard(string search = "Grenoble", string store = Grenoble)
         {
             ToStoreChoice();
-            Done(_phone.Type("", "Grenoble"));
-            Done(_phone.Select(Grenoble));
+            Done(_phone.Type("", search));
+            Done(_phone.Select(store));
             Assert.Contains(TextResources.Notification_Demande_Titre, _phone.Screen);
             Done(_phone.Tap(TextResources.Notification_Demande_Refuser));
             return _phone.Screen;
@@ -353,6 +360,86 @@ namespace Bill.Tests
                 Act(action);
 
             Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
+        }
+
+        [Fact]
+        public void BackOnACardCreationStepGoesBackToTheStepBefore()
+        {
+            Onboard();
+            Act("tap Enregistrez votre carte de fidélité", "tap Créer ma carte", "tap Mme", "type Prénom Léa", "type Nom Martin", "pick \"Date de naissance\" 01/01/1990", "tap Suivant");
+
+            _phone.Back();
+
+            Assert.Contains("Étape 1 sur 4", _phone.Screen);
+        }
+
+        [Fact]
+        public void AScratchCardOpensOnceItsRulesAreAccepted()
+        {
+            Onboard();
+            Act(LinkCard.Concat(new[] { "tap Plus", "tap Jeux", "tap jeux_general_grattage", "tap C'est parti", "tap Grattage_Etiquette_a_gratter_cuivre",
+                "tap J'ai lu et j'accepte le règlement du jeu", "tap Valider" }).ToArray());
+
+            Assert.Contains("Mes cartes gagnantes", _phone.Screen);
+        }
+
+        [Fact]
+        public void AfterTheCardIsRemovedTheAppKeepsASessionAndTheCardCanBeLinkedAgain()
+        {
+            Onboard();
+            Act(LinkCard.Concat(new[] { "tap Plus", "tap Réglages", "tap Retirer ma carte", "tap Retirer" }).Concat(LinkCard).ToArray());
+
+            Assert.True(HasSession(Card, "2040"));
+        }
+
+        [Fact]
+        public void AMemoEntryAddedOfflineClosesTheAddScreenAndSyncsOnceOnline()
+        {
+            Onboard();
+            Act("tap Mémo", "tap Ajouter un produit");
+            _phone.SetOnline(false);
+
+            Act("type \"Rechercher un produit\" Lait");
+            Assert.Contains("Mon mémo", _phone.Screen);
+
+            _phone.SetOnline(true);
+            Act("tap Accueil", "tap Mémo");
+            Assert.Contains("Lait", _server.Store.Memos.Properties().Single().Value["MEMO"]["lstExp"].Select(entry => (string)entry["sExpOrig"]));
+        }
+
+        [Fact]
+        public void AProductOpenedByALinkOnTheMemoTabLeadsToTheMemo()
+        {
+            // The market is Lyon's.
+            Onboard("Lyon", "Tormelia Lyon Part-Dieu");
+            Act("tap Mémo");
+            _phone.Open("tormeliaheyo://marche?id=101");
+
+            Act("tap Ajouter au mémo", "tap Voir mon mémo");
+
+            Assert.Contains("Mon mémo", _phone.Screen);
+        }
+
+        [Fact]
+        public void TheRatingLinkOpensTheRatingPopin()
+        {
+            Onboard();
+
+            _phone.Open("tormeliaheyo://filesAttente/notation");
+
+            Assert.Contains("Comment s'est passé votre passage ?", _phone.Screen);
+        }
+
+        [Fact]
+        public void TheStoreListOpenedByALinkClosesOnceAStoreIsChosen()
+        {
+            Onboard();
+            _phone.Open("tormeliaheyo://magasinliste");
+
+            Act("select Tormelia Villeurbanne");
+
+            Assert.DoesNotContain("Touchez un magasin pour le choisir.", _phone.Screen);
+            Assert.Equal("1432", (string)Session["NO_MAGASIN"]);
         }
 
         [Fact]
