@@ -40,6 +40,7 @@ namespace AndroidHost
             DeviceRecorder.Recorded += OnRecorded;
             DeviceHost.LaunchRequested += OnRecorded;
             Android.OS.Process.Killed += OnKilled;
+            Activity.Started += OnStarted;
             // The phone's process has a main thread of its own: one left by an earlier start (or a test's Forms.Init) ends.
             Looper.MainLooper?.Quit();
             using (var ready = new ManualResetEventSlim())
@@ -69,6 +70,7 @@ namespace AndroidHost
         public static void UseDevice(string device, bool fresh)
         {
             DeviceHost.UseDevice(DataFolder, device, fresh);
+            DeviceData.Folder = DeviceHost.Folder;
             PCLStorage.FileSystem.LocalStoragePath = FileSystem.AppDataDirectory;
         }
 
@@ -206,29 +208,39 @@ namespace AndroidHost
                 Launch(intent);
                 return;
             }
-            LaunchMode mode = _activityType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
-            Run(() =>
-            {
-                Activity top = Activity;
-                if (!_sleeping)
-                    top.PerformPause();
-                if (mode == LaunchMode.Multiple)
-                {
-                    top.PerformStop();
-                    Create(intent);
-                    return;
-                }
-                top.Intent = intent;
-                top.PerformNewIntent(intent);
-                if (_sleeping)
-                {
-                    top.PerformRestart();
-                    top.PerformStart();
-                }
-                top.PerformResume();
-            });
-            _sleeping = false;
+            Run(() => HandOver(intent));
             Settle();
+        }
+
+        // On the main thread: the running activity takes the intent if its launch mode keeps one instance, else a new one does.
+        void HandOver(Intent intent)
+        {
+            LaunchMode mode = _activityType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
+            Activity top = Activity;
+            if (!_sleeping)
+                top.PerformPause();
+            if (mode == LaunchMode.Multiple)
+            {
+                top.PerformStop();
+                Create(intent);
+                return;
+            }
+            top.Intent = intent;
+            top.PerformNewIntent(intent);
+            if (_sleeping)
+            {
+                top.PerformRestart();
+                top.PerformStart();
+            }
+            top.PerformResume();
+            _sleeping = false;
+        }
+
+        // The system hands an intent the app starts for its own scheme (an app link) to the app's activity, once the starting code has returned.
+        void OnStarted(Intent intent)
+        {
+            if (IsAppRunning && intent.Data != null && _activityType.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.DataScheme == intent.Data.Scheme && f.Actions.Contains(intent.Action)))
+                new Handler(_looper).Post(() => HandOver(intent));
         }
 
         /// <summary>Cuts or gives back the network.</summary>
@@ -352,6 +364,7 @@ namespace AndroidHost
                 DeviceRecorder.Recorded -= OnRecorded;
                 DeviceHost.LaunchRequested -= OnRecorded;
                 Android.OS.Process.Killed -= OnKilled;
+                Activity.Started -= OnStarted;
                 DeviceHost.MainThreadDispatcher = null;
                 _looper.Quit();
                 _mainThread.Join(TimeSpan.FromSeconds(5));
@@ -454,9 +467,10 @@ namespace AndroidHost
             EndProcess();
         }
 
-        /// <summary>What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew).</summary>
+        /// <summary>What dies with the app's process: the services it got from Forms' DependencyService and the messenger its view models listen to (a next start makes them anew).</summary>
         public static void EndProcess()
         {
+            GalaSoft.MvvmLight.Messaging.Messenger.Reset();
             var implementations = (System.Collections.IDictionary)typeof(Xamarin.Forms.DependencyService)
                 .GetField("DependencyImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             lock (implementations)

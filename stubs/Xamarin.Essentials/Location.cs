@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Essentials' Location, Geolocation and Permissions: the position is the host's (DeviceHost.Location), distances are computed for real.
+// Stand-in for Xamarin.Essentials' Location, Geolocation and Permissions: the position is the host's (DeviceHost.Location), distances are computed for real, the permissions granted are kept in the device's folder.
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -61,24 +60,17 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus { Unknown = 0, Denied = 1, Disabled = 2, Granted = 3, Restricted = 4 }
 
-    /// <summary>A permission stays Unknown until the app requests it; the user's answer is DeviceHost.GrantPermissions.</summary>
+    /// <summary>A permission stays Unknown until the app requests it; the user's answer is DeviceHost.GrantPermissions, kept with the device.</summary>
     public static class Permissions
     {
-        static readonly Dictionary<string, PermissionStatus> Statuses = new Dictionary<string, PermissionStatus>();
+        static readonly KeyValueFile Statuses = new KeyValueFile("permissions.json");
 
-        internal static void Reset()
-        {
-            lock (Statuses)
-                Statuses.Clear();
-        }
+        internal static void Reset() => Statuses.Reload();
 
         public abstract class BasePermission
         {
             public virtual Task<PermissionStatus> CheckStatusAsync()
-            {
-                lock (Statuses)
-                    return Task.FromResult(Statuses.TryGetValue(GetType().Name, out var status) ? status : PermissionStatus.Unknown);
-            }
+                => Task.FromResult(Enum.TryParse(Statuses.Get(GetType().Name, null), out PermissionStatus status) ? status : PermissionStatus.Unknown);
 
             public virtual async Task<PermissionStatus> RequestAsync()
             {
@@ -87,8 +79,7 @@ namespace Xamarin.Essentials
                     return status;
                 await DeviceHost.Record("permission: " + GetType().Name);
                 status = DeviceHost.GrantPermissions ? PermissionStatus.Granted : PermissionStatus.Denied;
-                lock (Statuses)
-                    Statuses[GetType().Name] = status;
+                Statuses.Set(GetType().Name, status.ToString());
                 return status;
             }
         }

@@ -71,7 +71,14 @@ namespace Android.App
             DeviceRecorder.Record("activity finished: " + GetType().FullName);
         }
 
-        public virtual void StartActivity(Intent intent) => DeviceRecorder.Record("intent started: " + intent);
+        /// <summary>Stand-in extra: raised for each intent an activity starts, for the host (the system) to hand it to the activity that takes it.</summary>
+        public static event Action<Intent> Started;
+
+        public virtual void StartActivity(Intent intent)
+        {
+            DeviceRecorder.Record("intent started: " + intent);
+            Started?.Invoke(intent);
+        }
 
         /// <summary>Finishes this activity and those under it in the task.</summary>
         public void FinishAffinity() => Finish();

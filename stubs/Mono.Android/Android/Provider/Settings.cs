@@ -1,8 +1,9 @@
-// Stand-in for Mono.Android's Android.Provider.Settings.Secure: the device's secure settings (an ANDROID_ID drawn once per run).
+// Stand-in for Mono.Android's Android.Provider.Settings.Secure: the device's secure settings (an ANDROID_ID drawn once per device, kept with its data).
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Android.Content;
+using Android.Runtime;
 
 namespace Android.Provider
 {
@@ -16,14 +17,37 @@ namespace Android.Provider
             public const string AndroidId = "android_id";
             public const string DevelopmentSettingsEnabled = "development_settings_enabled";
 
-            private static readonly Dictionary<string, string> Values = new Dictionary<string, string>
+            private const string FileName = "settings_secure.json";
+            private static readonly object Lock = new object();
+            private static Dictionary<string, string> _values;
+
+            private static Dictionary<string, string> Values
             {
-                [AndroidId] = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant()
-            };
+                get
+                {
+                    if (_values == null)
+                    {
+                        _values = DeviceData.Read(FileName);
+                        if (!_values.ContainsKey(AndroidId))
+                        {
+                            _values[AndroidId] = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant();
+                            DeviceData.Write(FileName, _values);
+                        }
+                    }
+                    return _values;
+                }
+            }
+
+            internal static void Reload()
+            {
+                lock (Lock)
+                    _values = null;
+            }
 
             public static string GetString(ContentResolver resolver, string name)
             {
-                return Values.TryGetValue(name, out var value) ? value : null;
+                lock (Lock)
+                    return Values.TryGetValue(name, out var value) ? value : null;
             }
 
             public static int GetInt(ContentResolver resolver, string name, int def)

@@ -1,7 +1,9 @@
-// Stand-in for Mono.Android's Java.Security.KeyStore: the "AndroidKeyStore", held in memory for the run.
+// Stand-in for Mono.Android's Java.Security.KeyStore: the "AndroidKeyStore", kept with the device's data (in memory when the host names no device folder).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
+using Android.Runtime;
 using Java.Security.Cert;
 
 namespace Java.Security
@@ -9,7 +11,9 @@ namespace Java.Security
     public partial class KeyStore
     {
         internal const string AndroidKeyStore = "AndroidKeyStore";
+        private const string FileName = "keystore.json";
         private static readonly Dictionary<string, RSA> Entries = new Dictionary<string, RSA>();
+        private static bool _read;
         private bool _loaded;
 
         public static KeyStore GetInstance(string type)
@@ -24,12 +28,42 @@ namespace Java.Security
             _loaded = true;
         }
 
-        private Dictionary<string, RSA> Store => _loaded ? Entries : throw new KeyStoreException("Uninitialized keystore");
+        private Dictionary<string, RSA> Store => _loaded ? Kept() : throw new KeyStoreException("Uninitialized keystore");
+
+        /// <summary>The device's entries, read from its folder at first use (private keys as PKCS#8).</summary>
+        private static Dictionary<string, RSA> Kept()
+        {
+            if (!_read)
+            {
+                foreach (var entry in DeviceData.Read(FileName))
+                {
+                    var rsa = RSA.Create();
+                    rsa.ImportPkcs8PrivateKey(Convert.FromBase64String(entry.Value), out _);
+                    Entries[entry.Key] = rsa;
+                }
+                _read = true;
+            }
+            return Entries;
+        }
+
+        private static void Save() => DeviceData.Write(FileName, Entries.ToDictionary(e => e.Key, e => Convert.ToBase64String(e.Value.ExportPkcs8PrivateKey())));
+
+        internal static void Reload()
+        {
+            lock (Entries)
+            {
+                Entries.Clear();
+                _read = false;
+            }
+        }
 
         internal static void Add(string alias, RSA rsa)
         {
             lock (Entries)
-                Entries[alias] = rsa;
+            {
+                Kept()[alias] = rsa;
+                Save();
+            }
         }
 
         public bool ContainsAlias(string alias)
@@ -41,7 +75,10 @@ namespace Java.Security
         public void DeleteEntry(string alias)
         {
             lock (Entries)
+            {
                 Store.Remove(alias);
+                Save();
+            }
         }
 
         private RSA Find(string alias)
