@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using VelraDor.Model;
 using VelraDor.PlatformSpecific;
 using VelraDor.Utils;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace VelraDor.EntryPoint
@@ -16,11 +17,13 @@ namespace VelraDor.EntryPoint
     /// The wallet of one user on this device, kept with the payment platform of the given
     /// environment. The user's PIN reaches it as bytes of a shuffled keypad's mapping and leaves
     /// it only as an enciphered PIN block; the device proves itself with its own PIN block
-    /// and the signature of each request.
+    /// and the signature of each request. The device PIN (enciphered by the key store's PIN key)
+    /// stays in the device's secure storage, so a paired wallet stays paired across starts.
     /// </summary>
     public class VelraDorSdk
     {
         private static readonly TimeSpan BasketPollDelay = TimeSpan.FromSeconds(2);
+        private const string DevicePinKey = "VelraDorDevicePin";
 
         private readonly PlatformClient _platform;
         private List<byte> _keyboardMapping;
@@ -81,6 +84,7 @@ namespace VelraDor.EntryPoint
         public async Task<SdkResponse> GetWalletState(string cardNumber)
         {
             _cardNumber = cardNumber ?? _cardNumber;
+            _devicePin ??= await SecureStorage.GetAsync(DevicePinKey) is string saved ? Convert.FromBase64String(saved) : null;
             var response = await _platform.Send(HttpMethod.Post, "wallet/state", new { CardNumber = _cardNumber });
             return Apply(response, response.IsSuccess() ? response.Get<WalletStatus>() : null);
         }
@@ -136,7 +140,10 @@ namespace VelraDor.EntryPoint
                 }
             });
             if (response.IsSuccess())
+            {
                 _devicePin = devicePin;
+                await SecureStorage.SetAsync(DevicePinKey, Convert.ToBase64String(devicePin));
+            }
             return Apply(response, response.IsSuccess() ? response.Get<WalletStatus>() : null);
         }
 
@@ -285,6 +292,7 @@ namespace VelraDor.EntryPoint
         private void Forget()
         {
             _devicePin = null;
+            SecureStorage.Remove(DevicePinKey);
             _barcode = null;
             _basket = null;
             _paymentRef = null;
