@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.GoogleMaps' Map: a Forms view holding its pins; the map tiles are the phone's part.
+// Stand-in for Xamarin.Forms.GoogleMaps' Map: a Forms view holding its pins, each shown as its label, whose tap raises PinClicked; no tiles are drawn.
 using System;
 using System.Collections.ObjectModel;
 
@@ -12,7 +12,7 @@ namespace Xamarin.Forms.GoogleMaps
         None
     }
 
-    public class Map : View
+    public class Map : ContentView
     {
         public static readonly BindableProperty MapTypeProperty = BindableProperty.Create(nameof(MapType), typeof(MapType), typeof(Map), MapType.Street);
         public static readonly BindableProperty MyLocationEnabledProperty = BindableProperty.Create(nameof(MyLocationEnabled), typeof(bool), typeof(Map), false);
@@ -23,6 +23,24 @@ namespace Xamarin.Forms.GoogleMaps
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
 
         public event EventHandler<PinClickedEventArgs> PinClicked;
+
+        public Map()
+        {
+            Pins.CollectionChanged += (sender, e) => ShowPins();
+        }
+
+        // The pins as the map draws them: each its label, tappable.
+        void ShowPins()
+        {
+            var pins = new StackLayout();
+            foreach (var pin in Pins)
+            {
+                var label = new Label { Text = pin.Label };
+                label.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => PinClicked?.Invoke(this, new PinClickedEventArgs(pin))) });
+                pins.Children.Add(label);
+            }
+            Content = pins;
+        }
 
         public void MoveCamera(CameraUpdate cameraUpdate)
         {
