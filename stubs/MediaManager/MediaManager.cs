@@ -1,4 +1,4 @@
-// Stand-in for Plugin.MediaManager's player (CrossMediaManager, its queue and playback controller, status events): keeps the player's state; no sound or picture is produced.
+// Stand-in for Plugin.MediaManager's player (CrossMediaManager, its queue and playback controller, status and position events): the state, position and duration follow a clock over a nominal 30-second media (no media is read; no sound or picture is produced).
 using System;
 using System.Threading.Tasks;
 using Plugin.MediaManager.Abstractions.Enums;
@@ -26,12 +26,41 @@ namespace Plugin.MediaManager
         public event EventHandler<PlayingChangedEventArgs> PlayingChanged;
         public event EventHandler<MediaFileFailedEventArgs> MediaFileFailed;
 
-        public Task Seek(TimeSpan position) => Task.CompletedTask;
+        /// <summary>How long every media lasts here, none being read.</summary>
+        internal static readonly TimeSpan Duration = TimeSpan.FromSeconds(30);
+
+        /// <summary>How often a playing player reports its position.</summary>
+        static readonly TimeSpan Tick = TimeSpan.FromSeconds(1);
+
+        TimeSpan _position;
+        DateTime? _playingSince;
+        int _run;
+
+        /// <summary>Where the media is: where the clock last stopped, plus the time played since.</summary>
+        TimeSpan Position
+        {
+            get
+            {
+                lock (this)
+                    return _playingSince is DateTime since ? TimeSpan.FromTicks(Math.Min((_position + (DateTime.UtcNow - since)).Ticks, Duration.Ticks)) : _position;
+            }
+        }
+
+        public Task Seek(TimeSpan position)
+        {
+            lock (this)
+            {
+                _position = position;
+                if (_playingSince != null)
+                    _playingSince = DateTime.UtcNow;
+            }
+            return Task.CompletedTask;
+        }
 
         public Task Stop() => PlaybackController.Stop();
 
         /// <summary>Playing needs a current media (the one a VideoView was given); without it the play fails.</summary>
-        internal void SetStatus(MediaPlayerStatus status)
+        internal bool SetStatus(MediaPlayerStatus status)
         {
             if (status == MediaPlayerStatus.Playing && MediaQueue.Current == null)
             {
@@ -39,6 +68,42 @@ namespace Plugin.MediaManager
                 status = MediaPlayerStatus.Failed;
             }
             StatusChanged?.Invoke(this, new StatusChangedEventArgs(status));
+            return status != MediaPlayerStatus.Failed;
+        }
+
+        /// <summary>The clock runs (from the start again once the media has ended), reporting the position each tick until it stops or the media ends.</summary>
+        internal void StartClock()
+        {
+            int run;
+            lock (this)
+            {
+                if (_position >= Duration)
+                    _position = TimeSpan.Zero;
+                _playingSince = DateTime.UtcNow;
+                run = ++_run;
+            }
+            Xamarin.Forms.Device.StartTimer(Tick, () =>
+            {
+                if (run != _run)
+                    return false;
+                TimeSpan position = Position;
+                PlayingChanged?.Invoke(this, new PlayingChangedEventArgs(position, Duration));
+                if (position < Duration)
+                    return true;
+                StopClock(position);
+                SetStatus(MediaPlayerStatus.Stopped);
+                return false;
+            });
+        }
+
+        internal void StopClock(TimeSpan? at = null)
+        {
+            lock (this)
+            {
+                _position = at ?? Position;
+                _playingSince = null;
+                _run++;
+            }
         }
     }
 
@@ -58,18 +123,21 @@ namespace Plugin.MediaManager
         public Task Play()
         {
             _manager.SetStatus(MediaPlayerStatus.Loading);
-            _manager.SetStatus(MediaPlayerStatus.Playing);
+            if (_manager.SetStatus(MediaPlayerStatus.Playing))
+                _manager.StartClock();
             return Task.CompletedTask;
         }
 
         public Task Pause()
         {
+            _manager.StopClock();
             _manager.SetStatus(MediaPlayerStatus.Paused);
             return Task.CompletedTask;
         }
 
         public Task Stop()
         {
+            _manager.StopClock(TimeSpan.Zero);
             _manager.SetStatus(MediaPlayerStatus.Stopped);
             return Task.CompletedTask;
         }
