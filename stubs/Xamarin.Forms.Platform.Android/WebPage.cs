@@ -1,4 +1,4 @@
-// Stand-in for the Android web view behind a Forms WebView: loads its source over HTTP, raises Navigating (cancellable) and Navigated, keeps the page as text with its links, fields and buttons; runs no script (a page's height is measured from its lines).
+// Stand-in for the Android web view behind a Forms WebView: loads its source over HTTP, raises Navigating (cancellable) and Navigated, keeps the page as text with its links, fields and buttons; runs the page's scripts and those the app evaluates (WebScript; a page's height is measured from its lines).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,7 @@ namespace Xamarin.Forms.Platform.Android
         readonly WebView _view;
         readonly List<string> _history = new List<string>();
         int _loads;
+        WebScript _script;
 
         /// <summary>A piece of a page's line: text, or a link, field or button the user can act on.</summary>
         internal sealed class Part
@@ -47,8 +48,8 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == WebView.SourceProperty.PropertyName)
                     Device.BeginInvokeOnMainThread(Load);
             };
-            // No script runs; one that measures the page's height is answered from its lines.
-            view.EvaluateJavaScriptRequested += script => Task.FromResult(script.Contains("offsetHeight") ? (Lines.Count * LineHeight).ToString() : null);
+            // A script that measures the page's height is answered from its lines (no page is drawn); others run in the page.
+            view.EvaluateJavaScriptRequested += script => Task.FromResult(script.Contains("offsetHeight") ? (Lines.Count * LineHeight).ToString() : _script?.Evaluate(script));
             view.GoBackRequested += (sender, e) =>
             {
                 if (_history.Count < 2)
@@ -102,7 +103,7 @@ namespace Xamarin.Forms.Platform.Android
                 bool success = !fetched.IsFaulted && fetched.Result.Ok;
                 Url = url;
                 Show(fetched.IsFaulted ? "<p>Page inaccessible</p>" : fetched.Result.Html);
-                if (kind != WebNavigationEvent.Back)
+                if (kind != WebNavigationEvent.Back && kind != WebNavigationEvent.Refresh)
                     _history.Add(url);
                 ((IWebViewController)_view).CanGoBack = _history.Count > 1;
                 ((IWebViewController)_view).SendNavigated(new WebNavigatedEventArgs(kind, _view.Source, url, success ? WebNavigationResult.Success : WebNavigationResult.Failure));
@@ -136,6 +137,8 @@ namespace Xamarin.Forms.Platform.Android
                     lines.Add(line);
                 line = new List<Part>();
             }
+            _script = new WebScript(Regex.Matches(html ?? "", @"<script\b[^>]*>(.*?)</script>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value),
+                Resolve, () => Navigate(Url, null, WebNavigationEvent.Refresh));
             html = Regex.Replace(html ?? "", @"<(script|style|head)\b.*?</\1>|<!.*?>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             foreach (Match token in Tokens.Matches(html))
             {
