@@ -3,6 +3,8 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
@@ -10,6 +12,7 @@ using AndroidHost;
 using Bill.Data;
 using Bill.Droid;
 using Bill.Services;
+using Bill.Services.PaiementMobile;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -63,14 +66,22 @@ namespace Bill.Tests
         }
 
         // Then search the store and choose it; the home tab's first display asks for notifications: no thanks.
-        string Onboard()
+        string Onboard(string search = "Grenoble", string store = Grenoble)
         {
             ToStoreChoice();
-            Done(_phone.Type("", "Grenoble"));
-            Done(_phone.Select(Grenoble));
+            Done(_phone.Type("", search));
+            Done(_phone.Select(store));
             Assert.Contains(TextResources.Notification_Demande_Titre, _phone.Screen);
             Done(_phone.Tap(TextResources.Notification_Demande_Refuser));
             return _phone.Screen;
+        }
+
+        // Onboarded, then the seeded card registered with its code.
+        void OnboardWithCard()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826" })
+                Act(action);
         }
 
         // Onboarded, then started again.
@@ -339,10 +350,9 @@ namespace Bill.Tests
         [Fact]
         public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWallet()
         {
-            Onboard();
+            OnboardWithCard();
             string[] pin = { "tap 1", "tap 3", "tap 5", "tap 7" };
-            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
-                "tap Plus", "tap Mon compte", "tap Payez vos courses avec votre téléphone", "type Code secret 4826", "type \"\" 612345678" })
+            foreach (string action in new[] { "tap Plus", "tap Mon compte", "tap Payez vos courses avec votre téléphone", "type Code secret 4826", "type \"\" 612345678" })
                 Act(action);
             string sms;
             lock (_server.Store.Lock)
@@ -353,6 +363,90 @@ namespace Bill.Tests
                 Act(action);
 
             Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
+        }
+
+        [Fact]
+        public void ALinkOfTheAppsOwnSchemeThatTheAppOpensComesBackToIt()
+        {
+            Onboard("Lyon", "Tormelia Lyon Part-Dieu");
+
+            Done(_phone.Tap("En savoir plus"));
+
+            Assert.Contains("Fraises Gariguette", _phone.Screen);
+        }
+
+        [Fact]
+        public void ASecondStartSendsTheSameDeviceIdAndKeepsTheGrantedLocation()
+        {
+            Onboard();
+            string machine = (string)Session["NO_MACHINE"];
+            lock (_server.Store.Lock)
+                Session["NO_MACHINE"] = null;
+
+            Restart();
+            _phone.Open(SettingsLink);
+
+            Assert.Equal(machine, (string)Session["NO_MACHINE"]);
+            Assert.Contains(TextResources.Reglages_RGPD_Position + "  Activé", _phone.Screen);
+        }
+
+        [Fact]
+        public async Task AWalletPairedBeforeARestartOpensOnItsCode()
+        {
+            OnboardWithCard();
+            await PaiementMobileSteps.CreateWalletWithACard(DependencyService.Get<PaiementMobileService>(), "1357");
+
+            Restart();
+            foreach (string action in new[] { "tap Plus", "tap Mon compte", "tap Payez vos courses avec votre téléphone" })
+                Act(action);
+
+            Assert.Contains("Code de transaction sécurisé", _phone.Screen);
+        }
+
+        [Fact]
+        public void AStoreTappedOnTheMapIsChosen()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Magasin", "tap Changer de magasin", "tap " + TextResources.Magasin_Changer_Carte, "tap Tormelia Villeurbanne" })
+                Act(action);
+
+            Done(_phone.Tap(TextResources.Magasin_Changer_Choisir));
+
+            Assert.Equal("1432", (string)Session["NO_MAGASIN"]);
+        }
+
+        [Fact]
+        public void AProductVideoProgressesAndStaysWherePaused()
+        {
+            Onboard();
+            _phone.Open("tormeliaheyo://infoproduit?ean=3760000000029");
+            Done(_phone.Tap(TextResources.InfoProduit_Video_Voir));
+            Thread.Sleep(1500);
+            string playing = Progress();
+
+            Done(_phone.Tap("icone_pause"));
+            string paused = Progress();
+            Thread.Sleep(1500);
+
+            Assert.True(int.Parse(playing) > 0, playing);
+            Assert.Equal(paused, Progress());
+        }
+
+        string Progress() => Regex.Match(_phone.Screen, @"\(progress (\d+)%\)").Groups[1].Value;
+
+        [Fact]
+        public void ScannedProductsFillTheScanAchatBasket()
+        {
+            OnboardWithCard();
+            Act("tap Commencer mes courses");
+
+            foreach (string code in new[] { "3760000000029", "3760000000012" })
+            {
+                Act("tap " + TextResources.ScanAchat_General_Scanner);
+                Act("type \"\" " + code);
+            }
+
+            Assert.Contains("Total : 22,98 €", _phone.Screen);
         }
 
         [Fact]
