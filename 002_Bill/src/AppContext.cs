@@ -199,6 +199,9 @@ namespace Bill
                     return message ?? response?.ErrorMsg ?? Data.TextResources.Commun_PasDeConnexion_Description;
 
                 await ReloadServiceBaseUrls(false);
+                // Terminal mode: the card the sign-in was made with is the current card.
+                if (IsMc18)
+                    await SetFidelityCardNumberAsync(FidelityNumberForMc18);
                 return message;
             }
             catch (NoConnectionException e)

@@ -13,7 +13,7 @@ namespace AndroidHost
   --customer             a customer's phone (the release build) instead of a company device
 Actions (one a line on stdin):
   screen                 show the screen again
-  tap TEXT               tap what shows TEXT (button, link, list row, image name, tab...)
+  tap TEXT               tap what shows TEXT (button, link, list row, image name, tab...); TEXT#N the N-th of them
   type FIELD TEXT        type into the field named by its placeholder or label (quote a FIELD with spaces)
   pick PICKER ITEM       choose ITEM in a picker
   toggle SWITCH          flip a switch or check box (named by its label)

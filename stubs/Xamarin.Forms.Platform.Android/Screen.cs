@@ -18,9 +18,12 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Gives new elements their native side and lays the shown page out, as a frame does (layout can start work of its own).</summary>
         public static void Layout() => Render();
 
-        /// <summary>Taps what shows <paramref name="text"/> (a text, an image name, a field's placeholder): the nearest button, gesture, list row or control under it. Null when done, else why not.</summary>
+        /// <summary>Taps what shows <paramref name="text"/> (a text, an image name, a field's placeholder): the nearest button, gesture, list row or control under it; "TEXT#N" the N-th of those showing TEXT. Null when done, else why not.</summary>
         public static string Tap(string text)
         {
+            int hash = text.LastIndexOf('#'), skip = 0;
+            if (hash > 0 && int.TryParse(text.Substring(hash + 1), out int nth) && nth > 0)
+                (text, skip) = (text.Substring(0, hash), nth - 1);
             TextRenderer screen = Render();
             if (screen.Dialogs.Count > 0)
             {
@@ -31,7 +34,7 @@ namespace Xamarin.Forms.Platform.Android
                 dialog.Press(button);
                 return null;
             }
-            List<Atom> found = Best(screen.Atoms, text);
+            List<Atom> found = Best(screen.Atoms, text).Skip(skip).ToList();
             foreach (Atom atom in found)
             {
                 if (atom.Tapped != null)

@@ -248,16 +248,23 @@ namespace Bill.UI.PCE
             // The cached account is cleared so that the next load from cache does not bring back
             // the old opt-in values.
             await _crcCacheService.ResetAsync(ServiceDescriptor.MON_COMPTE_INFORMATIONS);
-            await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.PCE_SET_OPTIN, payload);
-            var ticketDematPayload = new TicketUpdatePayload
+            try
             {
-                IsTicketDematActivated = IsTicketDematActive
-            };
-            App.AppContext.CurrentAccount.IsTicketDematActivated = IsTicketDematActive;
-            // Receipt preference is saved in its own request after the opt-in post. If the first
-            // request throws, this line is never reached and IsLoading stays true.
-            await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.UPDATE_TICKET_DEMAT, ticketDematPayload);
-            ThreadHelper.InvokeOnUIThread(() => IsLoading = false);
+                await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.PCE_SET_OPTIN, payload, displayNoConnectionMessage: true);
+                var ticketDematPayload = new TicketUpdatePayload
+                {
+                    IsTicketDematActivated = IsTicketDematActive
+                };
+                App.AppContext.CurrentAccount.IsTicketDematActivated = IsTicketDematActive;
+                // Receipt preference is saved in its own request after the opt-in post. Offline, the
+                // first request shows the no-connection message and throws; IsLoading is still
+                // cleared and the page stays.
+                await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.UPDATE_TICKET_DEMAT, ticketDematPayload);
+            }
+            finally
+            {
+                ThreadHelper.InvokeOnUIThread(() => IsLoading = false);
+            }
         }
 
         private void GoToTrustBadge()

@@ -98,7 +98,7 @@ namespace Bill.UI.PaiementMobile
             // Opens the pending basket screen only when the pull reports a basket.
             if (await _paiementMobileService.PullBasketInformation(ViewModelCancellationToken))
             {
-                await NavigationService.PushModal<HomePendingPaymentViewModel>();
+                await NavigationService.PushModal<HomePendingPaymentViewModel>(createNavigationPage: true);
             }
         }
 

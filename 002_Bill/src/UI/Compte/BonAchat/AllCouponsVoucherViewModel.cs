@@ -74,9 +74,14 @@ namespace Bill.UI.Compte.BonAchat
         {
             // The cast throws if the parameter is not a Voucher, and a null one fails at CouponId.
             Voucher couponVoucher = (Voucher)couponVoucherObject;
-            CouponsVoucherViewModel viewModel = new CouponsVoucherViewModel();
-            viewModel.AddParameter(CouponVoucherIdKey, couponVoucher.CouponId);
-            NavigationService.PushViewFromTabControl(viewModel);
+            // Only accessible vouchers open their details, as on the account screen: the details
+            // list no used or expired one.
+            if (couponVoucher.VoucherIsAccessible)
+            {
+                CouponsVoucherViewModel viewModel = new CouponsVoucherViewModel();
+                viewModel.AddParameter(CouponVoucherIdKey, couponVoucher.CouponId);
+                NavigationService.PushViewFromTabControl(viewModel);
+            }
         }
     }
 }

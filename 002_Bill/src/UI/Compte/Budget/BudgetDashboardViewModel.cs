@@ -43,7 +43,7 @@ namespace Bill.UI.Compte.Budget
 
         public Command GoToWebCGUCommand => new Command(GoToWebCGU);
 
-        public Command ValidateCommand => new Command(Validate);
+        public Command ValidateCommand { get; }
 
         public Command ShowTutoCommand => new Command(ShowTuto);
 
@@ -219,6 +219,7 @@ namespace Bill.UI.Compte.Budget
             // The initial filter has id 0 and is never marked selected. Tapping any real filter
             // replaces it.
             _currentFilter = new BudgetFilter { Id = 0 };
+            ValidateCommand = new Command(Validate, IsValid);
         }
 
         public override Task OnAppearingAsync()

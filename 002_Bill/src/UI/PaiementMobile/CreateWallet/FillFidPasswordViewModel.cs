@@ -110,7 +110,7 @@ namespace Bill.UI.PaiementMobile.CreateWallet
                 registrationPayload.CreateHash();
                 // CreateHash runs before the post, and the builder's hash action goes with the
                 // request, so the request is built only after the payload and hash exist.
-                var result = await DependencyService.Get<HttpService>().Post<GenericResponse<FidelityPasswordVerificationResponse>>(ServiceDescriptor.PAIEMENT_MOBILE_VERIFIER_CARTE, payload, registrationPayload.CreateHashAction, true);
+                var result = await DependencyService.Get<HttpService>().Post<GenericResponse<FidelityPasswordVerificationResponse>>(ServiceDescriptor.PAIEMENT_MOBILE_VERIFIER_CARTE, payload, registrationPayload.CreateHashAction);
 
                 if (result.HasError())
                 {
