@@ -192,6 +192,17 @@ namespace Bill.Tests
         }
 
         [Fact]
+        public void TheBudgetOpensOnlyOnceTheConsentIsTicked()
+        {
+            var budget = new BudgetDashboardViewModel();
+            Assert.False(budget.ValidateCommand.CanExecute(null));
+
+            budget.CheckCommand.Execute(null);
+
+            Assert.True(budget.ValidateCommand.CanExecute(null));
+        }
+
+        [Fact]
         public async Task ThePreferencesSendTheOptinsAndThePaperlessReceiptChoice()
         {
             LinkCard();

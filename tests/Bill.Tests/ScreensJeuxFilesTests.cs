@@ -11,6 +11,7 @@ using Bill.Models.Jeux;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.Services.PaiementMobile;
+using Bill.Tools.Framework;
 using Bill.UI.Jeux;
 using Bill.UI.Jeux.Grattage;
 using Bill.UI.Jeux.Tombola;
@@ -44,6 +45,8 @@ namespace Bill.Tests
         {
             _server = server.Fresh();
             AppWorld.Fresh();
+            // The local back end, as onboarding chooses it (a terminal-mode test leaves another).
+            ConfigurationSettings.CurrentConfig = "MOCK_LOCAL";
             App.AppContext.SetTokenAsync(Token).Wait();
             App.AppContext.SetFidelityCardNumberAsync(Card).Wait();
             lock (_server.Store.Lock)

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
@@ -10,6 +11,7 @@ using AndroidHost;
 using Bill.Data;
 using Bill.Droid;
 using Bill.Services;
+using Bill.Services.PaiementMobile;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -73,6 +75,15 @@ namespace Bill.Tests
             return _phone.Screen;
         }
 
+        // Onboarded, the seeded card logged in, on Mon compte; then the user's actions.
+        void OnMyAccount(params string[] actions)
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
+                "tap Plus", "tap Mon compte" }.Concat(actions))
+                Act(action);
+        }
+
         // Onboarded, then started again.
         string Restart()
         {
@@ -84,6 +95,14 @@ namespace Bill.Tests
 
         static Intent Terminal(string magasin, string carte)
             => new Intent(Intent.ActionMain).PutExtra(MainActivity.MagasinExtra, magasin).PutExtra(MainActivity.CarteExtra, carte);
+
+        // Terminal mode on the seeded card (no onboarding), then the user's actions.
+        void OnTerminal(params string[] actions)
+        {
+            _phone.Launch(Terminal("1431", Card));
+            foreach (string action in actions)
+                Act(action);
+        }
 
         [Fact]
         public void FirstRunOnACompanyDeviceGoesFromTheSlidesThroughTheStoreChoiceToTheHomeTab()
@@ -209,6 +228,99 @@ namespace Bill.Tests
 
             Assert.True(HasSession(OtherCard, "1432"));
             Assert.Empty(_phone.Crashes);
+        }
+
+        [Fact]
+        public void TerminalModeShowsEachCardItIsGivenWithoutAnErrorDialog()
+        {
+            OnTerminal("tap Ma carte");
+            Assert.Contains("2  9 5 0 9 7 2  7 1 9 5 7 9", _phone.Screen);
+            _phone.Back();
+
+            _phone.Deliver(Terminal("1431", OtherCard));
+            Act("tap " + TextResources.TabBar_General_Plus);
+            Act("tap " + TextResources.Compte_MonCompte_TitreVue);
+
+            Assert.Contains("2  9 5 0 9 7 2  0 0 0 0 2 8", _phone.Screen);
+            Assert.DoesNotContain(TextResources.Compte_ErreurCarte_Description, _phone.Screen);
+        }
+
+        [Fact]
+        public void TheHomeCardTileShowsTheBalance()
+        {
+            OnTerminal();
+
+            Assert.Contains("42,30 €", _phone.Screen);
+        }
+
+        // The payload sends the civility, not the names or the birth date: those are shown, not edited.
+        [Fact]
+        public void ThePersonalDataFormEditsOnlyWhatItSaves()
+        {
+            OnTerminal("tap Plus", "tap Mon compte", "tap Mes informations personnelles", "tap Modifier");
+            Assert.DoesNotContain("{: Camille}", _phone.Screen);
+
+            Act("tap M.");
+            Act("tap Valider");
+
+            Assert.Contains("M. Camille Moreau", _phone.Screen);
+        }
+
+        [Fact]
+        public void CardCreationTakesANoToEachPreference()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap Créer ma carte", "tap Mme", "type Prénom Léa", "type Nom Martin",
+                "pick \"Date de naissance\" 12/05/1990", "tap Suivant", "type \"Adresse e-mail\" lea.martin@courriel.fr", "type \"Téléphone mobile\" 0612345678",
+                "toggle J'accepte les conditions générales d'utilisation", "tap Suivant", "tap Non", "tap Non#2", "tap Non#3", "tap Non#4", "tap Suivant" })
+                Act(action);
+
+            Assert.Contains("Étape 4 sur 4", _phone.Screen);
+        }
+
+        [Fact]
+        public void AWrongCardCodeInThePaymentSignUpShowsTheTriesLeft()
+        {
+            OnMyAccount("tap Payez vos courses avec votre téléphone", "type Code secret 0000");
+
+            Assert.Contains("Code secret incorrect, il vous reste 2 essai(s).", _phone.Screen);
+        }
+
+        // The till scans the barcode shown; the pending payment paid with the PIN ends on the bank's answer (the stand-in refuses).
+        [Fact]
+        public async Task APendingPaymentPaidWithThePinShowsTheBanksAnswer()
+        {
+            OnMyAccount();
+            await PaiementMobileSteps.CreateWalletWithACard(DependencyService.Get<PaiementMobileService>(), "1357");
+            Act("tap Payez vos courses avec votre téléphone");
+
+            PaiementMobileSteps.Post("VelraDor/api/till/scan", new JObject { ["Barcode"] = Regex.Match(_phone.Screen, @"\d{25}").Value, ["StoreName"] = "Tormelia Lyon", ["Amount"] = 2150 });
+            for (int i = 0; i < 50 && !_phone.Do("screen").Contains("Payer 21,50 €"); i++)
+                await Task.Delay(100);
+            foreach (string action in new[] { "tap Payer 21,50 €", "tap 1", "tap 3", "tap 5", "tap 7" })
+                Act(action);
+
+            Assert.Contains("Paiement refusé", _phone.Screen);
+        }
+
+        [Fact]
+        public void AnExpiredVoucherInTheHistoryOpensNothing()
+        {
+            OnTerminal("tap Plus", "tap Mon compte", "tap Voir tous mes bons d'achat");
+            string list = _phone.Screen;
+
+            Act("tap GRATTAGE");
+
+            Assert.Equal(list, _phone.Screen);
+        }
+
+        [Fact]
+        public void PreferencesSavedOfflineEndTheSpinnerWithTheNoConnectionMessage()
+        {
+            OnTerminal("tap Plus", "tap Mon compte", "tap Mes communications", "toggle Recevoir les offres par SMS", "offline", "tap Valider mes préférences");
+
+            Assert.Contains(TextResources.Commun_Bandeau_PasInternet, _phone.Screen);
+            Assert.DoesNotContain("(loading)", _phone.Screen);
         }
 
         [Fact]
@@ -339,11 +451,8 @@ namespace Bill.Tests
         [Fact]
         public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWallet()
         {
-            Onboard();
+            OnMyAccount("tap Payez vos courses avec votre téléphone", "type Code secret 4826", "type \"\" 612345678");
             string[] pin = { "tap 1", "tap 3", "tap 5", "tap 7" };
-            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
-                "tap Plus", "tap Mon compte", "tap Payez vos courses avec votre téléphone", "type Code secret 4826", "type \"\" 612345678" })
-                Act(action);
             string sms;
             lock (_server.Store.Lock)
                 sms = (string)_server.Store.Global["sms"].Last["TEXTE"];
