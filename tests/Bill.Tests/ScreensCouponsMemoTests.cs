@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bill.Extensions;
+using Bill.Models.Compte;
 using Bill.Models.Coupons;
 using Bill.Models.InfoProduit;
 using Bill.Models.Liste;
@@ -11,6 +12,7 @@ using Bill.Models.Magasin;
 using Bill.Models.Services;
 using Bill.Services;
 using Bill.UI.Coupons;
+using Bill.UI.ListeMemo;
 using Bill.UI.Marche;
 using Bill.UI.Scan;
 using Newtonsoft.Json.Linq;
@@ -130,6 +132,41 @@ namespace Bill.Tests
             Assert.Equal(available, await MarcheDetailViewModel.IsProductAvailable(productId, CancellationToken.None));
         }
 
+        [Fact]
+        public async Task ACouponsLinkCarryingOnlyItsIdOpensTheCoupon()
+        {
+            var detail = new CouponDetailsViewModel();
+            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "B1003");
+
+            await detail.OnAppearingAsync();
+            // The list, then the position it queues.
+            AppWorld.Flush();
+            AppWorld.Flush();
+
+            Assert.False(detail.NoConnectionNoData);
+            Assert.Equal("B1003", detail.CouponsList[detail.CarouselPosition].CouponId);
+        }
+
+        [Fact]
+        public async Task TheLastCouponShownGoesOnTheCardAndLeavesAnEmptyCarousel()
+        {
+            App.AppContext.CurrentAccount = new AccountPersonalData();
+            await App.AppContext.SetFidelityCardNumberAsync(Card);
+            var detail = new CouponDetailsViewModel();
+            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "B1003");
+            detail.AddParameter(CouponDetailsViewModel.FromListeMemoKey, "true");
+            await detail.OnAppearingAsync();
+            AppWorld.Flush();
+
+            detail.AddToCardCommand.Execute(null);
+            for (var wait = 0; wait < 100 && detail.CouponsList.Any(); wait++)
+                await Task.Delay(50);
+            AppWorld.Flush();
+
+            Assert.Empty(detail.CouponsList);
+            Assert.False(detail.CurrentCouponIsOnCard);
+        }
+
         static JArray ServerMemo(ServerFixture server) => (JArray)server.Store.Memos.Properties().Single().Value["MEMO"]["lstExp"];
 
         [Fact]
@@ -169,18 +206,43 @@ namespace Bill.Tests
             Assert.Equal(new[] { "Yaourts nature x 8", "Café" }, ServerMemo(_server).Select(entry => (string)entry["sExpOrig"]));
         }
 
-        [Fact]
-        public async Task EntriesPastTheServersMaximumStayOnTheDeviceUnsynced()
+        [Theory]
+        [InlineData(false, new[] { "Lait", "Pain" })]
+        [InlineData(true, new[] { "Lait" })]
+        public async Task EntriesPastTheServersMaximumStayOnTheDeviceUnsyncedUnlessOkOnTheMemoScreensPromptRemovesThem(bool memoShown, string[] kept)
         {
             _server.Store.Global["MEMO_MAX_EXPRESSIONS"] = 1;
             var memo = ListeMemoManager.Shared;
             await memo.RefreshAsync();
             await memo.AddAsync("Lait");
+            if (memoShown)
+                CacheService.Current.AddValueString("LastNav", typeof(ListeMemoView).ToString());
+
             await memo.AddAsync("Pain");
 
-            Assert.Equal(new[] { "Lait", "Pain" }, memo.GetExpressions().Select(entry => entry.ExpressionOrigine));
-            Assert.Equal(new long[] { 1, -1 }, memo.GetExpressions().Select(entry => entry.ServerId));
+            if (memoShown)
+                Assert.Equal("Attention: Ce produit sera retiré de votre mémo.", await NextAlert());
+            for (var wait = 0; wait < 100 && memo.GetExpressions().Count() > kept.Length; wait++)
+                await Task.Delay(50);
+            Assert.Equal(kept, memo.GetExpressions().Select(entry => entry.ExpressionOrigine));
+            Assert.Equal(new long[] { 1, -1 }.Take(kept.Length), memo.GetExpressions().Select(entry => entry.ServerId));
             Assert.Equal(new[] { "Lait" }, ServerMemo(_server).Select(entry => (string)entry["sExpOrig"]));
+        }
+
+        [Fact]
+        public async Task TheMemoScreenShowsAnEntryArrivingOffTheUiThreadAsAListNotAsEmpty()
+        {
+            DeviceHost.Online = false;
+            var memo = ListeMemoManager.Shared;
+            await memo.RefreshAsync();
+            var screen = new ListeMemoViewModel();
+            AppWorld.Flush();
+
+            await memo.AddAsync("Lait");
+            AppWorld.Flush();
+
+            Assert.Single(screen.List);
+            Assert.False(screen.IsListEmpty);
         }
     }
 }

@@ -21,6 +21,7 @@ using BillServer;
 using GalaSoft.MvvmLight.Messaging;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 using static Bill.Services.PaiementMobile.PaiementMobileServiceExtensions;
 using static Bill.Tests.PaiementMobileSteps;
@@ -61,6 +62,7 @@ namespace Bill.Tests
         {
             _watch.Dispose();
             Messenger.Default.Unregister(this);
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
         }
 
         static async Task Until(Func<bool> condition)
@@ -169,6 +171,22 @@ namespace Bill.Tests
             Assert.Equal(new[] { "TicketFileAttenteReadyContainer F001", "TicketFileAttenteContainer B001", "FileAttenteOpenContainer Boucherie", "FileAttenteOpenContainer Fromagerie",
                     "FileAttenteClosedContainer Poissonnerie", "TicketFileAttenteReadyContainer P001" },
                 queues.FilesGroups.SelectMany(group => group).Select(entry => entry.GetType().Name + " " + ((entry.Item as TicketFileAttente)?.Number ?? entry.Item.Name)));
+        }
+
+        [Theory]
+        [InlineData(true, "Oups: Vous avez déjà un ticket pour cette file.")]
+        [InlineData(false, "Oups: Vérifiez votre connexion internet et réessayez.")]
+        public async Task ARefusedOrOfflineReservationSaysWhy(bool online, string message)
+        {
+            var alerts = new List<string>();
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (sender, alert) => { lock (alerts) alerts.Add(alert.Title + ": " + alert.Message); });
+            lock (_server.Store.Lock)
+                _session["TICKETS_FILE"] = new JArray(new JObject { ["ID"] = "attente", ["NUMERO"] = "B001", ["ID_FILE"] = "boucherie", ["NOM_FILE"] = "Boucherie", ["RESERVE_A"] = DateTime.Now, ["MINUTES"] = 12, ["PERSONNES"] = 4 });
+            Xamarin.Essentials.DeviceHost.Online = online;
+
+            new FilesAttenteViewModel().ReserveFileCommand.Execute(new RayonFileAttente { IdFile = "boucherie", IdType = "comptoir" });
+
+            await Until(() => { lock (alerts) return alerts.Contains(message); });
         }
 
         [Theory]

@@ -10,6 +10,7 @@ using AndroidHost;
 using Bill.Data;
 using Bill.Droid;
 using Bill.Services;
+using Bill.UI.Jeux.Grattage;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -321,6 +322,21 @@ namespace Bill.Tests
             Done(_phone.Answer("getDeviceId", "5f3a9c"));
 
             Assert.Equal(("jeton-push-1", "ANDROID", "5f3a9c"), ((string)Session["NO_JETON_NOTIF"], (string)Session["CODE_SERVICE_NOTIF"], (string)Session["MOBINAUT_ID"]));
+        }
+
+        // A card's game: its rules accepted, the card scratched and closed, then the game's next card.
+        [Fact]
+        public void AScratchedCardLeavesToPlayAndTheGamesRulesAreAskedOnce()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
+                "open tormeliaheyo://" + GrattageListViewModel.RootLink, "tap C'est parti", "tap Grattage_Etiquette_a_gratter_cuivre",
+                "tap J'ai lu et j'accepte le règlement du jeu", "tap Valider", "tap Grattage_Etiquette_a_gratter_cuivre", "tap Grattage_Etiquette_a_gratter_cuivre", "tap commun_navigationBar_close" })
+                Act(action);
+            Assert.Contains("Grattage_Etiquette_deja_gratte_cuivre", _phone.Screen);
+
+            Act("tap Grattage_Etiquette_a_gratter_bronze");
+            Assert.Contains("vignette_V-0002", _phone.Screen);
         }
 
         [Fact]

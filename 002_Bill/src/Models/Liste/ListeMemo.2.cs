@@ -684,8 +684,9 @@ namespace Bill.Models.Liste
                                     TextResources.Commun_PopUp_Annuler );
                                 if( removeLocally )
                                 {
-                                    await ChangeAllExpressionsSelectionState( true, forLocalPurge: true );
-                                    await RemoveSelectedExpressions();
+                                    // Only the entries the server refused (never given an id) go.
+                                    _list.Memo.Expressions = _list.Memo.Expressions.Where( e => e.ServerId > -1 ).ToList();
+                                    await ContentHasChangedAsync();
                                 }
                                 else
                                 {

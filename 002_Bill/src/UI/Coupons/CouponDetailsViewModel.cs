@@ -124,8 +124,8 @@ namespace Bill.UI.Coupons
             get
             {
                 // Guards against a position past the end, which happens briefly while a coupon is
-                // being removed after it goes on the card.
-                return IsLoaded && CouponsList != null && CouponsList.Count > CarouselPosition && CouponsList[CarouselPosition].IsCouponOnCard;
+                // being removed after it goes on the card, and against -1 once the last one went.
+                return IsLoaded && CouponsList != null && CarouselPosition >= 0 && CouponsList.Count > CarouselPosition && CouponsList[CarouselPosition].IsCouponOnCard;
             }
         }
 
@@ -152,9 +152,9 @@ namespace Bill.UI.Coupons
                 var couponId = Parameters.FirstOrDefault(parameter => parameter.Key == IdParameterKey)?.Value;
                 var fromListeMemoKeyValue = Parameters.FirstOrDefault(parameter => parameter.Key == FromListeMemoKey)?.Value;
 
-                // Both navigation parameters are required. Without them the view shows its no-data
-                // state and does not fetch anything.
-                if (couponId == null || fromListeMemoKeyValue == null)
+                // The coupon id is required. Without it the view shows its no-data state and does
+                // not fetch anything. A missing FromListeMemo (a link carries only the id) is false.
+                if (couponId == null)
                 {
                     NoConnectionNoData = true;
                     return;

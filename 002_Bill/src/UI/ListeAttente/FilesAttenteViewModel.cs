@@ -6,6 +6,7 @@ using Bill.Controls.Navigation;
 using Bill.Core;
 using Bill.Data;
 using Bill.Extensions;
+using Bill.Helpers;
 using Bill.Models.FileAttente;
 using Bill.Services;
 using Bill.Services.Statistics;
@@ -288,6 +289,12 @@ namespace Bill.UI.ListeAttente
 
         private async Task ReserveFile(RayonFileAttente fileAttente)
         {
+            if (!IsNetworkConnected)
+            {
+                MessageHelper.DisplayError(TextResources.Commun_PopUp_Oups, TextResources.Commun_PasDeConnexion_Description);
+                return;
+            }
+
             try
             {
                 ThreadHelper.InvokeOnUIThread(() =>
@@ -302,10 +309,12 @@ namespace Bill.UI.ListeAttente
                 };
 
                 var response = await DependencyService.Get<HttpService>().Post<Services.Http.GenericResponse<ReserveTicketResponse>>(Models.Services.ServiceDescriptor.RESERVER_FILE_ATTENTE_TICKET, requestBody);
-                // On error the list is not refreshed; IsLoading is still cleared by the finally
-                // block.
+                // On error the server's refusal shows and the list is not refreshed; IsLoading is
+                // still cleared by the finally block.
                 if (response == null || response.HasError())
                 {
+                    if (response != null)
+                        MessageHelper.DisplayError(TextResources.Commun_PopUp_Oups, response.ErrorMsg);
                     return;
                 }
 

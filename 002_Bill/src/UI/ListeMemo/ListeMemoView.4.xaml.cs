@@ -449,8 +449,7 @@ namespace Bill.UI.ListeMemo
             if ((string.Join ("-", synchronizedEntries.Select (stringifySelectionState)) !=
                  string.Join ("-", List.Select (stringifySelectionState))))
             {
-                // The replacement runs on the UI thread, but the lines after this block run right
-                // away and may still see the old List.
+                // The replacement runs on the UI thread; the states below are queued after it.
                 ThreadHelper.InvokeOnUIThread (() =>
                 {
                     List = new List<IMemoEntry> (synchronizedEntries);
@@ -468,11 +467,12 @@ namespace Bill.UI.ListeMemo
                 }
             }
 
-            UpdateAllItemsCheckboxSelected ();
-            // Reads List right after InvokeOnUIThread, so it may reflect the previous list until
-            // the queued assignment runs.
-            IsListEmpty = !List.Any ();
-            RaisePropertyChanged ("SousTitre");
+            ThreadHelper.InvokeOnUIThread (() =>
+            {
+                UpdateAllItemsCheckboxSelected ();
+                IsListEmpty = !List.Any ();
+                RaisePropertyChanged ("SousTitre");
+            });
         }
 
         public void SuggestionsReceived (string searchedExpression, IEnumerable<string> suggestions)

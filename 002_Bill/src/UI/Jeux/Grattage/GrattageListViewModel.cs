@@ -207,11 +207,11 @@ namespace Bill.UI.Jeux.Grattage
             }
         }
 
-        private async Task LoadSettings()
+        private async Task LoadSettings(bool forceUpdate = false)
         {
             _settingsReglement = await DependencyService.Get<CRCCacheService>()
                 .GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS,
-                    ViewModelCancellationToken);
+                    ViewModelCancellationToken, forceUpdate);
         }
 
         private async Task Load(bool isNotRefreshing = true)
@@ -233,9 +233,10 @@ namespace Bill.UI.Jeux.Grattage
                     return;
                 }
 
+                // Asked of the server, as the Weko screen does, so a scratched card leaves "À jouer".
                 var cardsGameList = await DependencyService.Get<CRCCacheService>()
                     .GetOrFetchAsync<List<ScratchingGame>>(ServiceDescriptor.GET_SCRATCHINGCARD,
-                        ViewModelCancellationToken);
+                        ViewModelCancellationToken, true);
 
                 if (cardsGameList == null)
                 {
@@ -343,10 +344,10 @@ namespace Bill.UI.Jeux.Grattage
                     IsPdf = parentGame.RuleFormat.ToLower().Contains("pdf"),
                     DoAfterValidation = () =>
                     {
-                        // Settings are reloaded so that the acceptance just saved is found on the
-                        // next selection. This runs without waiting, so ShowCard does not depend
-                        // on the reload.
-                        LoadSettings().FireAndForget();
+                        // Settings are reloaded from the server so that the acceptance just saved
+                        // is found on the next selection. This runs without waiting, so ShowCard
+                        // does not depend on the reload.
+                        LoadSettings(true).FireAndForget();
                         ShowCard(selectCard);
                     }
                 };

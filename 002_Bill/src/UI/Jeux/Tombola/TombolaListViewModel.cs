@@ -178,10 +178,10 @@ namespace Bill.UI.Jeux.Tombola
                         IsPdf = tombola.RuleFormat.ToLower().Contains("pdf"),
                         DoAfterValidation = () =>
                                             {
-                                                // Settings are reloaded in the background so the
-                                                // acceptance just given is found on the next tap.
-                                                // Navigation does not wait for that reload.
-                                                LoadSettings().FireAndForget();
+                                                // Settings are reloaded from the server in the
+                                                // background so the acceptance just given is found
+                                                // on the next tap. Navigation does not wait for it.
+                                                LoadSettings(true).FireAndForget();
                                                 GotoGame(tombola);
                                             }
                     };
@@ -292,9 +292,9 @@ namespace Bill.UI.Jeux.Tombola
             return LoadAsync(true);
         }
 
-        private async Task LoadSettings()
+        private async Task LoadSettings(bool forceUpdate = false)
         {
-            _settingsReglement = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken);
+            _settingsReglement = await DependencyService.Get<CRCCacheService>().GetOrFetchAsync<Bill.Models.Settings.Settings>(ServiceDescriptor.GET_SETTINGS, ViewModelCancellationToken, forceUpdate);
         }
 
         /// <summary>
