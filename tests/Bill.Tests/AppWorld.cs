@@ -45,6 +45,8 @@ namespace Bill.Tests
             app.MainPage = page;
             Application.Current = app;
             App.AppContext = (AppContext)RuntimeHelpers.GetUninitializedObject(typeof(AppContext));
+            // The feature flags a process fixes at its first use of Features (terminal mode turns some off) are made anew.
+            typeof(Bill.Core.Features).TypeInitializer.Invoke(null, null);
         }
 
         /// <summary>Waits until what is queued on the main thread so far has run.</summary>

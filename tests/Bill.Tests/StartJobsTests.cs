@@ -110,14 +110,6 @@ namespace Bill.Tests
         static Intent Terminal(string magasin, string carte)
             => new Intent(Intent.ActionMain).PutExtra(MainActivity.MagasinExtra, magasin).PutExtra(MainActivity.CarteExtra, carte);
 
-        // Terminal mode on the seeded card (no onboarding), then the user's actions.
-        void OnTerminal(params string[] actions)
-        {
-            _phone.Launch(Terminal("1431", Card));
-            foreach (string action in actions)
-                Act(action);
-        }
-
         [Fact]
         public void FirstRunOnACompanyDeviceGoesFromTheSlidesThroughTheStoreChoiceToTheHomeTab()
         {
@@ -247,7 +239,8 @@ namespace Bill.Tests
         [Fact]
         public void TerminalModeShowsEachCardItIsGivenWithoutAnErrorDialog()
         {
-            OnTerminal("tap Ma carte");
+            _phone.Launch(Terminal("1431", Card));
+            Act("tap Ma carte");
             Assert.Contains("2  9 5 0 9 7 2  7 1 9 5 7 9", _phone.Screen);
             _phone.Back();
 
@@ -262,7 +255,7 @@ namespace Bill.Tests
         [Fact]
         public void TheHomeCardTileShowsTheBalance()
         {
-            OnTerminal();
+            OnboardWithCard();
 
             Assert.Contains("42,30 €", _phone.Screen);
         }
@@ -271,7 +264,7 @@ namespace Bill.Tests
         [Fact]
         public void ThePersonalDataFormEditsOnlyWhatItSaves()
         {
-            OnTerminal("tap Plus", "tap Mon compte", "tap Mes informations personnelles", "tap Modifier");
+            OnMyAccount("tap Mes informations personnelles", "tap Modifier");
             Assert.DoesNotContain("{: Camille}", _phone.Screen);
 
             Act("tap M.");
@@ -320,7 +313,7 @@ namespace Bill.Tests
         [Fact]
         public void AnExpiredVoucherInTheHistoryOpensNothing()
         {
-            OnTerminal("tap Plus", "tap Mon compte", "tap Voir tous mes bons d'achat");
+            OnMyAccount("tap Voir tous mes bons d'achat");
             string list = _phone.Screen;
 
             Act("tap GRATTAGE");
@@ -331,7 +324,7 @@ namespace Bill.Tests
         [Fact]
         public void PreferencesSavedOfflineEndTheSpinnerWithTheNoConnectionMessage()
         {
-            OnTerminal("tap Plus", "tap Mon compte", "tap Mes communications", "toggle Recevoir les offres par SMS", "offline", "tap Valider mes préférences");
+            OnMyAccount("tap Mes communications", "toggle Recevoir les offres par SMS", "offline", "tap Valider mes préférences");
 
             Assert.Contains(TextResources.Commun_Bandeau_PasInternet, _phone.Screen);
             Assert.DoesNotContain("(loading)", _phone.Screen);
