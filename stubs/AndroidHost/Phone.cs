@@ -131,6 +131,9 @@ namespace AndroidHost
 
         public string Type(string field, string text) => OnScreen(() => FormsScreen.Type(field, text));
 
+        /// <summary>Types without pressing the keyboard's done key (what the app offers while typing shows).</summary>
+        public string Write(string field, string text) => OnScreen(() => FormsScreen.Type(field, text, false));
+
         public string Pick(string picker, string item) => OnScreen(() => FormsScreen.Pick(picker, item));
 
         public string Toggle(string name) => OnScreen(() => FormsScreen.Toggle(name));
@@ -138,6 +141,10 @@ namespace AndroidHost
         public string Select(string item) => OnScreen(() => FormsScreen.Select(item));
 
         public string Swipe(string direction) => OnScreen(() => FormsScreen.Swipe(direction));
+
+        public string Drag(string item, string onto) => OnScreen(() => FormsScreen.Drag(item, onto));
+
+        public string Pinch(string how) => OnScreen(() => FormsScreen.Pinch(how));
 
         public string Refresh() => OnScreen(FormsScreen.Refresh);
 
@@ -275,10 +282,16 @@ namespace AndroidHost
                 case "screen": break;
                 case "tap": error = Tap(rest); break;
                 case "type": error = TwoParts(rest, Type); break;
+                case "write": error = TwoParts(rest, Write); break;
                 case "pick": error = TwoParts(rest, Pick); break;
                 case "toggle": error = Toggle(rest); break;
                 case "select": error = Select(rest); break;
                 case "swipe": error = Swipe(rest); break;
+                case "drag":
+                    int onto = rest.IndexOf(" to ", StringComparison.Ordinal);
+                    error = onto > 0 ? Drag(rest.Substring(0, onto).Trim(), rest.Substring(onto + 4).Trim()) : "say what and where: ITEM to ITEM";
+                    break;
+                case "pinch": error = Pinch(rest); break;
                 case "refresh": error = Refresh(); break;
                 case "back": Back(); break;
                 case "open": Open(rest); break;
@@ -454,9 +467,10 @@ namespace AndroidHost
             EndProcess();
         }
 
-        /// <summary>What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew).</summary>
+        /// <summary>What dies with the app's process: the services it got from Forms' DependencyService (a next start makes them anew) and who listened to its messenger.</summary>
         public static void EndProcess()
         {
+            GalaSoft.MvvmLight.Messaging.Messenger.Reset();
             var implementations = (System.Collections.IDictionary)typeof(Xamarin.Forms.DependencyService)
                 .GetField("DependencyImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             lock (implementations)

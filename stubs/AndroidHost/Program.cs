@@ -13,12 +13,15 @@ namespace AndroidHost
   --customer             a customer's phone (the release build) instead of a company device
 Actions (one a line on stdin):
   screen                 show the screen again
-  tap TEXT               tap what shows TEXT (button, link, list row, image name, tab...)
+  tap TEXT               tap what shows TEXT (button first, link, list row, image name, tab...)
   type FIELD TEXT        type into the field named by its placeholder or label (quote a FIELD with spaces)
+  write FIELD TEXT       type without pressing the keyboard's done key (what the app suggests shows)
   pick PICKER ITEM       choose ITEM in a picker
   toggle SWITCH          flip a switch or check box (named by its label)
   select ITEM            select a list item
-  swipe left|right       swipe a carousel
+  swipe left|right [TEXT]  swipe a finger across TEXT (a list row, a page), else a carousel or the middle of the screen
+  drag ITEM to ITEM      hold a list row and drop it on another one
+  pinch out|in [TEXT]    spread two fingers apart (zoom in) or pinch them together, over TEXT or the middle
   refresh                pull down to refresh
   back                   the back button
   open LINK              open a link (app link) from outside

@@ -18,7 +18,7 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Gives new elements their native side and lays the shown page out, as a frame does (layout can start work of its own).</summary>
         public static void Layout() => Render();
 
-        /// <summary>Taps what shows <paramref name="text"/> (a text, an image name, a field's placeholder): the nearest button, gesture, list row or control under it. Null when done, else why not.</summary>
+        /// <summary>Taps what shows <paramref name="text"/> (a text, an image name, a field's placeholder; a button first): the renderer under it that takes the touch, else the nearest button, gesture, list row or control under it. Null when done, else why not.</summary>
         public static string Tap(string text)
         {
             TextRenderer screen = Render();
@@ -31,7 +31,7 @@ namespace Xamarin.Forms.Platform.Android
                 dialog.Press(button);
                 return null;
             }
-            List<Atom> found = Best(screen.Atoms, text);
+            List<Atom> found = Best(screen.Atoms, text).OrderBy(a => Score(a.Text, text) == 2 ? 0 : 1).ThenBy(a => a.Element is Button ? 0 : 1).ToList();
             foreach (Atom atom in found)
             {
                 if (atom.Tapped != null)
@@ -39,6 +39,8 @@ namespace Xamarin.Forms.Platform.Android
                     atom.Tapped();
                     return null;
                 }
+                if (Touches.Tap(atom.Element))
+                    return null;
                 string result = Fire(screen, atom.Element, atom.Element);
                 if (result != NotTappable)
                     return result;
@@ -46,8 +48,8 @@ namespace Xamarin.Forms.Platform.Android
             return found.Count == 0 ? "no '" + text + "' on screen" : "'" + text + "' is not tappable";
         }
 
-        /// <summary>Types <paramref name="text"/> into the field named by its placeholder, automation id, label or content, then presses the keyboard's done key.</summary>
-        public static string Type(string field, string text)
+        /// <summary>Types <paramref name="text"/> into the field named by its placeholder, automation id, label or content, then presses the keyboard's done key (unless not <paramref name="done"/>: the field keeps the keyboard).</summary>
+        public static string Type(string field, string text, bool done = true)
         {
             TextRenderer screen = Render();
             Dialog prompt = screen.Dialogs.LastOrDefault();
@@ -70,6 +72,8 @@ namespace Xamarin.Forms.Platform.Android
             var input = (InputView)found;
             SetFocus(input, true);
             input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text.Substring(0, input.MaxLength) : text;
+            if (!done)
+                return null;
             if (input is Entry entry)
                 entry.SendCompleted();
             else if (input is SearchBar search)
@@ -127,13 +131,19 @@ namespace Xamarin.Forms.Platform.Android
             return "no list item '" + item + "' on screen";
         }
 
-        /// <summary>Swipes the first carousel (or view with a swipe gesture) left (next) or right (previous).</summary>
+        /// <summary>Swipes "left|right [TEXT]" (next or previous): a finger across what shows TEXT, else the first carousel (or view with a swipe gesture), else across the middle of the screen.</summary>
         public static string Swipe(string direction)
         {
-            bool left = string.Equals(direction?.Trim(), "left", StringComparison.OrdinalIgnoreCase);
-            if (!left && !string.Equals(direction?.Trim(), "right", StringComparison.OrdinalIgnoreCase))
+            string[] words = (direction ?? "").Trim().Split(' ', 2);
+            bool left = string.Equals(words[0], "left", StringComparison.OrdinalIgnoreCase);
+            if (!left && !string.Equals(words[0], "right", StringComparison.OrdinalIgnoreCase))
                 return "swipe left or right";
             TextRenderer screen = Render();
+            if (words.Length > 1)
+            {
+                Atom touched = Best(screen.Atoms, words[1]).FirstOrDefault();
+                return touched == null ? "no '" + words[1] + "' on screen" : Touches.Swipe(touched.Element, left) ? null : "'" + words[1] + "' does not swipe";
+            }
             foreach (View view in screen.Swipeables)
             {
                 foreach (SwipeGestureRecognizer swipe in view.GestureRecognizers.OfType<SwipeGestureRecognizer>())
@@ -157,7 +167,31 @@ namespace Xamarin.Forms.Platform.Android
                 view.SetValue(position, next);
                 return null;
             }
-            return "nothing to swipe on screen";
+            return Touches.Middle() is Element middle && Touches.Swipe(middle, left) ? null : "nothing to swipe on screen";
+        }
+
+        /// <summary>Holds what shows <paramref name="item"/> (a list row) and drags it onto what shows <paramref name="onto"/>.</summary>
+        public static string Drag(string item, string onto)
+        {
+            TextRenderer screen = Render();
+            Atom from = Best(screen.Atoms, item).FirstOrDefault(), to = Best(screen.Atoms, onto).FirstOrDefault();
+            if (from == null || to == null)
+                return "no '" + (from == null ? item : onto) + "' on screen";
+            return Touches.Drag(from.Element, to.Element) ? null : "'" + item + "' does not move";
+        }
+
+        /// <summary>Two fingers "out|in [TEXT]": spread apart (zoom in) or pinched together over what shows TEXT, else over the middle of the screen.</summary>
+        public static string Pinch(string how)
+        {
+            string[] words = (how ?? "").Trim().Split(' ', 2);
+            bool spread = string.Equals(words[0], "out", StringComparison.OrdinalIgnoreCase);
+            if (!spread && !string.Equals(words[0], "in", StringComparison.OrdinalIgnoreCase))
+                return "pinch out or in";
+            TextRenderer screen = Render();
+            Element touched = words.Length > 1 ? Best(screen.Atoms, words[1]).FirstOrDefault()?.Element : Touches.Middle();
+            if (touched == null)
+                return words.Length > 1 ? "no '" + words[1] + "' on screen" : "nothing on screen";
+            return Touches.Pinch(touched, spread) ? null : "nothing zooms there";
         }
 
         /// <summary>Pulls down the first refresh view (or list with pull to refresh) on screen.</summary>
@@ -199,10 +233,10 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (current is VisualElement visual && visual.InputTransparent)
                 {
-                    // The touch goes through to a tappable view drawn under it (an earlier child covering it).
+                    // The touch goes to a tappable view there: one drawn over it (a later child), else one drawn under it (an earlier child covering it).
                     if (current.Parent is Layout<View> layout && current is View self)
-                        foreach (View under in layout.Children.TakeWhile(child => child != self).Reverse())
-                            if (under.IsVisible && !under.InputTransparent && under.GestureRecognizers.Any() && under.Bounds.Contains(self.Bounds.Center))
+                        foreach (View under in layout.Children.Where(child => child != self).Reverse())
+                            if (under.IsVisible && !under.InputTransparent && (under.GestureRecognizers.Any() || under is Button) && under.Bounds.Contains(self.Bounds.Center))
                                 return Fire(screen, under, touched);
                     continue;
                 }
@@ -348,8 +382,13 @@ namespace Xamarin.Forms.Platform.Android
                 if (labels.Count > 0)
                     return labels;
             }
-            return Enumerable.Empty<string>();
+            // Else the texts of its row, in a layout beside it (a list row's check box).
+            return control.Parent is Layout row ? ((IElementController)row).LogicalChildren.Where(c => c != control).SelectMany(Texts) : Enumerable.Empty<string>();
         }
+
+        static IEnumerable<string> Texts(Element element) => element is VisualElement visual && !visual.IsVisible ? Enumerable.Empty<string>()
+            : element is Label label ? new[] { TextRenderer.LabelText(label) }.Where(t => !string.IsNullOrWhiteSpace(t))
+            : element is Layout ? ((IElementController)element).LogicalChildren.SelectMany(Texts) : Enumerable.Empty<string>();
 
         static int Score(string candidate, string wanted)
         {

@@ -123,6 +123,9 @@ namespace Xamarin.Forms.Platform.Android
                         Screen.SetFocus((VisualElement)sender, args.Focus);
                         args.Result = true;
                     };
+                    // As a renderer's packager does: a child added later gets its native side at once.
+                    visual.ChildAdded += (sender, args) => Enable(args.Element);
+                    Renderers.Create(visual);
                 }
             }
             foreach (Element child in ((IElementController)element).LogicalChildren)
