@@ -23,6 +23,7 @@ namespace Bill.Tests
         const string Card = "2950972719579";
         const string OtherCard = "2950972000028";
         const string Grenoble = "Tormelia Grenoble Europole";
+        const string Lyon = "Tormelia Lyon Part-Dieu";
         const string GrenobleAddress = "8 place Robert Schuman";
         const string SettingsLink = "tormeliaheyo://compte/reglages";
 
@@ -63,11 +64,11 @@ namespace Bill.Tests
         }
 
         // Then search the store and choose it; the home tab's first display asks for notifications: no thanks.
-        string Onboard()
+        string Onboard(string search = "Grenoble", string store = Grenoble)
         {
             ToStoreChoice();
-            Done(_phone.Type("", "Grenoble"));
-            Done(_phone.Select(Grenoble));
+            Done(_phone.Type("", search));
+            Done(_phone.Select(store));
             Assert.Contains(TextResources.Notification_Demande_Titre, _phone.Screen);
             Done(_phone.Tap(TextResources.Notification_Demande_Refuser));
             return _phone.Screen;
@@ -334,10 +335,135 @@ namespace Bill.Tests
             Assert.DoesNotContain("(loading)", _phone.Screen);
         }
 
-        // The payment sign-up: the card's code, a phone checked by SMS, the terms, a PIN twice, then a card typed
-        // on the platform's page, which ends on the address the app intercepts.
         [Fact]
         public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWallet()
+        {
+            AddAPaymentCard();
+
+            Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
+        }
+
+        [Fact]
+        public void APaymentCardIsDeletedFromItsSwipedRow()
+        {
+            AddAPaymentCard();
+
+            Act("swipe left XXXX XXXX XXXX 7890");
+            Act("tap Supprimer");
+
+            Assert.DoesNotContain("XXXX XXXX XXXX 7890", _phone.Screen);
+            lock (_server.Store.Lock)
+                Assert.Empty(_server.Store.State["paiement"]["WALLETS"][Card]["CARTES"]);
+        }
+
+        [Fact]
+        public void ALeafletShowsItsFirstPageTurnsWithASwipeAndOpensTheProductOfAZoneTapped()
+        {
+            Onboard("Lyon", Lyon);
+            Act("tap prospectus_502_couverture.png");
+            Assert.Contains(System.IO.Path.Combine("502_2", "1_HD"), _phone.Screen);
+
+            Act("swipe left");
+            Assert.Contains(System.IO.Path.Combine("502_2", "2_HD"), _phone.Screen);
+            Act("swipe right");
+            Act("tap 1_HD");
+
+            Assert.Contains("Cahier grand format 96 pages", _phone.Screen);
+        }
+
+        [Fact]
+        public void TheStorePlanZoomsUnderTwoFingersAndPansBackIntoView()
+        {
+            Onboard("Lyon", Lyon);
+            foreach (string action in new[] { "tap Magasin", "tap Plan du magasin", "tap Frais", "tap Boucherie" })
+                Act(action);
+            Assert.Contains("plan_rdc_v.png", _phone.Screen);
+
+            Act("pinch out");
+            Act("swipe right");
+
+            Assert.Contains("plan_rdc_v2.png", _phone.Screen);
+            Assert.DoesNotContain("plan_rdc_v.png", _phone.Screen);
+        }
+
+        // The memo's entries, in the order the server keeps.
+        string[] ServerMemo()
+        {
+            lock (_server.Store.Lock)
+                return ((JArray)_server.Store.Memos.Properties().Single().Value["MEMO"]["lstExp"]).Where(e => !(bool)e["fSupprime"]).OrderBy(e => (int)e["iOrdre"]).Select(e => (string)e["sExpOrig"]).ToArray();
+        }
+
+        [Fact]
+        public void AMemoSuggestionShownWhileTypingIsAdded()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Mémo", "tap Ajouter un produit", "write Rechercher cahier", "tap Cahier grand format 96 pages" })
+                Act(action);
+
+            Assert.Contains("1 produit", _phone.Screen);
+            Assert.Equal(new[] { "Cahier grand format 96 pages" }, ServerMemo());
+        }
+
+        // The memo tab, with these entries typed in turn (the last one on top).
+        void MemoWith(params string[] names)
+        {
+            Onboard();
+            Act("tap Mémo");
+            foreach (string name in names)
+            {
+                Act("tap Ajouter un produit");
+                Act("type Rechercher " + name);
+            }
+        }
+
+        [Fact]
+        public void AMemoReorderedByDraggingKeepsItsOrderThroughASync()
+        {
+            MemoWith("Cahier", "Lait", "Pain");
+            Act("tap Réorganiser");
+            Act("drag Pain to Cahier");
+            Act("tap Valider");
+            Act("refresh");
+
+            Assert.Equal(new[] { "Lait", "Cahier", "Pain" }, ServerMemo());
+            Assert.Matches("Lait.*\\n.*Cahier.*\\n.*Pain", _phone.Screen);
+        }
+
+        [Fact]
+        public void AMemoRowIsCheckedAndDeletedByItsOwnControls()
+        {
+            MemoWith("Lait");
+
+            Act("toggle Lait");
+            Assert.Contains("[x]  Lait", _phone.Screen);
+            Act("tap icone_memo_suppr");
+
+            Assert.Contains("0 produit", _phone.Screen);
+            Assert.Empty(ServerMemo());
+        }
+
+        [Fact]
+        public void ACardCreatedInFourStepsThenLogsIn()
+        {
+            Onboard();
+            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap Créer ma carte", "tap Mme", "type Prénom Camille", "type Nom Moreau",
+                "pick \"Date de naissance\" 12/05/1990", "tap Rechercher mon adresse", "type Numéro 12 rue de la Villette", "select 12 Rue de la Villette", "tap Suivant",
+                "type \"Adresse e-mail\" camille.moreau@courriel.fr", "type \"Téléphone mobile\" 0612345678", "toggle J'accepte", "tap Suivant",
+                "toggle Recevoir les offres par e-mail", "toggle Recevoir les offres par SMS", "toggle Des offres adaptées", "toggle Ticket de caisse", "tap Suivant",
+                "type \"Code secret\" 1357", "type Confirmez 1357", "tap Créer ma carte" })
+                Act(action);
+            string card = Regex.Match(_phone.Screen, @"\d{13}").Value;
+            Act("tap Enregistrer ma carte");
+            Assert.Contains("{: " + card + "}", _phone.Screen);
+            Act("type Code secret 1357");
+
+            Assert.True(HasSession(card, "2040"));
+            Assert.DoesNotContain(TextResources.Compte_EnregistrementCarte_SousTitreVue, _phone.Screen);
+        }
+
+        // The payment sign-up: the card's code, a phone checked by SMS, the terms, a PIN twice, then a card typed
+        // on the platform's page, which ends on the address the app intercepts.
+        void AddAPaymentCard()
         {
             Onboard();
             string[] pin = { "tap 1", "tap 3", "tap 5", "tap 7" };
@@ -351,8 +477,6 @@ namespace Bill.Tests
             foreach (string action in new[] { "tap Suivant", "tap Lire les conditions générales", "tap J'ai lu et j'accepte", "tap Suivant" }.Concat(pin).Concat(pin)
                 .Concat(new[] { "tap Ajouter une carte", "type Numéro de carte 4970 1012 3456 7890", "type Expiration 1229", "tap Valider" }))
                 Act(action);
-
-            Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
         }
 
         [Fact]
