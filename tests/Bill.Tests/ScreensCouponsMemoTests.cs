@@ -75,8 +75,8 @@ namespace Bill.Tests
             AppWorld.Flush();
 
             var ofTheMonth = $"Les bons du mois de {DateTime.Now.ToMonthName()} (1)";
-            Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "B1004", "B1003", ofTheMonth, "B1001" }, viewModel.CouponsItemsToAdd.Select(Describe));
-            Assert.Equal(new[] { "Rien que pour vous (2)", "P2002", "P2001", ofTheMonth, "B1002" }, viewModel.CouponsItemsOnCard.Select(Describe));
+            Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "1004", "1003", ofTheMonth, "1001" }, viewModel.CouponsItemsToAdd.Select(Describe));
+            Assert.Equal(new[] { "Rien que pour vous (2)", "2002", "2001", ofTheMonth, "1002" }, viewModel.CouponsItemsOnCard.Select(Describe));
             Assert.Equal(3, viewModel.CouponsItemsToAddCount);
             Assert.Equal("3 jours restants", viewModel.CouponsItemsToAdd.OfType<CouponItem>().First().Coupon.CouponLastRemainingDaysText);
 
@@ -99,7 +99,7 @@ namespace Bill.Tests
         [InlineData(null, "3250390000031", true)]
         public async Task AScannedProductIsCheckedAgainstTheCouponsEansOrElseByTheServer(string ean, string scanned, bool concerned)
         {
-            var coupon = new Coupon { CouponId = "B1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
+            var coupon = new Coupon { CouponId = "1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
 
             new CouponOnCardScanListener(coupon).GotScanResult(new ScanResult { BarcodeValue = scanned, BarcodeFormat = "EAN_13" });
 
