@@ -33,6 +33,15 @@ namespace BillServer
             return new JObject { ["NUMERO_BON"] = bon["NUMERO_BON"], ["CODE_PRODUIT"] = c.S("CODE_PRODUIT"), ["VALIDITE"] = bon["EANS_ELIGIBLES"].Values<string>().Contains(c.S("CODE_PRODUIT")) };
         }
 
+        /// <summary>The card's vouchers, each second validity line starting with its end date.</summary>
+        static JToken Vouchers(Ctx c)
+        {
+            var info = c.Store.Find(c.Session, "LISTE_VOUCHER")?.DeepClone();
+            foreach (var bon in info?["BONS"] ?? new JArray())
+                bon["TEXTE_DATE_VALIDITE_LIGNE_2"] = $"{bon["DATE_FIN_VALIDITE"]:dd/MM/yyyy} {bon["TEXTE_DATE_VALIDITE_LIGNE_2"]}";
+            return info;
+        }
+
         /// <summary>Records the grid's numbers while the draw is open: as many distinct numbers as asked, within the grid.</summary>
         static JToken PlayWeko(Ctx c)
         {
@@ -68,6 +77,7 @@ namespace BillServer
                 var bulletin = ById(jeu["BULLETINS"], "ID", id);
                 if ((bool)bulletin["EST_JOUE"] || (int)jeu["STATUT"] != 1 || (DateTime)jeu["DATE_TIRAGE"] <= DateTime.Now) throw new Refus(31, "Ce bulletin ne peut plus être joué.");
                 bulletin["EST_JOUE"] = true;
+                if (jeu["BULLETINS"].All(b => (bool)b["EST_JOUE"])) jeu["STATUT"] = 4;
             }
             return "OK";
         }
@@ -84,7 +94,8 @@ namespace BillServer
 
         /// <summary>
         /// Draws a game whose date is past, once: its played tickets are checked against each prize's
-        /// winning numbers, and the result awaits its reveal (or the game ends unplayed).
+        /// drawn numbers, a prize then holding the card's own winning tickets (and as many of it won),
+        /// and the result awaits its reveal (or the game ends unplayed).
         /// </summary>
         static bool Draw(JToken jeu)
         {
@@ -93,7 +104,12 @@ namespace BillServer
             {
                 var played = jeu["BULLETINS"].Where(b => (bool)b["EST_JOUE"]).Select(b => (int)b["NUMERO"]).ToList();
                 foreach (var lot in jeu["LOTS"])
-                    lot["EST_GAGNE"] = lot["NUMEROS_GAGNANTS"].Values<int>().Intersect(played).Any();
+                {
+                    var won = lot["NUMEROS_GAGNANTS"].Values<int>().Intersect(played).ToList();
+                    lot["NUMEROS_GAGNANTS"] = new JArray(won);
+                    lot["EST_GAGNE"] = won.Any();
+                    if (won.Any()) lot["QUANTITE"] = won.Count;
+                }
                 jeu["EST_GAGNANT"] = jeu["LOTS"].Any(l => (bool)l["EST_GAGNE"]);
                 jeu["STATUT"] = played.Count > 0 ? 2 : 6;
             }

@@ -32,7 +32,9 @@ namespace BillServer
         };
 
         /// <summary>
-        /// Merges the posted list into the stored one: a new entry (no iIdExp) gets an id, a known
+        /// Merges the posted list into the stored one: a new entry gets an id (one with no iIdExp, or,
+        /// when the post doesn't name this memo, one whose iIdExp this memo didn't hold: the entries
+        /// the app brings from another memo after an account change), a known
         /// entry changed by the client since the server's last change (ndModifCli ≥ dModifSrv) is
         /// updated or removed (fSupprime), entries only the server holds stay. Beyond the maximum,
         /// new entries are refused (NOT_ALL_EXPRESSIONS_SYNCED).
@@ -45,12 +47,13 @@ namespace BillServer
             if (memo != null && sentId != null && sentId != (string)memo["tIdMemoExt"]) return Result(WrongIdObjMemo, memo);
             memo ??= (JObject)(entry["MEMO"] = new JObject { ["tIdMemoExt"] = Guid.NewGuid().ToString("N"), ["sNom"] = "MonMémo", ["lstExp"] = new JArray(), ["dernierId"] = 0 });
             var stored = (JArray)memo["lstExp"];
+            var held = stored.Children<JObject>().ToList();
             int refused = 0, max = (int?)c.Store.Global["MEMO_MAX_EXPRESSIONS"] ?? 100;
             foreach (var exp in c.Req["objMemo"]?["lstExp"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
-                var known = exp["iIdExp"] == null ? null : stored.Children<JObject>().FirstOrDefault(s => (long)s["iIdExp"] == (long)exp["iIdExp"]);
+                var known = exp["iIdExp"] == null ? null : held.FirstOrDefault(s => (long)s["iIdExp"] == (long)exp["iIdExp"]);
                 var deleted = (bool?)exp["fSupprime"] ?? false;
-                if (exp["iIdExp"] == null && !deleted)
+                if (known == null && !deleted && (exp["iIdExp"] == null || sentId != (string)memo["tIdMemoExt"]))
                 {
                     if (stored.Count >= max) { refused++; continue; }
                     known = new JObject { ["iIdExp"] = memo["dernierId"] = (long)memo["dernierId"] + 1, ["fSupprime"] = false };

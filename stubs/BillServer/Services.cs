@@ -21,6 +21,7 @@ namespace BillServer
             ["LISTE_SERVICES"] = ListeServices, ["HOME"] = Home, ["LISTE_BONS"] = Bons, ["LISTE_MEMO"] = Memo.Token,
             ["GET_SETTINGS"] = c => c.Session?["PARAMETRES"], ["GET_FILES_AND_TICKET_ATTENTE"] = FilesAttente,
             ["GET_ADDRESS_BILLING"] = c => c.CarteRequise["COORDONNEES"] ?? Coordonnees(c.CarteRequise),
+            ["LISTE_VOUCHER"] = Vouchers,
             ["REQUEST_BILL"] = RequestBill, ["REQUEST_BILL_COPY"] = BillCopy, ["GET_TICKET_DETAILS"] = TicketDetails,
             ["GET_TOMBOLAHOME"] = Tombolas,
         };

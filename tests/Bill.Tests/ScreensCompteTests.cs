@@ -10,6 +10,7 @@ using Bill.Models.Tickets;
 using Bill.Services;
 using Bill.Tools.Framework;
 using Bill.UI.Compte;
+using Bill.UI.Compte.BonAchat;
 using Bill.UI.Compte.Budget;
 using Bill.UI.CreationFid;
 using Bill.UI.PCE;
@@ -33,7 +34,7 @@ namespace Bill.Tests
     {
         const string Card = "2950972719579";
         static readonly string[] Codes = { "MON_COMPTE_ENREGISTRER_CARTE", "MON_COMPTE_INFORMATIONS", "MON_COMPTE_VERIFICATION_CODE", "MON_COMPTE_CREATION_CARTE",
-            "MON_COMPTE_RECUPERER_ACHAT", "PCE_SET_OPTIN", "UPDATE_TICKET_DEMAT", "GET_TICKETS" };
+            "MON_COMPTE_RECUPERER_ACHAT", "PCE_SET_OPTIN", "UPDATE_TICKET_DEMAT", "GET_TICKETS", "LISTE_VOUCHER" };
         readonly ServerFixture _server;
         readonly JObject _session = new JObject { ["NO_MAGASIN"] = "1431" };
 
@@ -204,6 +205,19 @@ namespace Bill.Tests
             await Run(preferences.ValidPCECommand);
 
             Assert.Equal(new[] { true, false, true, true }, new[] { (bool)Account["CSTSMS"], (bool)Account["CSTMAIL"], (bool)Account["CSTPRF"], (bool)Account["EST_TICKET_DEMAT"] });
+        }
+
+        [Fact]
+        public async Task EachVoucherSaysItsEndDate()
+        {
+            LinkCard();
+            App.AppContext.CurrentMagasin = new Models.Magasin.Magasin { Name = "Tormelia Lyon Part-Dieu" };
+            var vouchers = new AllCouponsVoucherViewModel();
+
+            Assert.True(await vouchers.LoadDataFromServer());
+
+            Assert.Equal(new[] { 20, 40, -3 }.Select(days => $"Valable jusqu'au {DateTime.Today.AddDays(days):dd/MM/yyyy} dans votre magasin"),
+                vouchers.AllCouponsVoucher.Select(voucher => voucher.VoucherAvailabilityInfo));
         }
 
         [Fact]

@@ -93,6 +93,27 @@ namespace Bill.Tests
             Assert.Empty(CouponsManager.GetValidOrderedCoupons(null));
         }
 
+        [Fact]
+        public async Task ACouponAddedToTheCardIsOnTheCardWhenTheListComesBackFromTheServer()
+        {
+            var info = await CouponsManager.GetCouponData(true, CancellationToken.None);
+
+            Assert.True(await CouponsManager.AddCouponIntoCard(info, info.CouponData.Single(c => c.CouponId == "1001")));
+
+            Assert.True((await CouponsManager.GetCouponData(true, CancellationToken.None)).CouponData.Single(c => c.CouponId == "1001").IsCouponOnCard);
+        }
+
+        [Fact]
+        public async Task ACouponGoesToTheMemoUnderItsNumber()
+        {
+            await ListeMemoManager.Shared.RefreshAsync();
+            var coupon = (await CouponsManager.GetCouponData(true, CancellationToken.None)).CouponData.Single(c => c.CouponId == "1001");
+
+            await CouponsManager.AddCouponToMemo(coupon);
+
+            Assert.Equal(1001, ((ExpMemo)ListeMemoManager.Shared.GetExpressions().Single()).GetMetadata().ProductId);
+        }
+
         [Theory]
         [InlineData("0012345678905", "12345678905", true)]
         [InlineData("3250390000024", "3250390000017", false)]

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Android.Runtime;
+using Bill.Data;
 using Bill.Models.FileAttente;
 using Bill.Models.Jeux;
 using Bill.Models.Services;
@@ -14,6 +15,8 @@ using Bill.Services.PaiementMobile;
 using Bill.UI.Jeux;
 using Bill.UI.Jeux.Grattage;
 using Bill.UI.Jeux.Tombola;
+using Bill.UI.Jeux.Tombola.Game;
+using Bill.UI.Jeux.Tombola.Result;
 using Bill.UI.Jeux.Weko;
 using Bill.UI.ListeAttente;
 using Bill.UI.PaiementMobile.PendingPayment;
@@ -51,7 +54,7 @@ namespace Bill.Tests
                 {
                     ["NO_CARTE"] = Card, ["NO_MAGASIN"] = "1431", ["PARAMETRES"] = _server.Store.Global["PARAMETRES_DEFAUT"].DeepClone()
                 };
-            ServiceDescriptor.SetBaseUrls(new[] { "GET_SETTINGS", "SET_SCRATCHEDCARD", "SET_WEKOGRID", "TOMBOLA_EST_TIRE", "GET_FILES_AND_TICKET_ATTENTE",
+            ServiceDescriptor.SetBaseUrls(new[] { "GET_SETTINGS", "SET_SCRATCHEDCARD", "SET_WEKOGRID", "GET_TOMBOLAHOME", "TOMBOLA_PLAY_BULLETIN", "TOMBOLA_EST_TIRE", "GET_FILES_AND_TICKET_ATTENTE",
                     "RESERVER_FILE_ATTENTE_TICKET", "EVALUER_FILE_ATTENTE_SERVICE" }
                 .Select(code => new ListeServicesItem { Code = code, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + code, IsActive = true }).ToList());
             _watch = new Watch(_sent);
@@ -151,6 +154,36 @@ namespace Bill.Tests
             await Until(() => Sent("GET_SETTINGS"));
             await Task.Delay(300);
             Assert.Equal(asksDraw, Sent("TOMBOLA_EST_TIRE"));
+        }
+
+        [Fact]
+        public async Task ARaffleWhoseTicketsAreAllPlayedHasNoTicketLeftToPlay()
+        {
+            var list = new TombolaListViewModel();
+            list.OnAppearing();
+            await list.LoadDataFromServer();
+            var play = new TombolaPlayBulletinsModalViewModel();
+            play.AddParameter(TombolaPlayBulletinsModalViewModel.TombolaGameIdKey, "41");
+            await play.OnAppearingAsync();
+            AppWorld.Flush();
+
+            play.PlayAllCommand.Execute(null);
+
+            await Until(() => list.GameList.ToArray().Single(game => game.Id == 41).Status == TombolaGame.TombolaState.EnCoursSansBulletin);
+        }
+
+        [Fact]
+        public async Task ARaffleResultCountsAndNamesTheCardsOwnWinningTicketsOnly()
+        {
+            await new TombolaListViewModel().LoadDataFromServer();
+            var result = new TombolaShowResultViewModel();
+            result.AddParameter(TombolaShowResultViewModel.TombolaGameIdKey, "40");
+
+            await result.OnAppearingAsync();
+            AppWorld.Flush();
+
+            Assert.Equal(TextResources.Tombola_Resultat_QuantiteGagnerSimple, result.QuantityTitle);
+            Assert.Equal(new[] { ("Panier garni", "Bulletin gagnant : 2345") }, result.PrizesToDisplay.Select(prize => (prize.NameAndQuantityWin, prize.WinningNumberDisplay)));
         }
 
         [Fact]
