@@ -313,7 +313,6 @@ namespace Bill.Tests
             Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_ValidationCarte));
             Done(_phone.Type(TextResources.Compte_LoginCarte_NumeroCarte, Card));
             Done(_phone.Type(TextResources.Compte_LoginCarte_CodeSecret, "4826"));
-            Restart();
 
             Done(_phone.Tap(TextResources.TabBar_General_Memo));
             Assert.Contains("Pain", _phone.Screen);
