@@ -77,8 +77,8 @@ namespace Bill.Tests
             AppWorld.Flush();
 
             var ofTheMonth = $"Les bons du mois de {DateTime.Now.ToMonthName()} (1)";
-            Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "B1004", "B1003", ofTheMonth, "B1001" }, viewModel.CouponsItemsToAdd.Select(Describe));
-            Assert.Equal(new[] { "Rien que pour vous (2)", "P2002", "P2001", ofTheMonth, "B1002" }, viewModel.CouponsItemsOnCard.Select(Describe));
+            Assert.Equal(new[] { "Exclusivités Tormelia Centre (2)", "1004", "1003", ofTheMonth, "1001" }, viewModel.CouponsItemsToAdd.Select(Describe));
+            Assert.Equal(new[] { "Rien que pour vous (2)", "2002", "2001", ofTheMonth, "1002" }, viewModel.CouponsItemsOnCard.Select(Describe));
             Assert.Equal(3, viewModel.CouponsItemsToAddCount);
             Assert.Equal("3 jours restants", viewModel.CouponsItemsToAdd.OfType<CouponItem>().First().Coupon.CouponLastRemainingDaysText);
 
@@ -95,13 +95,34 @@ namespace Bill.Tests
             Assert.Empty(CouponsManager.GetValidOrderedCoupons(null));
         }
 
+        [Fact]
+        public async Task ACouponAddedToTheCardIsOnTheCardWhenTheListComesBackFromTheServer()
+        {
+            var info = await CouponsManager.GetCouponData(true, CancellationToken.None);
+
+            Assert.True(await CouponsManager.AddCouponIntoCard(info, info.CouponData.Single(c => c.CouponId == "1001")));
+
+            Assert.True((await CouponsManager.GetCouponData(true, CancellationToken.None)).CouponData.Single(c => c.CouponId == "1001").IsCouponOnCard);
+        }
+
+        [Fact]
+        public async Task ACouponGoesToTheMemoUnderItsNumber()
+        {
+            await ListeMemoManager.Shared.RefreshAsync();
+            var coupon = (await CouponsManager.GetCouponData(true, CancellationToken.None)).CouponData.Single(c => c.CouponId == "1001");
+
+            await CouponsManager.AddCouponToMemo(coupon);
+
+            Assert.Equal(1001, ((ExpMemo)ListeMemoManager.Shared.GetExpressions().Single()).GetMetadata().ProductId);
+        }
+
         [Theory]
         [InlineData("0012345678905", "12345678905", true)]
         [InlineData("3250390000024", "3250390000017", false)]
         [InlineData(null, "3250390000031", true)]
         public async Task AScannedProductIsCheckedAgainstTheCouponsEansOrElseByTheServer(string ean, string scanned, bool concerned)
         {
-            var coupon = new Coupon { CouponId = "B1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
+            var coupon = new Coupon { CouponId = "1002", CanCheckCoupon = true, EANs = ean == null ? new List<string>() : new List<string> { ean } };
 
             new CouponOnCardScanListener(coupon).GotScanResult(new ScanResult { BarcodeValue = scanned, BarcodeFormat = "EAN_13" });
 
