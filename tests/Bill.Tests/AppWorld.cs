@@ -7,7 +7,6 @@ using System.Threading;
 using Android.OS;
 using AndroidHost;
 using Bill.Droid;
-using GalaSoft.MvvmLight.Messaging;
 using VelraDor.Droid;
 using Xamarin.Forms;
 
@@ -28,9 +27,6 @@ namespace Bill.Tests
         {
             Flush();
             Phone.EndProcess();
-            // What the last process registered with the messenger goes with it (the memo manager, a static, would
-            // otherwise answer each message once per earlier start, its answers racing).
-            Messenger.Reset();
             Forms.Init(Android.App.Application.Context, null);
             SDKDroidSpecific.Initialize();
             lock (Crashes)

@@ -157,7 +157,7 @@ namespace Bill.Tests
         public async Task ACouponsLinkCarryingOnlyItsIdOpensTheCoupon()
         {
             var detail = new CouponDetailsViewModel();
-            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "B1003");
+            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "1003");
 
             await detail.OnAppearingAsync();
             // The list, then the position it queues.
@@ -165,7 +165,7 @@ namespace Bill.Tests
             AppWorld.Flush();
 
             Assert.False(detail.NoConnectionNoData);
-            Assert.Equal("B1003", detail.CouponsList[detail.CarouselPosition].CouponId);
+            Assert.Equal("1003", detail.CouponsList[detail.CarouselPosition].CouponId);
         }
 
         [Fact]
@@ -174,7 +174,7 @@ namespace Bill.Tests
             App.AppContext.CurrentAccount = new AccountPersonalData();
             await App.AppContext.SetFidelityCardNumberAsync(Card);
             var detail = new CouponDetailsViewModel();
-            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "B1003");
+            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "1003");
             detail.AddParameter(CouponDetailsViewModel.FromListeMemoKey, "true");
             await detail.OnAppearingAsync();
             AppWorld.Flush();

@@ -409,20 +409,9 @@ namespace Bill.Tests
         [Fact]
         public void ThePhonesMemoEntriesAreKeptWhenACardLogsIn()
         {
-            Onboard();
-            foreach (string entry in new[] { "Lait", "Pain" })
-            {
-                Done(_phone.Tap(TextResources.TabBar_General_Memo));
-                Done(_phone.Tap(TextResources.ListeMemo_General_AjoutProduit));
-                Done(_phone.Type(TextResources.ListeMemo_Ajout_Recherche, entry));
-            }
-            Done(_phone.Tap(TextResources.TabBar_General_Accueil));
-            Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_SousTitreVue));
-            Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_ValidationCarte));
-            Done(_phone.Type(TextResources.Compte_LoginCarte_NumeroCarte, Card));
-            Done(_phone.Type(TextResources.Compte_LoginCarte_CodeSecret, "4826"));
+            MemoWith("Lait", "Pain");
+            Act(new[] { "tap " + TextResources.TabBar_General_Accueil }.Concat(LinkCard).Append("tap " + TextResources.TabBar_General_Memo).ToArray());
 
-            Done(_phone.Tap(TextResources.TabBar_General_Memo));
             Assert.Contains("Pain", _phone.Screen);
             Assert.Contains("Lait", _phone.Screen);
         }

@@ -7,12 +7,13 @@ namespace Bill.UI.Jeux.Tombola
 {
     /// <summary>
     /// The raffle list's items: the raffle's banner, then the action its state calls for (play,
-    /// see the draw, see the result), which goes through the list's GotoGameCommand, and the links
+    /// no ticket left, see the draw, see the result), which goes through the list's GotoGameCommand, and the links
     /// to the prizes (GotoMentionsCommand) and to the rules (OpenActionsMenuCommand).
     /// </summary>
     public class TombolaDataTemplateSelector : DataTemplateSelector
     {
         private readonly DataTemplate _runningTemplate = new DataTemplate(() => CreateItem(TextResources.Tombola_Jouer_Titre));
+        private readonly DataTemplate _noTicketLeftTemplate = new DataTemplate(() => CreateItem(string.Format(TextResources.Tombola_Jouer_ActionJeuEnCours, 0)));
         private readonly DataTemplate _toRevealTemplate = new DataTemplate(() => CreateItem(TextResources.Tombola_Jouer_ActionTirage));
         private readonly DataTemplate _doneTemplate = new DataTemplate(() => CreateItem(TextResources.Tombola_JeuxListe_VoirResultat));
 
@@ -21,8 +22,9 @@ namespace Bill.UI.Jeux.Tombola
             switch (((TombolaGame)item).Status)
             {
                 case TombolaGame.TombolaState.EnCoursAvecBulletin:
-                case TombolaGame.TombolaState.EnCoursSansBulletin:
                     return _runningTemplate;
+                case TombolaGame.TombolaState.EnCoursSansBulletin:
+                    return _noTicketLeftTemplate;
                 case TombolaGame.TombolaState.FiniResultatNonDecouvert:
                     return _toRevealTemplate;
                 default:
