@@ -230,35 +230,17 @@ namespace Bill.Tests
             Assert.Contains("Tormelia Villeurbanne", _phone.Screen);
             Assert.All(TagsSent(calls), tags => Assert.Equal(new[] { "optin_pay" }, tags.KeySet()));
             Assert.True(HasSession(Card, "1432"));
-
-            _phone.Deliver(Terminal("1432", OtherCard));
-
-            Assert.True(HasSession(OtherCard, "1432"));
-            Assert.Empty(_phone.Crashes);
-        }
-
-        [Fact]
-        public void TerminalModeShowsEachCardItIsGivenWithoutAnErrorDialog()
-        {
-            _phone.Launch(Terminal("1431", Card));
             Act("tap Ma carte");
             Assert.Contains("2  9 5 0 9 7 2  7 1 9 5 7 9", _phone.Screen);
             _phone.Back();
 
-            _phone.Deliver(Terminal("1431", OtherCard));
-            Act("tap " + TextResources.TabBar_General_Plus);
-            Act("tap " + TextResources.Compte_MonCompte_TitreVue);
+            _phone.Deliver(Terminal("1432", OtherCard));
+            Act("tap " + TextResources.TabBar_General_Plus, "tap " + TextResources.Compte_MonCompte_TitreVue);
 
+            Assert.True(HasSession(OtherCard, "1432"));
             Assert.Contains("2  9 5 0 9 7 2  0 0 0 0 2 8", _phone.Screen);
             Assert.DoesNotContain(TextResources.Compte_ErreurCarte_Description, _phone.Screen);
-        }
-
-        [Fact]
-        public void TheHomeCardTileShowsTheBalance()
-        {
-            OnboardWithCard();
-
-            Assert.Contains("42,30 €", _phone.Screen);
+            Assert.Empty(_phone.Crashes);
         }
 
         // The payload sends the civility, not the names or the birth date: those are shown, not edited.
@@ -392,7 +374,7 @@ namespace Bill.Tests
         }
 
         [Fact]
-        public void ACardLoginTagsTheClientAndFirstName()
+        public void ACardLoginShowsTheBalanceOnTheHomeTileAndTagsTheClientAndFirstName()
         {
             Onboard();
             Done(_phone.Tap(TextResources.Compte_EnregistrementCarte_SousTitreVue));
@@ -403,6 +385,7 @@ namespace Bill.Tests
             // The fourth digit of the code validates.
             Done(_phone.Type(TextResources.Compte_LoginCarte_CodeSecret, "4826"));
 
+            Assert.Contains("42,30 €", _phone.Screen);
             Assert.Contains(TagsSent(calls), tags => tags.GetString("clientid") == Card && tags.GetString("prenom") == "Camille");
         }
 
@@ -446,10 +429,11 @@ namespace Bill.Tests
         public void AScratchedCardLeavesToPlayAndTheGamesRulesAreAskedOnce()
         {
             Onboard();
-            foreach (string action in new[] { "tap Enregistrez votre carte de fidélité", "tap J'ai déjà une carte", "type Numéro de carte " + Card, "type Code secret 4826",
-                "open tormeliaheyo://" + GrattageListViewModel.RootLink, "tap C'est parti", "tap Grattage_Etiquette_a_gratter_cuivre",
-                "tap J'ai lu et j'accepte le règlement du jeu", "tap Valider", "tap Grattage_Etiquette_a_gratter_cuivre", "tap Grattage_Etiquette_a_gratter_cuivre", "tap commun_navigationBar_close" })
-                Act(action);
+            Act(LinkCard.Concat(new[] { "open tormeliaheyo://" + GrattageListViewModel.RootLink, "tap C'est parti", "tap Grattage_Etiquette_a_gratter_cuivre",
+                "tap J'ai lu et j'accepte le règlement du jeu", "tap Valider" }).ToArray());
+            Assert.Contains("Mes cartes gagnantes", _phone.Screen);
+
+            Act("tap Grattage_Etiquette_a_gratter_cuivre", "tap Grattage_Etiquette_a_gratter_cuivre", "tap commun_navigationBar_close");
             Assert.Contains("Grattage_Etiquette_deja_gratte_cuivre", _phone.Screen);
 
             Act("tap Grattage_Etiquette_a_gratter_bronze");
@@ -468,20 +452,12 @@ namespace Bill.Tests
         }
 
         [Fact]
-        public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWallet()
+        public void ACardTypedOnThePaymentPlatformsPageIsAddedToTheNewWalletThenDeletedFromItsSwipedRow()
         {
             AddAPaymentCard();
-
             Assert.Contains("XXXX XXXX XXXX 7890", _phone.Screen);
-        }
 
-        [Fact]
-        public void APaymentCardIsDeletedFromItsSwipedRow()
-        {
-            AddAPaymentCard();
-
-            Act("swipe left XXXX XXXX XXXX 7890");
-            Act("tap Supprimer");
+            Act("swipe left XXXX XXXX XXXX 7890", "tap Supprimer");
 
             Assert.DoesNotContain("XXXX XXXX XXXX 7890", _phone.Screen);
             lock (_server.Store.Lock)
@@ -617,16 +593,6 @@ namespace Bill.Tests
             _phone.Back();
 
             Assert.Contains("Étape 1 sur 4", _phone.Screen);
-        }
-
-        [Fact]
-        public void AScratchCardOpensOnceItsRulesAreAccepted()
-        {
-            Onboard();
-            Act(LinkCard.Concat(new[] { "tap Plus", "tap Jeux", "tap jeux_general_grattage", "tap C'est parti", "tap Grattage_Etiquette_a_gratter_cuivre",
-                "tap J'ai lu et j'accepte le règlement du jeu", "tap Valider" }).ToArray());
-
-            Assert.Contains("Mes cartes gagnantes", _phone.Screen);
         }
 
         [Fact]
