@@ -1,6 +1,7 @@
 // Stand-in for the phone: runs the main looper on a thread of its own, launches the app's activity, plays a user's actions and reads the screen once the app has settled.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -47,6 +48,8 @@ namespace AndroidHost
             {
                 _mainThread = new Thread(() =>
                 {
+                    // The app's process takes the device's locale: a French phone's (what it starts from here inherits it).
+                    CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("fr-FR");
                     Looper.PrepareMainLooper();
                     _looper = Looper.MyLooper();
                     _looper.UncaughtException = OnCrash;

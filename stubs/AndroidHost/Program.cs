@@ -19,7 +19,7 @@ Actions (one a line on stdin):
   pick PICKER ITEM       choose ITEM in a picker
   toggle SWITCH          flip a switch or check box (named by its label)
   select ITEM            select a list item
-  swipe left|right [TEXT]  swipe a finger across TEXT (a list row, a page), else a carousel or the middle of the screen
+  swipe left|right [TEXT]  swipe a finger across TEXT (a list row, a page, the carousel showing it), else a carousel or the middle of the screen
   drag ITEM to ITEM      hold a list row and drop it on another one
   pinch out|in [TEXT]    spread two fingers apart (zoom in) or pinch them together, over TEXT or the middle
   refresh                pull down to refresh

@@ -232,7 +232,7 @@ namespace BillServer
         {
             var bill = c.CarteRequise["FACTURES"]?[c.S("BillId") ?? ""] ?? throw new Refus(30, "Cette facture est introuvable.");
             var to = bill["Coordonnees"];
-            var lines = new[] { $"Facture {bill["BillNumber"]} du {bill["Date"]:dd/MM/yyyy}", $"{to?["BillName"]}", $"{to?["BillAddress"]} {to?["BillCP"]} {to?["BillCity"]}", "" }
+            var lines = new[] { $"Facture {bill["BillNumber"]} du {(DateTime)bill["Date"]:dd/MM/yyyy}", $"{to?["BillName"]}", $"{to?["BillAddress"]} {to?["BillCP"]} {to?["BillCity"]}", "" }
                 .Concat(bill["Items"].Select(i => $"{i["ItemQuantity"]} x {i["ItemText"]} : {Pages.Euros((decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"], "EUR")}"))
                 .Append($"Total : {Pages.Euros(bill["Items"].Sum(i => (decimal)i["ItemPrice"] * (decimal)i["ItemQuantity"]), "EUR")}");
             return new JObject { ["CopyPDF"] = Convert.ToBase64String(Pages.Pdf(lines)) };

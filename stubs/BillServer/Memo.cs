@@ -32,9 +32,9 @@ namespace BillServer
         };
 
         /// <summary>
-        /// Merges the posted list into the stored one: a new entry gets an id (one with no iIdExp, or,
-        /// when the post doesn't name this memo, one whose iIdExp this memo didn't hold: the entries
-        /// the app brings from another memo after an account change), a known
+        /// Merges the posted list into the stored one: a new entry gets an id (one with no iIdExp, or
+        /// any entry of a post that doesn't name this memo: the entries the app brings from another
+        /// memo after an account change, whose ids are that memo's), a known
         /// entry changed by the client since the server's last change (ndModifCli ≥ dModifSrv) is
         /// updated or removed (fSupprime), entries only the server holds stay. Beyond the maximum,
         /// new entries are refused (NOT_ALL_EXPRESSIONS_SYNCED).
@@ -51,7 +51,7 @@ namespace BillServer
             int refused = 0, max = (int?)c.Store.Global["MEMO_MAX_EXPRESSIONS"] ?? 100;
             foreach (var exp in c.Req["objMemo"]?["lstExp"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
-                var known = exp["iIdExp"] == null ? null : held.FirstOrDefault(s => (long)s["iIdExp"] == (long)exp["iIdExp"]);
+                var known = exp["iIdExp"] == null || sentId != (string)memo["tIdMemoExt"] ? null : held.FirstOrDefault(s => (long)s["iIdExp"] == (long)exp["iIdExp"]);
                 var deleted = (bool?)exp["fSupprime"] ?? false;
                 if (known == null && !deleted && (exp["iIdExp"] == null || sentId != (string)memo["tIdMemoExt"]))
                 {

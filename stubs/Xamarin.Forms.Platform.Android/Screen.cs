@@ -134,7 +134,7 @@ namespace Xamarin.Forms.Platform.Android
             return "no list item '" + item + "' on screen";
         }
 
-        /// <summary>Swipes "left|right [TEXT]" (next or previous): a finger across what shows TEXT, else the first carousel (or view with a swipe gesture), else across the middle of the screen.</summary>
+        /// <summary>Swipes "left|right [TEXT]" (next or previous): a finger across what shows TEXT (the carousel whose page shows it), else the first carousel (or view with a swipe gesture), else across the middle of the screen.</summary>
         public static string Swipe(string direction)
         {
             string[] words = (direction ?? "").Trim().Split(' ', 2);
@@ -142,12 +142,22 @@ namespace Xamarin.Forms.Platform.Android
             if (!left && !string.Equals(words[0], "right", StringComparison.OrdinalIgnoreCase))
                 return "swipe left or right";
             TextRenderer screen = Render();
+            IEnumerable<View> swipeables = screen.Swipeables;
             if (words.Length > 1)
             {
                 Atom touched = Best(screen.Atoms, words[1]).FirstOrDefault();
-                return touched == null ? "no '" + words[1] + "' on screen" : Touches.Swipe(touched.Element, left) ? null : "'" + words[1] + "' does not swipe";
+                if (touched == null)
+                    return "no '" + words[1] + "' on screen";
+                if (Touches.Swipe(touched.Element, left))
+                    return null;
+                var ancestors = new HashSet<Element>();
+                for (Element current = touched.Element; current != null; current = current.Parent)
+                    ancestors.Add(current);
+                swipeables = swipeables.Where(ancestors.Contains).Reverse().Take(1);
+                if (!swipeables.Any())
+                    return "'" + words[1] + "' does not swipe";
             }
-            foreach (View view in screen.Swipeables)
+            foreach (View view in swipeables)
             {
                 foreach (SwipeGestureRecognizer swipe in view.GestureRecognizers.OfType<SwipeGestureRecognizer>())
                 {

@@ -633,13 +633,17 @@ namespace Bill.Tests
         }
 
         [Fact]
-        public void TheRatingLinkOpensTheRatingPopin()
+        public void TheRatingLinkOpensTheRatingPopinThatBackCloses()
         {
             Onboard();
+            Act("tap Mémo");
 
             _phone.Open("tormeliaheyo://filesAttente/notation");
-
             Assert.Contains("Comment s'est passé votre passage ?", _phone.Screen);
+
+            Act("back");
+            Assert.DoesNotContain("Comment s'est passé votre passage ?", _phone.Screen);
+            Assert.Contains("Mon mémo", _phone.Screen);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using Bill.Services;
 using Xamarin.Forms;
 
 namespace Bill.Controls.Navigation
@@ -92,9 +93,17 @@ namespace Bill.Controls.Navigation
 
         /// <summary>
         /// Back belongs to the app (a PageModal closes through NavigationService, which keeps track
-        /// of its modals): Page's own handling would pop a modal behind its back.
+        /// of its modals): Page's own handling would pop a modal behind its back. A shown popin is
+        /// closed first, and the press is consumed.
         /// </summary>
-        protected override bool OnBackButtonPressed() => false;
+        protected override bool OnBackButtonPressed()
+        {
+            var navigationService = DependencyService.Get<NavigationService>();
+            if (!navigationService.IsPopinDisplayed)
+                return false;
+            navigationService.CurrentPopIn.Close();
+            return true;
+        }
 
         public virtual void Dispose()
         {

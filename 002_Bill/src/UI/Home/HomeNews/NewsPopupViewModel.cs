@@ -23,8 +23,9 @@ namespace Bill.UI.Home.HomeNews
             {
 
             // Any failure to open the link, including a null or malformed UrlNavigation, is
-            // swallowed so the popup stays open.
+            // swallowed so the popup stays open; once opened, the popup closes.
             Device.OpenUri(new Uri(this.News.UrlNavigation));
+            this.NavigationService.PopPopin();
             }
             catch (Exception e)
             {
