@@ -453,8 +453,8 @@ namespace Bill
             try
             {
                 CurrentAccount = null;
-                // Only the in-memory token is cleared; the secure-storage entry stays in place.
-                Token = null;
+                // The token is cleared in memory and removed from secure storage.
+                await SetTokenAsync(null);
 
                 // Under the mock config this sets the fixed test number rather than null, so the
                 // card is never cleared there.
@@ -513,7 +513,7 @@ namespace Bill
         #endregion
 
         #region HelperMethods
-        internal Task SetTokenAsync(string token)
+        internal async Task SetTokenAsync(string token)
         {
             this.Token = token;
             try
@@ -522,15 +522,15 @@ namespace Bill
                 if (string.IsNullOrEmpty(this.Token))
                 {
                     SecureStorage.Remove(TOKEN_KEY);
-                    return Task.CompletedTask;
+                    return;
                 }
                 else
-                    return SecureStorage.SetAsync(TOKEN_KEY, this.Token);
+                    await SecureStorage.SetAsync(TOKEN_KEY, this.Token);
             }
             catch (Exception exc)
             {
                 Core.Logger.WriteLog($"Error while setting Token in secure storage {exc}");
-                return Task.CompletedTask;
+                return;
             }
         }
 
