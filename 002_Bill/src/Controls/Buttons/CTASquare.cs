@@ -16,7 +16,7 @@ namespace Bill.Controls.Buttons
     {
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(
-                propertyName: "CTASquare",
+                propertyName: nameof(Command),
                 returnType: typeof(Command),
                 declaringType: typeof(CTASquare),
                 defaultValue: null,
@@ -31,7 +31,7 @@ namespace Bill.Controls.Buttons
 
         public static readonly BindableProperty ImageNameProperty =
             BindableProperty.Create(
-                propertyName: "CTASquare",
+                propertyName: nameof(ImageName),
                 returnType: typeof(string),
                 declaringType: typeof(CTASquare),
                 defaultValue: "",
@@ -48,7 +48,7 @@ namespace Bill.Controls.Buttons
 
         public static readonly BindableProperty TextProperty =
             BindableProperty.Create(
-                propertyName: "CTASquare",
+                propertyName: nameof(Text),
                 returnType: typeof(string),
                 declaringType: typeof(CTASquare),
                 defaultValue: "",

@@ -10,7 +10,7 @@ namespace Bill.Controls.Buttons
     {
         public static readonly BindableProperty ImageHightlightColorProperty =
             BindableProperty.Create(
-                propertyName: "ImageButtonExtended",
+                propertyName: nameof(ImageHightlightColor),
                 returnType: typeof(Color),
                 declaringType: typeof(ImageButtonExtended),
                 defaultValue: Color.Transparent,
@@ -25,7 +25,7 @@ namespace Bill.Controls.Buttons
 
         public static readonly BindableProperty ImageColorProperty =
             BindableProperty.Create(
-                propertyName: "ImageButtonExtended",
+                propertyName: nameof(ImageColor),
                 returnType: typeof(Color),
                 declaringType: typeof(ImageButtonExtended),
                 defaultValue: Color.Transparent,
@@ -41,7 +41,7 @@ namespace Bill.Controls.Buttons
 
         public static readonly BindableProperty ImageColorDisableProperty =
             BindableProperty.Create(
-                propertyName: "ImageButtonExtended",
+                propertyName: nameof(ImageColorDisable),
                 returnType: typeof(Color),
                 declaringType: typeof(ImageButtonExtended),
                 defaultValue: Color.Transparent,

@@ -283,7 +283,7 @@ namespace Bill.Controls.Navigation
         }
 
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(
-            "TabContentView",
+            "Title",
             typeof(string),
             typeof(TabContentView),
             "",
@@ -296,7 +296,7 @@ namespace Bill.Controls.Navigation
         );
 
         public static readonly BindableProperty SubTitleProperty = BindableProperty
-            .Create("TabContentView",
+            .Create("SubTitle",
                 typeof(string),
                 typeof(TabContentView),
                 "",
@@ -319,7 +319,7 @@ namespace Bill.Controls.Navigation
             );
 
         public static readonly BindableProperty NavBarBackgroundColorProperty = BindableProperty
-            .Create("TabContentView",
+            .Create("NavBarBackgroundColor",
                 typeof(Color),
                 typeof(TabContentView),
                 Color.White,
