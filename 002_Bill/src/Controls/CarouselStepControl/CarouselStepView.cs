@@ -173,6 +173,7 @@ namespace Bill.Controls.CarouselStepControl
             gridContainer.ColumnDefinitions.Add(endCol);
 
             _reverseList.Reverse();
+            SelectedIndex = 0;
             Content = gridContainer;
 
             // The scroll is queued rather than awaited, so it runs only after Content is assigned
