@@ -25,6 +25,8 @@ namespace Bill.Controls.Chart
 
         private bool isInRotationAnimation; // For now optimize two times
 
+        private int _updateVersion;
+
         public static Xamarin.Forms.BindableProperty ItemsSourceProperty =
             Xamarin.Forms.BindableProperty.Create(nameof(ItemsSource), typeof(List<Entry>), typeof(PieChart), null,
                 BindingMode.TwoWay, propertyChanged: ItemSourceChanged);
@@ -148,6 +150,7 @@ namespace Bill.Controls.Chart
         {
             ChartView toHide;
             ChartView toShow;
+            var version = ++_updateVersion;
 
             //we got 2 chart for 2 diferent datasource => for animation reason
             if (_dataOneChart.Chart == null)
@@ -172,10 +175,13 @@ namespace Bill.Controls.Chart
 
             //animate
             await toShow.FadeTo(1, FadingTransitionMilliseconds, Easing.CubicIn);
+            if (version != _updateVersion)
+                return;
             // The old chart fades only after the new one is opaque, so the area is not blank
             // between data sets. The whole change takes about 1000 ms.
             await toHide.FadeTo(0, FadingTransitionMilliseconds, Easing.CubicIn);
-            toHide.Chart = null;
+            if (version == _updateVersion)
+                toHide.Chart = null;
         }
 
         /// <summary>
