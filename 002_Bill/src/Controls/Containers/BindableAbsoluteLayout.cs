@@ -128,6 +128,8 @@ namespace Bill.Controls.Containers
         private static void HandleBindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue)
         {
             var stackLayout = bindable as BindableAbsoluteLayout;
+            if (stackLayout != null && oldValue is INotifyCollectionChanged oldCollection)
+                oldCollection.CollectionChanged -= stackLayout.OnItemsSourceCollectionChanged;
             stackLayout?.Render();
 
             // Only sources that raise CollectionChanged re-render when their contents change. The
@@ -136,7 +138,12 @@ namespace Bill.Controls.Containers
             if (!(stackLayout?.ItemsSource is INotifyCollectionChanged observableCollection))
                 return;
             
-            observableCollection.CollectionChanged += (sender, e) => Device.BeginInvokeOnMainThread(() => stackLayout.Render());
+            observableCollection.CollectionChanged += stackLayout.OnItemsSourceCollectionChanged;
+        }
+
+        private void OnItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Device.BeginInvokeOnMainThread(() => Render());
         }
 
         public void Dispose()
@@ -149,6 +156,8 @@ namespace Bill.Controls.Containers
             {
                 // The flag is set even if Clear throws.
                 _isDisposing = true;
+                if (ItemsSource is INotifyCollectionChanged observableCollection)
+                    observableCollection.CollectionChanged -= OnItemsSourceCollectionChanged;
             }
         }
     }
