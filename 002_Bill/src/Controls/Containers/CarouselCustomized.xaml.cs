@@ -90,18 +90,18 @@ namespace Bill.Controls.Containers
 
         private void UpdateIndicators()
         {
-            // Above ten items the dot row is hidden and IndicatorPoints keeps its previous list,
-            // so the highlight loop still runs over the old dots. The row is never made visible
-            // again here, so later shrinking the list below eleven leaves it hidden. A null
-            // ItemsSource throws here.
-            if (ItemsSource.Count > MaxIndicators)
+            // Above ten items the dot row is hidden and IndicatorPoints is emptied; otherwise the
+            // row is shown again. A null ItemsSource is treated as an empty list.
+            var count = ItemsSource?.Count ?? 0;
+            StackLayoutIndicators.IsVisible = count <= MaxIndicators;
+            if (count > MaxIndicators)
             {
-                StackLayoutIndicators.IsVisible = false;
+                IndicatorPoints = new List<CarouselIndicatorPoint>();
                 return;
             }
 
             var list = new List<CarouselIndicatorPoint>();
-            for (int i = 0; i < ItemsSource.Count; i++)
+            for (int i = 0; i < count; i++)
             {
                 list.Add(new CarouselIndicatorPoint());
             }
