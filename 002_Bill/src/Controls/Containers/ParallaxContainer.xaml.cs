@@ -127,7 +127,7 @@ namespace Bill.Controls.Containers
             if (sendingView.Height <= 0)
             {
                 ContentBody.TranslationY = 0;
-                HeaderVisibilityChanged(this, sendingView.Height);
+                HeaderVisibilityChanged?.Invoke(this, sendingView.Height);
                 return;
             }
 
@@ -137,7 +137,7 @@ namespace Bill.Controls.Containers
             }
 
             ContentBody.TranslationY = sendingView.Height;
-            HeaderVisibilityChanged(this, sendingView.Height);
+            HeaderVisibilityChanged?.Invoke(this, sendingView.Height);
             AttachScrollListener();
         }
 
@@ -199,7 +199,7 @@ namespace Bill.Controls.Containers
         {
             _headerCollapsed = true;
 
-            HeaderVisibilityChanged(this, 0);
+            HeaderVisibilityChanged?.Invoke(this, 0);
 
             AnimateHeader(-CollapsableHeader.Height);
         }
@@ -208,7 +208,7 @@ namespace Bill.Controls.Containers
         {
             _headerCollapsed = false;
 
-            HeaderVisibilityChanged(this, CollapsableHeader.Height);
+            HeaderVisibilityChanged?.Invoke(this, CollapsableHeader.Height);
 
             AnimateHeader(0);
         }
@@ -230,7 +230,7 @@ namespace Bill.Controls.Containers
                         // -120 puts the body at 0, and 0 puts it at 120.
                         ContentBody.TranslationY = CollapsableHeader.Height + collapseAmount;
                     },
-                    TranslationY,
+                    CollapsableHeader.TranslationY,
                     translationTarget,
                     16,
                     250,
