@@ -63,6 +63,8 @@ namespace Bill.Controls.Containers
         /// </summary>
         protected override void OnPropertyChanged(string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
+
             if (propertyName == "IsVisible" || propertyName == "ItemsSource")
             {
                 InitializeItems();
