@@ -140,7 +140,8 @@ namespace Bill.Controls.Containers
             }
             
 
-            zoomable._contentScale = zoomable.ZoomLevel;
+            if (zoomable.ChildContent != null)
+                zoomable._contentScale = zoomable.ZoomLevel;
         }
         
         /// <summary>
@@ -156,6 +157,9 @@ namespace Bill.Controls.Containers
             contentGrid.Children.Add(new GestureOverlay(zoomable));             // child overlay gesture
 
             ((ContentView) bindable).Content = contentGrid;
+
+            if (zoomable.ChildContent != null)
+                zoomable._contentScale = zoomable.ZoomLevel;
         }
 
         /// <summary>
