@@ -74,7 +74,8 @@ namespace Bill.Controls
                 typeof(DateTime?),
                 typeof(DatePickerExtended),
                 null,
-                BindingMode.TwoWay);
+                BindingMode.TwoWay,
+                propertyChanged: (bindable, oldValue, newValue) => ((DatePickerExtended)bindable).UpdateDate());
 
         public static readonly BindableProperty XAlignProperty =
             BindableProperty.Create(nameof(XAlign), typeof(TextAlignment), typeof(DatePickerExtended), TextAlignment.Start);
