@@ -65,6 +65,11 @@ namespace Bill.Controls.Form
                 return;
             }
 
+            if (_mainControl?.Parent is Layout<View> oldLayout)
+            {
+                oldLayout.Children.Remove(_mainControl);
+            }
+
             // Example: three options of 10 characters give 30 + 6 = 36, under 40, so the compact
             // control is shown.
             if (Items.Sum(item => item.Value.Length) + Items.Count * 2 < MinCharacterLargeAmountMode)
@@ -95,7 +100,7 @@ namespace Bill.Controls.Form
                     ((PickerControl)_mainControl).SetSelectedIndex(SelectedItem);
                 }
 
-                // Each items change adds a new input without removing the earlier one.
+                // Each items change replaces the earlier input with a new one.
                 SetMainControl(_mainControl);
             }
         }
