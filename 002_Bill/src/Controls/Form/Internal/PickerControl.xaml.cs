@@ -68,7 +68,7 @@ namespace Bill.Controls.Form.Internal
             // Keys are compared with Equals, so no Key in the list may be null.
             this.PickerElement.SelectedItem = comparisons.FirstOrDefault(association => association.Key.Equals(selectedItem));
             
-            this.FrontElement.Text = ((KeyValuePair<object, String>)this.PickerElement.SelectedItem).Value;
+            this.FrontElement.Text = this.PickerElement.SelectedItem is KeyValuePair<object, String> current ? current.Value : null;
         }
         
         private void HandleSelectedIndexChanged(object sender, EventArgs e)
@@ -79,10 +79,15 @@ namespace Bill.Controls.Form.Internal
                 return;
             }
             
-            this._formSelectionPicker.SelectedItem = ((KeyValuePair<object, String>)this.PickerElement.SelectedItem).Key;
+            if(!(this.PickerElement.SelectedItem is KeyValuePair<object, String> selected))
+            {
+                return;
+            }
+            
+            this._formSelectionPicker.SelectedItem = selected.Key;
             // FrontElement is input-transparent and sits over the picker, so it shows the label
             // while taps still reach the picker.
-            this.FrontElement.Text = ((KeyValuePair<object, String>)this.PickerElement.SelectedItem).Value;
+            this.FrontElement.Text = selected.Value;
         }
     }
 }
