@@ -101,7 +101,7 @@ namespace Bill.Controls.HierarchicList
         private void PopulateList(Layout<View> layoutParent, IReadOnlyCollection<IHierarchicItem> itemsSource, int level)
         {
             layoutParent.Children.Clear();
-            foreach (var item in itemsSource)
+            foreach (var item in itemsSource ?? Enumerable.Empty<IHierarchicItem>())
             {
                 var itemControl = CreateItem(item, level);
                 layoutParent.Children.Add(itemControl);
@@ -115,7 +115,21 @@ namespace Bill.Controls.HierarchicList
             // Async load on Threads
             Task.Run(async () =>
             {
-                await parentItemWithLazyLoading.LoadChildrenAction();
+                try
+                {
+                    await parentItemWithLazyLoading.LoadChildrenAction();
+                }
+                catch (Exception)
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        layoutParent.Children.Clear();
+                        layoutParent.HeightRequest = -1;
+                        InputTransparent = false;
+                        IsPopulating = false;
+                    });
+                    return;
+                }
                 // Children are created and inserted on the UI thread because layout children may
                 // only be changed there; the load itself runs on a pool thread.
                 Device.BeginInvokeOnMainThread(async () =>
@@ -292,10 +306,12 @@ namespace Bill.Controls.HierarchicList
             IsPopulating = true;
             InputTransparent = true;
 
-            // If no control is known for the item, the method returns with InputTransparent and
-            // IsPopulating still true, so the list stays unresponsive.
+            // If no control is known for the item, the busy flags are cleared and the method
+            // returns.
             if (!_itemControlAssociations.TryGetValue(itemToExpand, out View lineControl))
             {
+                InputTransparent = false;
+                IsPopulating = false;
                 return;
             }
 
