@@ -10,6 +10,11 @@ namespace Bill.Controls
     /// </summary>
     public class ImageAndTextPicker : Picker
     {
+        public ImageAndTextPicker()
+        {
+            SelectedIndexChanged += (s, e) => SelectedIndex = ((Picker)this).SelectedIndex;
+        }
+
         /// <summary>
         /// This hides the base SelectedIndex with a separate value that flows only to the binding
         /// source. The reset in CustomSourceChanged sets the base one.
@@ -44,10 +49,10 @@ namespace Bill.Controls
         {
             var picker = (Picker)bindable;
 
-            // Assigning null throws in Select below.
+            // Assigning null clears the items.
             var collection = (List<ImageAndTextElement>)newValue;
 
-            picker.ItemsSource = collection.Select(j => j.EditTextValue).ToList();
+            picker.ItemsSource = collection?.Select(j => j.EditTextValue).ToList();
 
             // Every new list selects its first entry.
             picker.SelectedIndex = 0;
