@@ -47,6 +47,10 @@ namespace Bill.Controls.Media
         /// </summary>
         private bool _manuallyStopped;
         private bool _isLoaded;
+        /// <summary>
+        /// The control currently attached to the shared player.
+        /// </summary>
+        private static MediaControl _activeControl;
 
         public Command PlayCommand { get; private set; }
         public Command PauseCommand { get; private set; }
@@ -274,7 +278,7 @@ namespace Bill.Controls.Media
                 _paused = false;
                 InitializeTimeline();
                 // Fire-and-forget: Play logs its own exceptions, so none surface here.
-                Task.Run(async () => await Play()).ConfigureAwait(false);
+                Device.BeginInvokeOnMainThread(async () => await Play());
             }
             else
             {
@@ -309,6 +313,22 @@ namespace Bill.Controls.Media
                     {
                         await CrossMediaManager.Current.Seek(TimeSpan.FromSeconds(0));
                         _finished = false;
+                    }
+
+                    // The previously active control releases the shared player's events.
+                    var previous = _activeControl;
+                    _activeControl = this;
+                    if (previous != null && previous != this)
+                    {
+                        previous._playingStatusReached = false;
+                        CrossMediaManager.Current.StatusChanged -= previous.StatusChanged;
+                        CrossMediaManager.Current.PlayingChanged -= previous.ProgressionChanged;
+                        CrossMediaManager.Current.MediaFileFailed -= previous.Current_MediaFileFailed;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            previous.IsPlaying = false;
+                            previous.IsLoading = false;
+                        });
                     }
 
                     // Each handler is unsubscribed before subscribing, so repeated Play calls
@@ -368,8 +388,8 @@ namespace Bill.Controls.Media
         }
 
         /// <summary>
-        /// Leaving the tab stops playback and releases the player events, then detaches itself so
-        /// it runs once.
+        /// Leaving the tab stops playback and releases the player events, then detaches itself
+        /// until the next Play looks the tab up again.
         /// </summary>
         private void ParentTabContentDisapearing(object sender, EventArgs e)
         {
@@ -377,6 +397,7 @@ namespace Bill.Controls.Media
             {
                 Dispose();
                 _parentTabContent.Disappearing -= ParentTabContentDisapearing;
+                _parentTabContent = null;
             }
         }
 
