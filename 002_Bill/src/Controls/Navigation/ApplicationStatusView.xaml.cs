@@ -85,6 +85,24 @@ namespace Bill.Controls.Navigation
 
         private void OnPageAppearing(object sender, EventArgs e)
         {
+            TabContentView tabContentView = sender as TabContentView;
+
+            if (tabContentView != null)
+            {
+                tabContentView.Disappearing -= OnPageDisAppearing;
+                tabContentView.Disappearing += OnPageDisAppearing;
+            }
+            else
+            {
+                PageExtended pageExtended = sender as PageExtended;
+
+                if (pageExtended != null)
+                {
+                    pageExtended.Disappearing -= OnPageDisAppearing;
+                    pageExtended.Disappearing += OnPageDisAppearing;
+                }
+            }
+
             RegisterInstance();
         }
 
