@@ -40,7 +40,15 @@ namespace Bill.Controls.Navigation
         /// <summary>
         /// BindableProperty pour afficher le bouton close
         /// </summary>
-        public static readonly BindableProperty BackButtonIsCloseProperty = BindableProperty.Create(nameof(BackButtonIsClose), typeof(bool), typeof(CustomNavView), false, BindingMode.TwoWay);
+        public static readonly BindableProperty BackButtonIsCloseProperty = BindableProperty.Create(nameof(BackButtonIsClose), typeof(bool), typeof(CustomNavView), false, BindingMode.TwoWay, null, BackButtonIsCloseChanged);
+
+        /// <summary>
+        /// Met à jour HasBackButton si BackButtonIsClose est changé
+        /// </summary>
+        private static void BackButtonIsCloseChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            ((CustomNavView)bindable).HasBackButton = !(bool)newValue;
+        }
 
         /// <summary>
         /// Afficher le bouton close
