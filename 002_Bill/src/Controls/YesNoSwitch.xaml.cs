@@ -52,6 +52,20 @@ namespace Bill.Controls
         {
             var switchElement = (YesNoSwitch)bindable;
 
+            if (newValue == null)
+            {
+                // Back to no choice: both sides take the unselected colours.
+                switchElement.YesLabel.TextColor = (Color)Application.Current.Resources["TormeliaPrimaryColor"];
+                switchElement.YesLabel.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                switchElement.YesFrame.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                switchElement.NoLabel.TextColor = (Color)Application.Current.Resources["TormeliaPrimaryColor"];
+                switchElement.NoLabel.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                switchElement.NoFrame.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                switchElement.YesBoxView.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                switchElement.NoBoxView.BackgroundColor = (Color)Application.Current.Resources["TormeliaBackgroundColor"];
+                return;
+            }
+
             // Repaints both sides every time so exactly one side shows the primary colour and the
             // other the background colour.
             if ((bool)newValue)
