@@ -117,7 +117,7 @@ namespace Bill.Extensions
             var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
             // Two-digit years then map into 2000-2099. "0325" gives March 1, 2025, and "9912"
             // gives December 2099. Input that is not exactly MMyy throws FormatException.
-            culture.Calendar.TwoDigitYearMax = 2099;
+            culture.DateTimeFormat.Calendar.TwoDigitYearMax = 2099;
             return DateTime.ParseExact(DateMMyy, "MMyy", culture);
 
         }
