@@ -116,9 +116,9 @@ namespace Bill.Models.BonAchat
 
         public bool VoucherIsUsedOrIsExpired {
             get {
-                // This check uses a strict comparison, so a voucher ending today counts here as
-                // expired.
-                return (ActivationEndDate > DateTime.Now.Date && string.IsNullOrEmpty(VoucherUsedDateLabel)) ? false : true;
+                // This check uses an inclusive comparison, so a voucher ending today counts here as
+                // still valid.
+                return (ActivationEndDate >= DateTime.Now.Date && string.IsNullOrEmpty(VoucherUsedDateLabel)) ? false : true;
             }
         }
 
