@@ -18,9 +18,9 @@ namespace Bill.Models.Compte.FidelityCardRegistration
         public string DateFormated { get; set; }
         public DateTime DateGenerated { get; set; }
         public FidelityCardRegistrationPayloadBase() {
-            DateGenerated = DateTime.Now;
-            // Example: a local time of 14:05:09.123 becomes "…T14:05:09.123Z". The value comes
-            // from DateTime.Now; the Z is literal text in the format and does not convert the
+            DateGenerated = DateTime.UtcNow;
+            // Example: a UTC time of 14:05:09.123 becomes "…T14:05:09.123Z". The value comes
+            // from DateTime.UtcNow; the Z is literal text in the format and does not convert the
             // time.
             DateFormated = DateGenerated.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
         }
