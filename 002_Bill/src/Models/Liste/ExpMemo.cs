@@ -96,9 +96,15 @@ namespace Bill.Models.Liste
 
         public override int GetHashCode()
         {
-            // The hash is based on the reference rather than the fields Equals uses, so two equal
-            // lines can hash differently, and hashed collections will not match them.
-            return base.GetHashCode();
+            // The hash is built from the same fields Equals uses, so two equal lines hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (this.ExpressionOrigine != null ? this.ExpressionOrigine.GetHashCode() : 0);
+                hash = hash * 31 + this.IsMarked.GetHashCode();
+                hash = hash * 31 + (this.Ean != null ? this.Ean.GetHashCode() : 0);
+                return hash;
+            }
         }
 
         /// <summary>
