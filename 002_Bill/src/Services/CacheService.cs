@@ -274,6 +274,7 @@ namespace Bill.Services
         /// <returns>Taks</returns>
         public async Task ClearCacheAsync(List<string> listExceptions = null, bool clearImageCache = true)
         {
+            bool semaphoreAcquired = false;
             try
             {
                 var valuesToSaveAfterReset = new Dictionary<string, string>();
@@ -303,6 +304,7 @@ namespace Bill.Services
 
                 // suppression des json
                 await _writeAccessSemaphore.WaitAsync();
+                semaphoreAcquired = true;
 
                 //Suppression seulement des fichiers sans extension (qui correspondent aux fichier json)
                 foreach (var file in Directory.GetFiles(_rootFolder))
@@ -348,7 +350,10 @@ namespace Bill.Services
             }
             finally
             {
-                _writeAccessSemaphore.Release();
+                if (semaphoreAcquired)
+                {
+                    _writeAccessSemaphore.Release();
+                }
             }
         }
     }
