@@ -103,6 +103,7 @@ namespace Bill.Services
                 DependencyService.Get<NorlavexService>().UpdateDeviceInfoForOptinJeux(acceptNotificationString);
 
                 DependencyService.Get<NotificationService>().SendOptinToServer(acceptNotificationString, acceptNotificationString);
+                CacheService.Current.AddValueString(AcceptNotificationPrefixKey + origin.ToString(), acceptNotification);
                 CacheService.Current.AddValueString(AcceptNotificationPrefixKey + NotificationRegisterOrigin.Bons.ToString(), acceptNotification);
                 DependencyService.Get<NorlavexService>().UpdateDeviceInfoForOptinComm(acceptNotificationString);
             }
