@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Bill.Core;
 using Bill.Extensions;
@@ -54,15 +55,17 @@ namespace Bill.Services.Statistics
             if (_statisticsStates == null)
             {
                 var cachedStatisticsStates = await CacheService.Current.GetDataIfExistAsync<List<StatisticStateInfo>>(StatisticsStateKey);
-                _statisticsStates = new BlockingCollection<StatisticStateInfo>();
+                var loadedStatisticsStates = new BlockingCollection<StatisticStateInfo>();
 
                 if (cachedStatisticsStates != null)
                 {
                     foreach (var statisticStateItem in cachedStatisticsStates)
                     {
-                        _statisticsStates.Add(statisticStateItem);
+                        loadedStatisticsStates.Add(statisticStateItem);
                     }
                 }
+
+                Interlocked.CompareExchange(ref _statisticsStates, loadedStatisticsStates, null);
             }
 
             _initialized = true;
@@ -122,9 +125,8 @@ namespace Bill.Services.Statistics
                     var result = await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.ADD_STATS, statisticsPayload);
                     if (result != null && result.IsSuccessfull())
                     {
-                        // Marks every record as sent, including any added by another call after
-                        // the payload was built.
-                        foreach (var statisticStateItem in _statisticsStates)
+                        // Marks only the records that were in the payload as sent.
+                        foreach (var statisticStateItem in statisticsToSend)
                         {
                             statisticStateItem.Sent = true;
                         }
@@ -143,7 +145,7 @@ namespace Bill.Services.Statistics
 
         private bool CheckStatisticAlreadySent(StatisticsInfo.Modules module)
         {
-            var statistic = _statisticsStates.FirstOrDefault(statState => statState.Statistic.ModuleName == StatisticsInfo.ModuleKeysAssociations[module]);
+            var statistic = _statisticsStates.FirstOrDefault(statState => statState.Statistic.ModuleName == StatisticsInfo.ModuleKeysAssociations[module] && (DateTime.Now - statState.Statistic.Date).TotalDays < 1);
             if (statistic == null)
             {
                 return false;
