@@ -112,11 +112,11 @@ namespace Bill.UI.Compte.BonAchat
         //Voir les conditions
         private void ShowConditions()
         {
-            if (CouponsVoucher == null)
+            if (CouponsVoucher == null || voucherInfo == null)
             {
                 return;
             }
-            // The check guards only the list; voucherInfo is read here for the general terms.
+            // The check guards the list and voucherInfo, which is read here for the general terms.
             MessageHelper.DisplayInformation(Data.TextResources.Compte_BonAchat_CGUTitre, voucherInfo.CouponVoucherGeneralConditions);
         }
 
