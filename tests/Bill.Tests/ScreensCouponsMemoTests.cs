@@ -188,6 +188,27 @@ namespace Bill.Tests
             Assert.False(detail.CurrentCouponIsOnCard);
         }
 
+        [Fact]
+        public async Task ACouponPutOnTheCardFromTheCarouselLeavesTheNextOneShown()
+        {
+            App.AppContext.CurrentAccount = new AccountPersonalData();
+            await App.AppContext.SetFidelityCardNumberAsync(Card);
+            var detail = new CouponDetailsViewModel();
+            detail.AddParameter(CouponDetailsViewModel.IdParameterKey, "1003");
+            detail.AddParameter(CouponDetailsViewModel.FromListeMemoKey, "false");
+            await detail.OnAppearingAsync();
+            AppWorld.Flush();
+            AppWorld.Flush();
+            var next = detail.CouponsList[detail.CarouselPosition + 1].CouponId;
+
+            detail.AddToCardCommand.Execute(null);
+            for (var wait = 0; wait < 100 && detail.CouponsList.Any(coupon => coupon.CouponId == "1003"); wait++)
+                await Task.Delay(50);
+            AppWorld.Flush();
+
+            Assert.Equal(next, detail.CouponsList[detail.CarouselPosition].CouponId);
+        }
+
         static JArray ServerMemo(ServerFixture server) => (JArray)server.Store.Memos.Properties().Single().Value["MEMO"]["lstExp"];
 
         [Fact]

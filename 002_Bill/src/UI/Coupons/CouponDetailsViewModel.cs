@@ -186,6 +186,11 @@ namespace Bill.UI.Coupons
                             .ThenByDescending(c => c.Type == Coupon.CouponType.FENMELIN_CAISSE)
                             .ToList();
 
+                            if (!validCoupons.Contains(selectedCoupon))
+                            {
+                                validCoupons.Insert(0, selectedCoupon);
+                            }
+
                             validCoupons.ForEach(coupon =>
                             {
                                 coupon.Condition = FormatConditions(coupon, _info);
@@ -194,8 +199,8 @@ namespace Bill.UI.Coupons
                             CouponsList = new ObservableCollection<Coupon>(validCoupons);
 
                             // Set after CouponsList so the index info and on-card state are raised
-                            // against the new list. The selected coupon can be missing here if it
-                            // is filtered out or invalid, and then IndexOf gives -1.
+                            // against the new list. A selected coupon that is filtered out or
+                            // invalid was put first above, so IndexOf always finds it.
                             CarouselPosition = validCoupons.IndexOf(selectedCoupon);
                         }
                         else
@@ -294,12 +299,12 @@ namespace Bill.UI.Coupons
 
                         // Move to the next coupon if there is one, otherwise back one. With 3
                         // coupons at position 2 the position becomes 1; with a single coupon at 0
-                        // it becomes -1, and the list then empties and the modal closes.
+                        // it stays 0, and the list then empties and the modal closes.
                         if (CarouselPosition + 1 < CouponsList.Count)
                         {
                             CarouselPosition++;
                         }
-                        else
+                        else if (CarouselPosition > 0)
                         {
                             CarouselPosition--;
                         }
@@ -310,7 +315,13 @@ namespace Bill.UI.Coupons
                         {
                             // Removed only after the carousel has left this coupon, so the item on
                             // screen is not pulled out from under the user.
+                            var removedIndex = CouponsList.IndexOf(currentCoupon);
                             CouponsList.Remove(currentCoupon);
+                            if (removedIndex >= 0 && removedIndex < CarouselPosition)
+                            {
+                                CarouselPosition--;
+                            }
+
                             OnlySeeOne = CouponsList.Count == 1;
 
                             // The last coupon was placed on the card, so nothing is left to show.
