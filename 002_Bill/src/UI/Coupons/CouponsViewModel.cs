@@ -576,14 +576,14 @@ namespace Bill.UI.Coupons
                     ISwipeableItem swipeableItem = item as ISwipeableItem;
                     if (swipeableItem != null)
                     {
-                        // A swipe starts the add off the UI thread. AddCouponIntoCard marshals its
-                        // own UI updates back through ThreadHelper.
+                        // A swipe starts the add on the UI thread. AddCouponIntoCard marshals its
+                        // later UI updates back through ThreadHelper.
                         swipeableItem.OnSwippedAction = (ISwipeableItem swippedItem) =>
                         {
                             var couponItem = swippedItem as CouponItem;
                             if (couponItem?.Coupon != null)
                             {
-                                Task.Run(async () =>
+                                ThreadHelper.InvokeOnUIThread(async () =>
                                 {
                                     await AddCouponIntoCard(couponItem.Coupon);
                                 });
