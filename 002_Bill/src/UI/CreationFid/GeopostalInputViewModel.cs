@@ -97,15 +97,18 @@ namespace Bill.UI.CreationFid
 
             // A null response, null features or an empty feature list all show the placeholder
             // row.
-            if (geoPostalResponse?.Features == null || !geoPostalResponse.Features.Any())
-                GeoPostalPoints = new List<GeoPostalPoint>
-                {
-                    new GeoPostalPoint {Label = "Aucun résultat"}
-                };
-            else
-                GeoPostalPoints = geoPostalResponse.Features.Select(point => point.Properties).ToList();
+            ThreadHelper.InvokeOnUIThread(() =>
+            {
+                if (geoPostalResponse?.Features == null || !geoPostalResponse.Features.Any())
+                    GeoPostalPoints = new List<GeoPostalPoint>
+                    {
+                        new GeoPostalPoint {Label = "Aucun résultat"}
+                    };
+                else
+                    GeoPostalPoints = geoPostalResponse.Features.Select(point => point.Properties).ToList();
 
-            ThreadHelper.InvokeOnUIThread(() => { IsLoading = false; });
+                IsLoading = false;
+            });
         }
 
         public event EventHandler<GeoPostalPoint> GeoPointSelected;
