@@ -50,6 +50,7 @@ namespace Bill.UI.FastPass
         // is never displayed.
         IsLoaded = false;
         IsLoading = true;
+        NoConnectionNoData = false;
         // The request URL is encoded before binding, since the bound value is used directly as the
         // web view's source.
         URL = UrlHelper.UrlEncode(await ServiceDescriptor.FASTPASS.GetRequestUrl());
