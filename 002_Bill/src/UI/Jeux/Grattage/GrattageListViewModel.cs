@@ -43,6 +43,7 @@ namespace Bill.UI.Jeux.Grattage
         private bool _isOnBoardingVisible;
         private List<ScratchingGame> _allGames;
         private string _countUnplayedCard;
+        private bool _messagesRegistered;
 
         /// <summary>
         /// Each get builds a new command instance.
@@ -108,6 +109,11 @@ namespace Bill.UI.Jeux.Grattage
         }
         public GrattageListViewModel() : base(StatisticsInfo.Modules.Grattage, TrackView.GrattageHome)
         {
+            RegisterMessages();
+        }
+
+        private void RegisterMessages()
+        {
             // When a card changes, the list is emptied at once so stale cards are not shown while
             // the reload runs.
             Messenger.Default.Register<string>(this, msg =>
@@ -136,18 +142,24 @@ namespace Bill.UI.Jeux.Grattage
                     ResendStatistic();
                 });
             });
+            _messagesRegistered = true;
         }
 
         public override void OnDisappearing(bool mustPersist = false)
         {
             base.OnDisappearing(mustPersist);
-            // Unregisters every message handler of this instance. They are registered only in the
-            // constructor, so they are not restored when the page appears again.
+            // Unregisters every message handler of this instance. They are registered again when
+            // the page appears again.
             Messenger.Default.Unregister(this);
+            _messagesRegistered = false;
         }
 
         public override Task OnAppearingAsync()
         {
+            if (!_messagesRegistered)
+            {
+                RegisterMessages();
+            }
             RaisePropertyChanged(nameof(CanGoBack));
             return PreLoad();
         }
@@ -228,8 +240,11 @@ namespace Bill.UI.Jeux.Grattage
                 // games are listed at all.
                 if (_settingsReglement == null)
                 {
-                    GroupingCardsList = new List<ScratchingGame>();
-                    CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    ThreadHelper.InvokeOnUIThread(() =>
+                    {
+                        GroupingCardsList = new List<ScratchingGame>();
+                        CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    });
                     return;
                 }
 
@@ -240,8 +255,11 @@ namespace Bill.UI.Jeux.Grattage
 
                 if (cardsGameList == null)
                 {
-                    GroupingCardsList = new List<ScratchingGame>();
-                    CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    ThreadHelper.InvokeOnUIThread(() =>
+                    {
+                        GroupingCardsList = new List<ScratchingGame>();
+                        CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    });
                     return;
                 }
 
@@ -250,8 +268,11 @@ namespace Bill.UI.Jeux.Grattage
                 bool isListNotEmpty = cardsGameList.Any(j => j.CardList.Any());
                 if (!isListNotEmpty)
                 {
-                    GroupingCardsList = new List<ScratchingGame>();
-                    CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    ThreadHelper.InvokeOnUIThread(() =>
+                    {
+                        GroupingCardsList = new List<ScratchingGame>();
+                        CountUnplayedCard = string.Format(TextResources.Jeux_Grattage_QuantiteNonJouerSingulier, 0);
+                    });
                     return;
                 }
 
@@ -395,14 +416,20 @@ namespace Bill.UI.Jeux.Grattage
                     {
                         IsLoading = true;
 
-                        // The PDF is downloaded first and then opened from its local path with the
-                        // PDF MIME type.
-                        string baseDir = await UrlHelper.DownloadFileAsync(selectedGame.RuleUrl,
-                            TextResources.Jeux_Reglement_TitreFichier, true);
+                        try
+                        {
+                            // The PDF is downloaded first and then opened from its local path with the
+                            // PDF MIME type.
+                            string baseDir = await UrlHelper.DownloadFileAsync(selectedGame.RuleUrl,
+                                TextResources.Jeux_Reglement_TitreFichier, true);
 
-                        OpenFileHelper openFile = new OpenFileHelper();
-                        openFile.OpenFileFromPath(baseDir, "application/pdf");
-                        IsLoading = false;
+                            OpenFileHelper openFile = new OpenFileHelper();
+                            openFile.OpenFileFromPath(baseDir, "application/pdf");
+                        }
+                        finally
+                        {
+                            IsLoading = false;
+                        }
                     }
                     else
                     {
