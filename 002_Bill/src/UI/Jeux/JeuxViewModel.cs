@@ -58,6 +58,11 @@ namespace Bill.UI.Jeux
 
         public JeuxViewModel() : base (StatisticsInfo.Modules.None, TrackView.None)
         {
+            RegisterAccountHandler();
+        }
+
+        private void RegisterAccountHandler()
+        {
             // Any account change re-raises every account-dependent property, so tiles and the
             // sign-up invitation swap without rebuilding the view.
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<Tools.Messages.Msg.CurrentAccountUpdatedMsg>(this, (action) => 
@@ -74,9 +79,10 @@ namespace Bill.UI.Jeux
         {
             base.OnDisappearing(mustPersist);
 
-            // This drops every Messenger registration of this instance, including the account
-            // handler set up in the constructor.
+            // This drops every Messenger registration of this instance; the account handler
+            // is then set up again so the tab stays current while hidden.
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(this);
+            RegisterAccountHandler();
         }
 
 		private void GoToScratch()
