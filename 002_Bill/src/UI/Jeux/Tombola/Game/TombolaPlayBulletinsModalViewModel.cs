@@ -206,6 +206,11 @@ namespace Bill.UI.Jeux.Tombola.Game
             var tombolaId = Parameters.FirstOrDefault((parameter) => parameter.Key == TombolaGameIdKey)?.Value;
             Models.Jeux.TombolaGame currentGame = response.Jeux.FirstOrDefault((tombolaGame) => tombolaGame.Id.ToString() == tombolaId);
 
+            if (currentGame == null)
+            {
+                return;
+            }
+
             if (currentGame.UnplayedBulletins.Count > 1)
             {
                 PlayText = string.Format(TextResources.Tombola_JouerTicket_MultipleBulletin, currentGame.UnplayedBulletins.Count);
