@@ -10,7 +10,7 @@ namespace Bill.UI.Jeux.Weko.Parts
 		#region Dependency Property
 		public static readonly BindableProperty GridSizeProperty = BindableProperty.Create(nameof(GridSize), typeof(int), typeof(WekoGrid), default(int), BindingMode.TwoWay, propertyChanged: GridSizeChanged);
 		public static readonly BindableProperty MaxSelectionProperty = BindableProperty.Create(nameof(MaxSelection), typeof(int), typeof(WekoGrid), 5, BindingMode.TwoWay);
-		public static readonly BindableProperty SelectedItemsProperty = BindableProperty.Create(nameof(SelectedItems), typeof(ObservableCollection<int>), typeof(WekoGrid), new ObservableCollection<int>(), BindingMode.TwoWay);
+		public static readonly BindableProperty SelectedItemsProperty = BindableProperty.Create(nameof(SelectedItems), typeof(ObservableCollection<int>), typeof(WekoGrid), null, BindingMode.TwoWay, defaultValueCreator: bindable => new ObservableCollection<int>());
 		#endregion
 
 		#region Private variables
@@ -93,6 +93,11 @@ namespace Bill.UI.Jeux.Weko.Parts
 							gridItem.Circle.CornerRadius = 36 / 2;
 							// Fills row by row: number 7 (index 6) goes to column 1 of row 1.
 							Children.Add(gridItem, i % ColumnCount, i / ColumnCount);
+						}
+
+						if (SelectedItems.Count >= MaxSelection)
+						{
+							DeactivateChildren();
 						}
 
 						BatchCommit();
