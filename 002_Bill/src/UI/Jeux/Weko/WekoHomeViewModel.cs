@@ -102,16 +102,18 @@ namespace Bill.UI.Jeux.Weko
         {
             // A change of account resets the loaded state and reloads off the UI thread. The
             // registration-dependent flags are raised at once, without waiting for the reload.
-            Messenger.Default.Register<CurrentAccountUpdatedMsg>(this, action =>
-            {
-                IsLoaded = false;
-                Task.Run(LoadAsync);
-                RaisePropertyChanged(() => IsRegistrationNeeded);
-                RaisePropertyChanged(() => IsRegistrationDone);
-                RaisePropertyChanged(() => HasWeko);
-                RaisePropertyChanged(() => IsLogoVisible);
-                ResendStatistic();
-            });
+            Messenger.Default.Register<CurrentAccountUpdatedMsg>(this, OnCurrentAccountUpdated);
+        }
+
+        private void OnCurrentAccountUpdated(CurrentAccountUpdatedMsg action)
+        {
+            IsLoaded = false;
+            Task.Run(LoadAsync);
+            RaisePropertyChanged(() => IsRegistrationNeeded);
+            RaisePropertyChanged(() => IsRegistrationDone);
+            RaisePropertyChanged(() => HasWeko);
+            RaisePropertyChanged(() => IsLogoVisible);
+            ResendStatistic();
         }
 
         public override void OnDisappearing(bool mustPersist = false)
@@ -122,6 +124,8 @@ namespace Bill.UI.Jeux.Weko
 
         public override Task OnAppearingAsync()
         {
+            Messenger.Default.Unregister<CurrentAccountUpdatedMsg>(this);
+            Messenger.Default.Register<CurrentAccountUpdatedMsg>(this, OnCurrentAccountUpdated);
             return LoadAsync();
         }
 
