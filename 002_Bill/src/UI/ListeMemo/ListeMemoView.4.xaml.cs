@@ -373,7 +373,7 @@ namespace Bill.UI.ListeMemo
         {
             // The row is removed locally before the manager call, so the list updates without
             // waiting for the manager.
-            List.Remove (entry);
+            List = List.Where (item => item != entry).ToList ();
             UpdateAllItemsCheckboxSelected ();
             await ListeMemoManager.Shared.RemoveExpression (entry.Entry);
         }
