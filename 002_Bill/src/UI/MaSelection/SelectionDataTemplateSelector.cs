@@ -13,15 +13,15 @@ namespace Bill.UI.MaSelection
     {
         private DataTemplate _articlePhareTemplate;
         /// <summary>
-        /// The backing fields are never assigned, so every read builds a new DataTemplate.
+        /// The backing fields are assigned on first read, so each DataTemplate is built once.
         /// </summary>
-        private DataTemplate ArticlePhareTemplate => _articlePhareTemplate ?? new DataTemplate(typeof(ArticlePhareCell));
+        private DataTemplate ArticlePhareTemplate => _articlePhareTemplate ?? (_articlePhareTemplate = new DataTemplate(typeof(ArticlePhareCell)));
 
         private DataTemplate _articleTemplate;
-        private DataTemplate ArticleTemplate => _articleTemplate ?? new DataTemplate(typeof(ArticleCell));
+        private DataTemplate ArticleTemplate => _articleTemplate ?? (_articleTemplate = new DataTemplate(typeof(ArticleCell)));
 
         private DataTemplate _articleMultipleTemplate;
-        private DataTemplate ArticleMultipleTemplate => _articleMultipleTemplate ?? new DataTemplate(typeof(ListArticleCell));
+        private DataTemplate ArticleMultipleTemplate => _articleMultipleTemplate ?? (_articleMultipleTemplate = new DataTemplate(typeof(ListArticleCell)));
 
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
