@@ -297,7 +297,7 @@ namespace Bill.UI.Magasin
                             new MapLaunchOptions
                             {
                                 Name = Magasin.Name,
-                                NavigationMode = NavigationMode.Bicycling
+                                NavigationMode = NavigationMode.Default
                             });
             }
             catch (Exception ex)
@@ -396,12 +396,12 @@ namespace Bill.UI.Magasin
                 if (App.AppContext.CurrentMagasin.Horaires != null)
                 {
                     // Les horaires exceptionnels remplacent completement les horaires reguliers
-                    if (App.AppContext.CurrentMagasin.HorairesExceptionnels != null && App.AppContext.CurrentMagasin.HorairesExceptionnels.Any(horaire => horaire.Date.HasValue && horaire.Date.Value.DayOfYear == DateTime.Now.DayOfYear))
+                    if (App.AppContext.CurrentMagasin.HorairesExceptionnels != null && App.AppContext.CurrentMagasin.HorairesExceptionnels.Any(horaire => horaire.Date.HasValue && horaire.Date.Value.Date == DateTime.Today))
                     {
-                        // Single throws when more than one exceptional entry falls on today's day
-                        // of year; the catch below swallows that, so CurrentHoraire keeps its
+                        // Single throws when more than one exceptional entry falls on today's date;
+                        // the catch below swallows that, so CurrentHoraire keeps its
                         // previous value.
-                        var horaireExceptionnel = App.AppContext.CurrentMagasin.HorairesExceptionnels.Single(horaire => horaire.Date.HasValue && horaire.Date.Value.DayOfYear == DateTime.Now.DayOfYear);
+                        var horaireExceptionnel = App.AppContext.CurrentMagasin.HorairesExceptionnels.Single(horaire => horaire.Date.HasValue && horaire.Date.Value.Date == DateTime.Today);
 
                         FormatOpenOrCloseWithHoraire(horaireExceptionnel);
                     }
