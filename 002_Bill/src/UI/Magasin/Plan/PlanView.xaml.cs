@@ -20,6 +20,17 @@ namespace Bill.UI.Magasin.Plan
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= ViewModelPropertyChanged;
+                _viewModel.PropertyChanged += ViewModelPropertyChanged;
+            }
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
