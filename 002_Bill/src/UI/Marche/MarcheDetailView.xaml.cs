@@ -20,6 +20,8 @@ namespace Bill.UI.Marche
         public override void OnDisappearing(bool mustPersist = false)
         {
             base.OnDisappearing(mustPersist);
+            if (mustPersist)
+                return;
 
             // Clears the binding-fed item source before BindingContext, so nothing stays attached
             // to the carousel after the screen closes.
