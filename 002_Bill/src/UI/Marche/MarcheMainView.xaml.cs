@@ -132,6 +132,11 @@ namespace Bill.UI.Marche
         {
             var colorNotSelected = (Color)Application.Current.Resources["ColorTabsNotSelected"];
 
+            // The carousel position counts visible tabs only, so it is mapped to the header it shows.
+            var visibleTabs = GridMenu.Children.Where(children => children is Grid && ((Grid)children).IsVisible).ToList();
+            if (position >= 0 && position < visibleTabs.Count)
+                position = GridMenu.Children.IndexOf(visibleTabs[position]);
+
             switch (position)
             {
                 case 0:
