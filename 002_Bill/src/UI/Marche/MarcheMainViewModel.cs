@@ -104,12 +104,12 @@ namespace Bill.UI.Marche
                             if (_marketData.ShowAdviceTab) pages.Add(new MarcheConseilsViewModel(this));
 
                             ShowAdviceTab = _marketData.ShowAdviceTab;
-                            // The recipes page is skipped when IsMc18 is set, yet ShowRecipesTab
-                            // still follows the server flag.
+                            // The recipes page is skipped when IsMc18 is set, and ShowRecipesTab
+                            // follows the same rule.
                             if (_marketData.ShowRecipeTab && !App.AppContext.IsMc18)
                                 pages.Add(new MarcheRecettesViewModel());
 
-                            ShowRecipesTab = _marketData.ShowRecipeTab;
+                            ShowRecipesTab = _marketData.ShowRecipeTab && !App.AppContext.IsMc18;
 
                             // The header only appears when there are at least two tabs to switch
                             // between.
