@@ -95,6 +95,7 @@ namespace Bill.UI.PaiementMobile.History
             SdkResponse sdk = await _paiementMobileService.GetTransactionList();
             if (sdk.IsSuccess())
             {
+                NoConnectionNoData = false;
                 TransactionList transactionList = sdk.GetTransactionList();
                 // A null transaction array means the user has no payments. In that case
                 // GroupedPaiements is not touched.
