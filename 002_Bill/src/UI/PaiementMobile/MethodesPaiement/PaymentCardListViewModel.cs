@@ -169,18 +169,25 @@ namespace Bill.UI.PaiementMobile.MethodesPaiement
             IsLoading = true;
             CallActionIfNetworkAsync(async delegate
             {
-                // When the delete fails, IsLoading is never reset here, so later deletes stay
-                // blocked until something else clears it.
-                if (await _paiementMobileService.DeletePaymentMethod(card.PayMethodRef))
+                // IsLoading is reset whatever the outcome, so a failed delete does not block
+                // later deletes.
+                try
                 {
-                    ThreadHelper.InvokeOnUIThread(delegate
+                    if (await _paiementMobileService.DeletePaymentMethod(card.PayMethodRef))
                     {
-                        IsLoading = false;
-                        // The card is removed at once so the list updates before the reload
-                        // finishes.
-                        ListPaymentCard.Remove(card);
-                    });
-                    await Load();
+                        ThreadHelper.InvokeOnUIThread(delegate
+                        {
+                            IsLoading = false;
+                            // The card is removed at once so the list updates before the reload
+                            // finishes.
+                            ListPaymentCard.Remove(card);
+                        });
+                        await Load();
+                    }
+                }
+                finally
+                {
+                    ThreadHelper.InvokeOnUIThread(() => IsLoading = false);
                 }
             });
         }
