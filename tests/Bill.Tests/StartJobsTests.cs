@@ -275,7 +275,8 @@ namespace Bill.Tests
             PaiementMobileSteps.Post("VelraDor/api/till/scan", new JObject { ["Barcode"] = Regex.Match(_phone.Screen, @"\d{25}").Value, ["StoreName"] = "Tormelia Lyon", ["Amount"] = 2150 });
             for (int i = 0; i < 50 && !_phone.Do("screen").Contains("Payer 21,50 €"); i++)
                 await Task.Delay(100);
-            foreach (string action in new[] { "tap Payer 21,50 €", "tap 1", "tap 3", "tap 5", "tap 7" })
+            // A wrong code first: once its message is closed, the code is typed again from its first digit.
+            foreach (string action in new[] { "tap Payer 21,50 €", "tap 0", "tap 0", "tap 0", "tap 0", "tap OK", "tap 1", "tap 3", "tap 5", "tap 7" })
                 Act(action);
 
             Assert.Contains("Paiement refusé", _phone.Screen);

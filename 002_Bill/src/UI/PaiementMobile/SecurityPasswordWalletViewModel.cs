@@ -122,6 +122,7 @@ namespace Bill.UI.PaiementMobile
                 case Failure.AuthenticationFailureTrial1:
                 case Failure.AuthenticationFailureTrial2:
                 case Failure.NetworkError:
+                    StepPass = 0;
                     break;
                 default:
                     NavigationService.PopModal();
