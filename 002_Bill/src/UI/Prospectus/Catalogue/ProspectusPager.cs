@@ -250,9 +250,12 @@ namespace Bill.UI.Prospectus.Catalogue
 
         private void LoadCurrentProspectusPages()
         {
-            _pagesViews.ToList().ForEach(image =>
+            ThreadHelper.InvokeOnUIThread(() =>
             {
-                image.Opacity = 1;
+                _pagesViews.ToList().ForEach(image =>
+                {
+                    image.Opacity = 1;
+                });
             });
 
             Task.Run(() => LoadProspectusPage(_order[1], CurrentPageIndex, true));
@@ -264,7 +267,8 @@ namespace Bill.UI.Prospectus.Catalogue
             {
                 // There is no page before the first, so the previous slot is hidden rather than
                 // loaded.
-                _pagesViews[_order[0]].Opacity = 0;
+                var previousView = _pagesViews[_order[0]];
+                ThreadHelper.InvokeOnUIThread(() => { previousView.Opacity = 0; });
          
             }
 
@@ -274,7 +278,8 @@ namespace Bill.UI.Prospectus.Catalogue
             }
             else
             {
-                _pagesViews[_order[2]].Opacity = 0;
+                var nextView = _pagesViews[_order[2]];
+                ThreadHelper.InvokeOnUIThread(() => { nextView.Opacity = 0; });
             }
         }
 
@@ -447,7 +452,7 @@ namespace Bill.UI.Prospectus.Catalogue
                         viewRight.TranslateTo(rightImageOffsetX, 0, TranslateAnimationDuration, easing)
                     ).ContinueWith(task =>
                     {
-                        actionOnFinished?.Invoke();
+                        Device.BeginInvokeOnMainThread(() => actionOnFinished?.Invoke());
                     });
                 }
                 else
@@ -552,19 +557,28 @@ namespace Bill.UI.Prospectus.Catalogue
             // pushed.
             Task.Delay(TimeSpan.FromMilliseconds(200)).ContinueWith(task =>
             {
-                _productOverlay.FadeTo(0, 1000);
-                var infoProduitViewModel = new InfoProduitViewModel()
+                Device.BeginInvokeOnMainThread(() =>
                 {
+                    try
+                    {
+                        _productOverlay.FadeTo(0, 1000);
+                        var infoProduitViewModel = new InfoProduitViewModel()
+                        {
 
-                    HasBackButton = true,
-                    HasScanButton = false
-                };
+                            HasBackButton = true,
+                            HasScanButton = false
+                        };
 
-                infoProduitViewModel.AddParameter("ecranorigine", InfoProduitTagOrigin.Prospectus.ToString());
-                infoProduitViewModel.AddParameter("promotionproduitid", product.Id.ToString());
+                        infoProduitViewModel.AddParameter("ecranorigine", InfoProduitTagOrigin.Prospectus.ToString());
+                        infoProduitViewModel.AddParameter("promotionproduitid", product.Id.ToString());
 
-                DependencyService.Get<NavigationService>().PushViewFromTabControl(infoProduitViewModel);
-                _showingDetails = false;
+                        DependencyService.Get<NavigationService>().PushViewFromTabControl(infoProduitViewModel);
+                    }
+                    finally
+                    {
+                        _showingDetails = false;
+                    }
+                });
             });
         }
 
