@@ -68,9 +68,10 @@ namespace Bill.UI.Prospectus.Rayons
                     UrlHeaderImage = rayon.UrlHeaderImage;
                 }
                 var sousUniversList = rayon?.SousUnivers.ToList();
-                // The no-data flag reads the bound list before this load replaces it, so on first
-                // load without a connection it is set even when the fetch found sub-sections.
-                NoConnectionNoData = !IsNetworkConnected && (SousUniversList == null || !SousUniversList.Any());
+                // The no-data flag reads the list shown after this load: the fetched one, or the
+                // one already shown when the fetch found none.
+                var shownList = sousUniversList ?? SousUniversList;
+                NoConnectionNoData = !IsNetworkConnected && (shownList == null || !shownList.Any());
                 
                 // Returns false when the department is missing or its sub-sections equal the shown
                 // ones, so an identical server answer does not rebind the view.
