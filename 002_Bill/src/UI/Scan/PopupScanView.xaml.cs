@@ -18,11 +18,16 @@ namespace Bill.UI.Scan
         {
             InitializeComponent();
         }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            scanView.Repose();
+        }
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
             // The scanner view is disposed each time the page disappears, so the camera is
-            // released when the modal closes or another page covers it.
+            // released when the modal closes or another page covers it; OnAppearing starts it again.
             scanView.Dispose();
         }
     }
