@@ -58,6 +58,7 @@ namespace Bill.UI.ScanAchat
         public override async Task OnAppearingAsync()
         {
             UrlToNav = await ServiceDescriptor.SCAN_ACHAT.GetRequestUrl();
+            NoConnectionNoData = !IsNetworkConnected;
             if (!IsNetworkConnected)
             {
                 NoConnectionNoData = true;
