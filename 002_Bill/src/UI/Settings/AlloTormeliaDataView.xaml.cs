@@ -78,6 +78,9 @@ namespace Bill.UI.Settings
             }
             else
             {
+                // The same Url triggers no new navigation, so PageLoaded would not clear the indicator.
+                if (IsLoaded && Url == _urlToLoad)
+                    IsLoading = false;
                 Url = _urlToLoad;
                 NoConnectionNoData = false;
             }
