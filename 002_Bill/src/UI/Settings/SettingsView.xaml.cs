@@ -345,6 +345,7 @@ namespace Bill.UI.Settings
             var row = CreateTwoColumnGrid();
             // A fixed 40 height keeps both status rows the same size whatever the text.
             row.HeightRequest = 40;
+            row.Padding = new Thickness(20, 0);
 
             var titleLabel = CreateLabel(title, "FontSizeSubtitle1", "SemiBoldFont");
             titleLabel.VerticalOptions = LayoutOptions.Center;
