@@ -115,6 +115,8 @@ namespace Bill.UI.Tickets
 
         private Task ChangeBillAddress()
         {
+            if (BillAddress == null)
+                return Task.FromResult(0);
             return NavigationService.PushModal(new BillAddressFormViewModel(BillAddress) {PageSubTitle = PageSubTitle}, true);
         }
 
