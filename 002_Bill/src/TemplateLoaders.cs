@@ -7,7 +7,7 @@ namespace Bill
     {
         /// <summary>
         /// Builds the content of one of the app's control templates (declared in Styles.xaml.cs)
-        /// with the matching factory of App.3 / App.4.
+        /// with the matching factory of App.PageTemplates / App.NavViewTemplate.
         /// </summary>
         abstract class TemplateLoader
         {
