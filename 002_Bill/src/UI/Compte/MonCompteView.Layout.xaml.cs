@@ -27,12 +27,12 @@ namespace Bill.UI.Compte
 
             Resources.Add("CardNumberNeverEmptyConverter", new Converters.CardNumberNeverEmptyConverter());
 
-            var xamaIncitationEncartement = new IncitationEncartementView();
-            xamaIncitationEncartement.GotSetting = true;
+            var incitationEncartement = new IncitationEncartementView();
+            incitationEncartement.GotSetting = true;
 
-            var xamaAccueilScrollView = new Grid();
-            xamaIncitationEncartement.SetBinding(IsVisibleProperty, new Binding(nameof(MonCompteViewModel.IsRegistrationNeeded)));
-            xamaAccueilScrollView.Children.Add(xamaIncitationEncartement);
+            var accueilGrid = new Grid();
+            incitationEncartement.SetBinding(IsVisibleProperty, new Binding(nameof(MonCompteViewModel.IsRegistrationNeeded)));
+            accueilGrid.Children.Add(incitationEncartement);
             var accueilRefreshView = new RefreshView();
             accueilRefreshView.SetBinding(RefreshView.IsRefreshingProperty, nameof(MonCompteViewModel.IsRefreshing));
             accueilRefreshView.SetBinding(IsVisibleProperty, new Binding(nameof(MonCompteViewModel.IsRegistrationNeeded), converter: (IValueConverter)Application.Current.Resources["BoolToReversedBoolConverter"]));
@@ -339,9 +339,9 @@ namespace Bill.UI.Compte
 
             accueilStackLayout.Children.Add(gridCuponsVouchers);
 
-            var xamaInfoPerso = new GenerositeView();
-            xamaInfoPerso.SetValue(MarginProperty, new Thickness(0, 0, 0, 10));
-            accueilStackLayout.Children.Add(xamaInfoPerso);
+            var infoPerso = new GenerositeView();
+            infoPerso.SetValue(MarginProperty, new Thickness(0, 0, 0, 10));
+            accueilStackLayout.Children.Add(infoPerso);
 
             var walletStackLayout = new StackLayout();
             walletStackLayout.SetValue(MarginProperty, new Thickness(0, 0, 0, 10));
@@ -470,20 +470,20 @@ namespace Bill.UI.Compte
             accueilScrollView.Content = accueilStackLayout;
 
             accueilRefreshView.SetValue(ContentView.ContentProperty, accueilScrollView);
-            xamaAccueilScrollView.Children.Add(accueilRefreshView);
+            accueilGrid.Children.Add(accueilRefreshView);
 
-            var xamaAnimLoading = new AnimationView();
-            xamaAnimLoading.SetValue(WidthRequestProperty, 150);
-            xamaAnimLoading.SetValue(HeightRequestProperty, 150);
-            xamaAnimLoading.SetValue(HorizontalOptionsProperty, LayoutOptions.Center);
-            xamaAnimLoading.SetValue(VerticalOptionsProperty, LayoutOptions.Center);
-            xamaAnimLoading.SetValue(AnimationView.AnimationProperty, "loading_tormelia.json");
-            xamaAnimLoading.SetValue(AnimationView.AutoPlayProperty, true);
-            xamaAnimLoading.SetValue(AnimationView.LoopProperty, true);
-            xamaAnimLoading.SetBinding(IsVisibleProperty, nameof(MonCompteViewModel.PaiementMobileLoading));
-            xamaAccueilScrollView.Children.Add(xamaAnimLoading);
+            var animLoading = new AnimationView();
+            animLoading.SetValue(WidthRequestProperty, 150);
+            animLoading.SetValue(HeightRequestProperty, 150);
+            animLoading.SetValue(HorizontalOptionsProperty, LayoutOptions.Center);
+            animLoading.SetValue(VerticalOptionsProperty, LayoutOptions.Center);
+            animLoading.SetValue(AnimationView.AnimationProperty, "loading_tormelia.json");
+            animLoading.SetValue(AnimationView.AutoPlayProperty, true);
+            animLoading.SetValue(AnimationView.LoopProperty, true);
+            animLoading.SetBinding(IsVisibleProperty, nameof(MonCompteViewModel.PaiementMobileLoading));
+            accueilGrid.Children.Add(animLoading);
 
-            Content = xamaAccueilScrollView;
+            Content = accueilGrid;
         }
     }
 }
