@@ -298,8 +298,8 @@ namespace VelraDor.Droid
             byte[] signed = sign.Sign();
 
             SdkLog.Log("TEST SIGNATURE ", this.GetType().Name);
-            bool result9 = VerifySignature(System.Text.Encoding.UTF8.GetBytes(toSign), signed);
-            SdkLog.Log("VerifySignature result : " + result9.ToString(), this.GetType().Name);
+            bool verified = VerifySignature(System.Text.Encoding.UTF8.GetBytes(toSign), signed);
+            SdkLog.Log("VerifySignature result : " + verified.ToString(), this.GetType().Name);
             bool result = VerifySignatureZalsatra(System.Text.Encoding.UTF8.GetBytes(toSign), signed);
             SdkLog.Log("VerifySignature result : " + result.ToString(), this.GetType().Name);
 

@@ -233,10 +233,10 @@ namespace Bill.UI.ListeAttente
                             IdTicket = TicketFileAttente.Id
                         };
 
-                        var response2 = await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.ANNULER_FILE_ATTENTE_TICKET, payload);
+                        var cancelResponse = await DependencyService.Get<HttpService>().Post<GenericResponse>(ServiceDescriptor.ANNULER_FILE_ATTENTE_TICKET, payload);
                         // On a null or failed response the modal stays open; the finally block
                         // still clears the loading flag.
-                        if (response2 == null || response2.HasError())
+                        if (cancelResponse == null || cancelResponse.HasError())
                         {
                             return;
                         }

@@ -119,7 +119,7 @@ namespace Bill.UI.OnBoarding
                     UpdateMagasinList(filterList);
                     return;
                 }   
-                var filterList2 = _magasinsList;
+                var allMagasins = _magasinsList;
                 // The lookup runs on the UI thread and is not awaited, so the finally block below
                 // can clear IsLoading and set IsLoaded before the nearest section appears.
                 ThreadHelper.InvokeOnUIThread(async () =>
@@ -184,11 +184,11 @@ namespace Bill.UI.OnBoarding
                         };
                         // The nearest section is passed first, so it stays above the department
                         // groups.
-                        UpdateMagasinList(filterList2, sections);
+                        UpdateMagasinList(allMagasins, sections);
                     }
                     else
                     {
-                        UpdateMagasinList(filterList2);
+                        UpdateMagasinList(allMagasins);
                     }
                     
                 });
