@@ -76,7 +76,7 @@ namespace Bill.UI.Jeux.Weko.Parts
 
 						for (var i = 0; i < ColumnCount; i++)
 						{
-							ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(36, GridUnitType.Absolute) });
+							ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(ItemSize, GridUnitType.Absolute) });
 						}
 
 						// Rounds up so a partial last row still gets a row, e.g. 49 numbers over 5
@@ -84,13 +84,13 @@ namespace Bill.UI.Jeux.Weko.Parts
 						var numberOfRow = (int)Math.Ceiling(GridSize / (double)ColumnCount);
 						for (var j = 0; j < numberOfRow; j++)
 						{
-							RowDefinitions.Add(new RowDefinition { Height = new GridLength(36, GridUnitType.Absolute) });
+							RowDefinitions.Add(new RowDefinition { Height = new GridLength(ItemSize, GridUnitType.Absolute) });
 						}
 
 						for (var i = 0; i < GridSize; i++)
 						{
 							var gridItem = new WekoGridItem { Number = i + 1 };
-							gridItem.Circle.CornerRadius = 36 / 2;
+							gridItem.Circle.CornerRadius = ItemSize / 2;
 							// Fills row by row: number 7 (index 6) goes to column 1 of row 1.
 							Children.Add(gridItem, i % ColumnCount, i / ColumnCount);
 						}
