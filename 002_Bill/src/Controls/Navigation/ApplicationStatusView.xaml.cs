@@ -85,24 +85,6 @@ namespace Bill.Controls.Navigation
 
         private void OnPageAppearing(object sender, EventArgs e)
         {
-            TabContentView tabContentView = sender as TabContentView;
-
-            if (tabContentView != null)
-            {
-                tabContentView.Disappearing -= OnPageDisAppearing;
-                tabContentView.Disappearing += OnPageDisAppearing;
-            }
-            else
-            {
-                PageExtended pageExtended = sender as PageExtended;
-
-                if (pageExtended != null)
-                {
-                    pageExtended.Disappearing -= OnPageDisAppearing;
-                    pageExtended.Disappearing += OnPageDisAppearing;
-                }
-            }
-
             RegisterInstance();
         }
 
@@ -112,9 +94,8 @@ namespace Bill.Controls.Navigation
 
             if (tabContentView != null)
             {
-                // Only the Disappearing handler is detached here; Appearing stays attached and
-                // re-registers the banner when the page shows again.
-                tabContentView.Disappearing -= OnPageDisAppearing;
+                // Both handlers stay attached: Appearing re-registers the banner when the page
+                // shows again, and each later Disappearing unregisters it again.
                 UnregisterInstance();
                 return;
             }
@@ -123,7 +104,6 @@ namespace Bill.Controls.Navigation
 
             if (pageExtended != null)
             {
-                pageExtended.Disappearing -= OnPageDisAppearing;
                 UnregisterInstance();
                 return;
             }
