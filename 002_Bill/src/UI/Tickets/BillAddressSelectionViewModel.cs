@@ -116,7 +116,7 @@ namespace Bill.UI.Tickets
         private Task ChangeBillAddress()
         {
             if (BillAddress == null)
-                return Task.FromResult(0);
+                return Task.CompletedTask;
             return NavigationService.PushModal(new BillAddressFormViewModel(BillAddress) {PageSubTitle = PageSubTitle}, true);
         }
 
