@@ -42,10 +42,17 @@ namespace Bill.Tests
         {
             _server = server.Fresh();
             AppWorld.Fresh();
-            ServiceDescriptor.SetBaseUrls(Codes.Select(code => new ListeServicesItem { Code = code, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + code, IsActive = true }).ToList());
+            ListServices();
             lock (_server.Store.Lock)
                 _server.Store.Sessions["jeton"] = _session;
             App.AppContext.SetTokenAsync("jeton").Wait();
+        }
+
+        // The services of the list, all of them or all but the purchases dashboard.
+        static void ListServices(bool withBudget = true)
+        {
+            ServiceDescriptor.SetBaseUrls(Codes.Where(code => withBudget || code != "MON_COMPTE_RECUPERER_ACHAT")
+                .Select(code => new ListeServicesItem { Code = code, Url = ServerFixture.BaseUrl + "Mobile/api/Services/" + code, IsActive = true }).ToList());
         }
 
         JToken Account
@@ -190,6 +197,29 @@ namespace Bill.Tests
             budget.SetSelectedBudgetLine(food.ChildBudgetLines[0]);
             Assert.Same(food, budget.SelectedBudgetLine);
             Assert.Equal(new[] { true, false }, budget.BudgetLines.Select(line => line.IsSelected));
+        }
+
+        [Fact]
+        public async Task TheBudgetLeavesItsLoadingStatesAndKeepsItsFilterWhenTheServiceGivesNoAnswer()
+        {
+            LinkCard();
+            CacheService.Current.AddValueString(BudgetDashboardViewModel.IsDoneTutoKey, true.ToString());
+            var budget = new BudgetDashboardViewModel();
+
+            ListServices(withBudget: false);
+            await budget.OnAppearingAsync();
+            Assert.False(budget.IsLoading);
+
+            ListServices();
+            await budget.OnAppearingAsync();
+            ListServices(withBudget: false);
+            budget.FilterTappedCommand.Execute(budget.FilterList[0]);
+            Assert.False(budget.IsLoadingTransition);
+            Assert.False(budget.FilterList[0].IsSelected);
+
+            await budget.BudgetLines[0].ChildBudgetLines[0].LoadChildrenAction();
+            AppWorld.Flush();
+            Assert.False(budget.IsLoadingTransition);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Bill.Data;
 using Bill.Extensions;
 using Bill.Models.Compte;
 using Bill.Models.Coupons;
@@ -141,6 +142,25 @@ namespace Bill.Tests
 
             Assert.Equal(message, await NextAlert(message == null ? 20 : 100));
             Assert.Equal(message?.StartsWith("Oups") == true, viewModel.IsAnalyzing);
+        }
+
+        [Fact]
+        public async Task OfflineTheScanScreenScansAgainOnlyOnceItsMessageIsClosed()
+        {
+            var shown = new TaskCompletionSource<AlertArguments>();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (sender, alert) => shown.TrySetResult(alert));
+            DeviceHost.Online = false;
+            var viewModel = new SuperScanViewModel();
+
+            viewModel.ScanListener.GotScanResult(new ScanResult { BarcodeValue = "3250390000017", BarcodeFormat = "EAN_13" });
+
+            var alert = await shown.Task;
+            Assert.Equal(TextResources.Scan_ScanControle_PasConnexion, alert.Message);
+            Assert.False(viewModel.IsAnalyzing);
+            alert.SetResult(true);
+            AppWorld.Flush();
+            Assert.True(viewModel.IsAnalyzing);
         }
 
         [Theory]

@@ -210,9 +210,8 @@ namespace Bill.Services
             }
 
             // A PageModal is pushed inside the modal NavigationPage already on top instead of
-            // opening a new modal. This branch needs at least one modal, since Last() throws on an
-            // empty stack.
-            if (page is PageModal && _navigation.ModalStack.Last() is NavigationPage)
+            // opening a new modal. With no modal open, it is pushed as any other page.
+            if (page is PageModal && _navigation.ModalStack.LastOrDefault() is NavigationPage)
             {
                 var navigationModalPage = (NavigationPage)_navigation.ModalStack.Last();
 
@@ -366,7 +365,7 @@ namespace Bill.Services
                 {
                     if (clearPopupStack)
                     {                        
-                        for (int i = 0; i < _navigation.ModalStack.Count - 1 ; i++)
+                        for (int i = _navigation.ModalStack.Count - 1; i > 0; i--)
                         {
                             if (_navigation.ModalStack.Last() is NavigationPage)
                             {
@@ -531,7 +530,7 @@ namespace Bill.Services
                     }
                     else
                     {
-                        if (MainTabControlView.Current == null) return; //pas de contexte active pour creer dans le tabcontrol
+                        if (MainTabControlView.Current == null) { _isOpeningPopin = false; return; } //pas de contexte active pour creer dans le tabcontrol
                         MainTabControlView.Current.AddApplicationTopMostView(view);
                     }
 

@@ -93,15 +93,16 @@ namespace Bill.Controls.Containers
             ManageParentPullToRefresh(false);
             var newTranslation = _startingPointTranslationX + translation;
 
+            // Re-arms InvokeSwipeEnded for this gesture, even one that only goes the wrong way, so
+            // its end gives pull-to-refresh back.
+            _swipeEnded = false;
+
             // Offsets on the wrong side of zero for the configured direction are ignored, so the
             // container never moves past closed.
             if (SwipeDirection == SwipeDirectionConfig.RightToLeft && newTranslation > 0)
                 return;
             else if (SwipeDirection == SwipeDirectionConfig.LeftToRight && newTranslation < 0)
                 return;
-
-            // Re-arms InvokeSwipeEnded for this gesture.
-            _swipeEnded = false;
 
             // A reversal needs at least 5 units: moving right at 100, a new offset of 97 is
             // dropped entirely (no move, no event), while 94 flips the direction.

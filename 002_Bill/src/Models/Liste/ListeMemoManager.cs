@@ -225,10 +225,11 @@ namespace Bill.Models.Liste
         public void AddListener( IListeMemoListener listener )
         {
             _listeners.Add( listener );
-            // Fire-and-forget sync so a newly attached listener receives current server state.
+            // Fire-and-forget sync so a newly attached listener receives current server state; one
+            // already running is asked to sync again instead.
             Task.Factory.StartNew( async () =>
             {
-                await ProcessSynchronizationAsync();
+                await TrySynchronization();
             } );
         }
         public void RemoveListener( IListeMemoListener listener )
@@ -626,7 +627,7 @@ namespace Bill.Models.Liste
         public async Task<bool> TrySynchronization()
         {
             // Prevent to evaluate multiple time if sync is needed during an existing remote calling
-            if( _resynchroNeeded )
+            if( _resynchroNeeded && _syncInProgress )
             {
                 return false;
             }

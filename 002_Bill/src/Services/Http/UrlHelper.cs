@@ -47,6 +47,12 @@ namespace Bill.Services.Http
             // above is not used for the write.
             var local = SpecialFolder.Current.Local;
 
+            System.Net.Http.HttpClient syncClient = new System.Net.Http.HttpClient();
+
+            // The whole body is buffered in memory before anything is written. An HTTP failure
+            // throws here, before the file is created or emptied.
+            var data = await syncClient.GetByteArrayAsync(url);
+
             IFile file;
 
             // With ReplaceExisting the same name always maps to the same path. With
@@ -60,12 +66,6 @@ namespace Bill.Services.Http
             {
                 file = await local.CreateFileAsync(fileName, CreationCollisionOption.GenerateUniqueName);
             }
-
-            System.Net.Http.HttpClient syncClient = new System.Net.Http.HttpClient();
-
-            // The whole body is buffered in memory before anything is written. An HTTP failure
-            // throws here, after the file has already been created or emptied.
-            var data = await syncClient.GetByteArrayAsync(url);
 
             // The stream is disposed before the path is returned, so the file is flushed and
             // closed when the caller reads it.

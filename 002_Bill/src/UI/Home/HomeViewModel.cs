@@ -86,7 +86,7 @@ namespace Bill.UI.Home
         /// True only when there are more flyers than the five shown on the home screen, for example
         /// 6.
         /// </summary>
-        public bool OthersProspectusAvailable => ProspectusList.Count > NbProspectusToShow;
+        public bool OthersProspectusAvailable => ProspectusList?.Count > NbProspectusToShow;
 
         public string FidelityCardAmountLabelForDisplay
         {

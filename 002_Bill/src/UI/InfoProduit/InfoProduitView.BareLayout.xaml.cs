@@ -30,6 +30,7 @@ namespace Bill.UI.InfoProduit
             photoCarousel.SetBinding(CarouselViewControl.IsSwipeEnabledProperty, nameof(InfoProduitViewModel.EnableCarouselSwiping));
             photoCarousel.SetBinding(IsVisibleProperty, nameof(InfoProduitViewModel.ShowPhotoCarousel));
             photoCarousel.SetBinding(CarouselViewControl.ItemsSourceProperty, "InfoProduit.ProductPhotos");
+            photoCarousel.SetValue(CarouselViewControl.ItemTemplateProperty, LoadDataTemplate());
 
             ActivityIndicatorCarousel = new ActivityIndicator();
 

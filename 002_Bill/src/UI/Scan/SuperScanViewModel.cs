@@ -76,15 +76,14 @@ namespace Bill.UI.Scan
         {
             IsAnalyzing = false;
 
-            // With no network the warning is shown on the main thread, and analysis resumes at
-            // once; closing the pop-up sets it again.
+            // With no network the warning is shown on the main thread, and analysis resumes only
+            // once the pop-up is closed.
             if(!IsNetworkConnected) {
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     Messenger.Default.Send(new DisplayStatusMessage(DisplayStatusMessage.GeneralMessage.NoConnexion, DisplayStatusMessage.Severity.Warning));
                     MessageHelper.DisplayError(TextResources.Commun_PopUp_Oups, TextResources.Scan_ScanControle_PasConnexion, () => IsAnalyzing = true);
                 });
-                IsAnalyzing = true;
                 return;
             }
 

@@ -262,8 +262,9 @@ namespace Bill.UI.Compte.Budget
             IsLoading = true;
 
             var dashboardData = await CallApi();
-            // If the call returns null, the method exits early and IsLoading stays true.
-            if (dashboardData == null) return;
+            // If the call returns null, the loading ends with nothing loaded, so the next
+            // appearance loads again.
+            if (dashboardData == null) { IsLoading = false; return; }
 
             if (dashboardData.Data?.ChildBudgetLines == null)
             {
@@ -322,6 +323,8 @@ namespace Bill.UI.Compte.Budget
         private async Task FilterTapped(BudgetFilter filterTapped)
         {
             IsLoadingTransition = true;
+            var previousFilter = _currentFilter;
+            var previousFilterSelected = previousFilter?.IsSelected == true;
 
             // Tapping the active filter again clears it, so the request is sent with no filter id.
             if (_currentFilter != null)
@@ -340,8 +343,15 @@ namespace Bill.UI.Compte.Budget
             }
 
             var budgetDataResponse = await CallApi(currentFilterId: _currentFilter?.Id);
-            // On a null response the method returns with IsLoadingTransition still true.
-            if (budgetDataResponse == null) return;
+            // On a null response the filter shown goes back to the one of the data still displayed.
+            if (budgetDataResponse == null)
+            {
+                filterTapped.IsSelected = false;
+                if (previousFilterSelected) previousFilter.IsSelected = true;
+                _currentFilter = previousFilter;
+                IsLoadingTransition = false;
+                return;
+            }
 
             var level = GetLevelFromSelectedBudgetLine();
             var parentId = 0;
@@ -381,7 +391,7 @@ namespace Bill.UI.Compte.Budget
                     // the children of the new lines, because the old line objects have been
                     // replaced.
                     var selected3rdLevelBudgetLine = BudgetLines
-                        .SelectMany(budgetLine => budgetLine.ChildBudgetLines)
+                        .SelectMany(budgetLine => budgetLine.ChildBudgetLines ?? new List<BudgetData>())
                         .FirstOrDefault(budgetLine => budgetLine.Id == selectedBudgetLineId);
 
                     if (selected3rdLevelBudgetLine != null)
@@ -461,7 +471,7 @@ namespace Bill.UI.Compte.Budget
         {
             foreach (var budgetLine in BudgetLines)
             {
-                foreach (var childCategory in budgetLine.ChildBudgetLines)
+                foreach (var childCategory in budgetLine.ChildBudgetLines ?? new List<BudgetData>())
                 {
                     childCategory.Parent = budgetLine;
                     // The sub-categories of a second-level line are fetched only when the list
@@ -472,7 +482,11 @@ namespace Bill.UI.Compte.Budget
                         Bill.Tools.Framework.ThreadHelper.InvokeOnUIThread(() => { IsLoadingTransition = true; });
 
                         var subBudgetLinesResponse = await CallApi(parentCategoryId: childCategory.Id, currentFilterId: _currentFilter?.Id);
-                        if (subBudgetLinesResponse == null) return;
+                        if (subBudgetLinesResponse == null)
+                        {
+                            Bill.Tools.Framework.ThreadHelper.InvokeOnUIThread(() => { IsLoadingTransition = false; });
+                            return;
+                        }
 
                         childCategory.Children = subBudgetLinesResponse?.Data?.ChildBudgetLines;
 
